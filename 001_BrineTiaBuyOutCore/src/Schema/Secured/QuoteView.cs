@@ -1,0 +1,21 @@
+namespace BrineTia.BuyOut.Core.Schema.Secured
+{
+    /// <summary>
+    /// View with one row per vendor quote, carrying vendor, contact, status and totals.
+    /// </summary>
+    class QuoteView
+    {
+        public static BrineTia.Common.SQLServer.SchemaManagement.View Definition()
+        {
+           // Status runs 4 committed, 3 selected quote of its group, 2 received, 1 sent, 0
+           // otherwise; the first true test wins. BidAmount and Tax count only lines with
+           // IsIncluded = 0. Variance is that bid total minus the group's estimate total, e.g.
+           // 1200 - 1000 = 200. IsLumpSum is 1 only when no line for this quote in its group has
+           // IsLumpSum = 0, so a quote with no lines reads as lump sum. A contact extension is
+           // appended as " x" plus the extension only when it is non-empty.
+           string viewText = @"CREATE VIEW [SecuredView].[Quote] AS SELECT [QuoteGroup].[BuyOutPackageId], [Quote].[QuoteId], [Quote].[QuoteGroupId], [QuoteGroup].[Description] AS [QuoteGroupDescription], [QuoteGroup].[ItemType] AS [ItemTypeId], CASE WHEN [QuoteGroup].[ItemType] = 0 THEN 'Labor' WHEN [QuoteGroup].[ItemType] = 1 THEN 'Material' WHEN [QuoteGroup].[ItemType] = 1 THEN 'Subcontract' WHEN [QuoteGroup].[ItemType] = 1 THEN 'Equipment' WHEN [QuoteGroup].[ItemType] = 1 THEN 'Other' END AS [ItemTypeDescription], [Quote].[VendorCompanyId], [Company].[VendorNumber], [Company].[Name] AS [VendorName], [Company].[PrimaryPhone] AS [VendorPhone], [Company].[EmailAddress] AS [VendorEmail], [Quote].[VendorContactId], [Contact].[Name] AS [ContactName], [Contact].[BusinessPhone] + CASE WHEN [Contact].[BusinessPhoneExtension]<>'' THEN ' x'+[Contact].[BusinessPhoneExtension] ELSE '' END AS [ContactPhone], [Contact].[EmailAddress] AS [ContactEmail], CONVERT(tinyint,CASE WHEN ISNULL([Quote].[IsCommitted],0) <> 0 THEN 4 WHEN [Quote].[QuoteId] = [QuoteGroup].[SelectedQuoteId] THEN 3 WHEN [Quote].[DateReceived] IS NOT NULL THEN 2 WHEN [Quote].[DateSent] IS NOT NULL THEN 1 ELSE 0 END) AS [Status], [Quote].[IsCommitted], [Quote].[CommitmentNumber], [Quote].[CommitmentDate], [Quote].[DateSent], [Quote].[DateReceived], ISNULL((SELECT SUM([Secured].[EstimateItem].Amount) FROM [Secured].[EstimateItem] WHERE [Secured].[EstimateItem].[QuoteGroupId] = [Quote].[QuoteGroupId]), 0) AS [EstimateAmount], ISNULL((SELECT SUM([Secured].[QuoteItem].[Amount]) FROM [Secured].[QuoteItem] INNER JOIN [Secured].[EstimateItem] ON [Secured].[EstimateItem].[ItemId] = [Secured].[QuoteItem].[ItemId] AND [Quote].[QuoteGroupId] = [EstimateItem].[QuoteGroupId] WHERE [Secured].[QuoteItem].[IsIncluded]=0 AND [Secured].[QuoteItem].[QuoteId] = [Quote].[QuoteId]), 0) AS [BidAmount], ISNULL((SELECT SUM([SecuredView].[QuoteItem].[TaxAmount]) FROM [SecuredView].[QuoteItem] WHERE [SecuredView].[QuoteItem].[IsIncluded]=0 AND [SecuredView].[QuoteItem].[QuoteId] = [Quote].[QuoteId]), 0) AS [Tax], ISNULL((SELECT SUM([Secured].[QuoteItem].[Amount]) FROM [Secured].[QuoteItem] WHERE [Secured].[QuoteItem].[IsIncluded]=0 AND [Secured].[QuoteItem].[QuoteId] = [Quote].[QuoteId]), 0) - ISNULL((SELECT SUM([Secured].[EstimateItem].Amount) FROM [Secured].[EstimateItem] WHERE [Secured].[EstimateItem].[QuoteGroupId] = [Quote].[QuoteGroupId]), 0) AS [Variance], CONVERT(bit,ISNULL((SELECT CASE WHEN COUNT(*)=0 THEN 1 ELSE 0 END AS Expr FROM [Secured].[QuoteItem] INNER JOIN [Secured].[EstimateItem] ON [Secured].[EstimateItem].[ItemId] = [Secured].[QuoteItem].[ItemId] AND [Quote].[QuoteGroupId] = [EstimateItem].[QuoteGroupId] WHERE [Secured].[QuoteItem].[IsLumpSum]=0 AND [Secured].[QuoteItem].[QuoteId] = [Quote].[QuoteId]), 0)) AS [IsLumpSum], [Quote].[UsePieceCount], [Quote].[Notes], [Quote].[CreatedBy], [Quote].[CreatedDateTime], [Quote].[LastModifiedBy], [Quote].[LastModifiedDateTime], [Quote].[RowVersion] FROM [Secured].[Quote] [Quote] LEFT OUTER JOIN [Secured].[Company] [Company] ON [Company].[CompanyId] = [Quote].[VendorCompanyId] LEFT OUTER JOIN [Secured].[CompanyContact] [Contact] ON [Contact].[ContactId] = [Quote].[VendorContactId] LEFT OUTER JOIN [Secured].[QuoteGroup] [QuoteGroup] ON [QuoteGroup].[QuoteGroupId] = [Quote].[QuoteGroupId]";
+            return new Common.SQLServer.SchemaManagement.View("SecuredView", "Quote", viewText);
+            
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Windows.Forms;
+using BrineTia.Common.WindowsClient;
+using System.Reflection;
+using System.IO;
+
+namespace BrineTia.BuyOut.WindowsClient.DatabaseManager
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            try
+            {
+                // Registered before the main window is created so plugin loads can use it.
+                AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
+
+                Application.EnableVisualStyles();
+                Application.SetCompatibleTextRenderingDefault(false);
+                Application.Run(new frmMain());
+            }
+            catch (Exception x)
+            {
+                Messaging.HandleUnexpected(x);
+            }
+        }
+
+        private static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
+        {
+            var folderPath = Path.GetDirectoryName(args.RequestingAssembly.Location);
+            // Only assemblies loaded from a folder ending in Plugins\WindowsClient are handled;
+            // returning null leaves the request unresolved for any other handler or the default
+            // failure.
+            if (!folderPath.EndsWith(@"\Plugins\WindowsClient")) return null;
+
+            // The first comma-separated part of the full name is the simple assembly name.
+            var assemblyName = args.Name.Split(',');
+            // Steps up one level, so a plugin in ...\Plugins\WindowsClient gets its dependency
+            // from ...\Plugins.
+            folderPath = Path.GetDirectoryName(folderPath);
+            var assembly = Assembly.LoadFile(Path.Combine(folderPath, assemblyName[0] + ".dll"));
+            return assembly;
+        }
+    }
+}
