@@ -75,7 +75,7 @@ namespace BrineTia.Common
         /// <param name="value"></param>
         /// <param name="defaultValue"></param>
         /// <returns></returns>
-        public static Int64 ToInt64(object value, Int64 defaultValue = 0)
+        public static Int64 ToInt64(this object value, Int64 defaultValue = 0)
         {
             try
             {
@@ -318,7 +318,7 @@ namespace BrineTia.Common
         /// <param name="value"></param>
         /// <param name="defaultValue"></param>
         /// <returns></returns>
-        public static double ToDouble(object value, double defaultValue = 0d)
+        public static double ToDouble(this object value, double defaultValue = 0d)
         {
             try
             {

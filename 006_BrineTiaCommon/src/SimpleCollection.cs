@@ -10,7 +10,7 @@ namespace BrineTia.Common
     /// Keyed collection whose keys ignore case and surrounding spaces; enumeration yields the
     /// values only. Add and Remove raise events, Clear does not.
     /// </summary>
-    public class SimpleCollection<T> : IEnumerable
+    public class SimpleCollection<T> : IEnumerable<T>
     {
         private Dictionary<string, T> mItems = new Dictionary<string, T>();
 
@@ -126,6 +126,11 @@ namespace BrineTia.Common
         IEnumerator IEnumerable.GetEnumerator()
         {
             return ((IEnumerable)mItems.Values).GetEnumerator();
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            return mItems.Values.GetEnumerator();
         }
     }
 }

@@ -18,7 +18,7 @@ namespace BrineTia.Common
         /// <param name="text"></param>
         /// <param name="quoteChar"></param>
         /// <returns></returns>
-        public static string Quote(string text, char quoteChar = '\'')
+        public static string Quote(this string text, char quoteChar = '\'')
         {
             // Embedded quote characters are doubled: Quote("O'Brien") gives 'O''Brien'.
             return quoteChar + text.Replace(quoteChar.ToString(), new string(new char[] { quoteChar, quoteChar })) + quoteChar;
@@ -30,7 +30,7 @@ namespace BrineTia.Common
         /// <param name="text"></param>
         /// <param name="enclosers"></param>
         /// <returns></returns>
-        public static string Enclose(string text, string enclosers = "[]")
+        public static string Enclose(this string text, string enclosers = "[]")
         {
             // enclosers needs at least two characters and only the first two are used, so "()"
             // gives (text).
@@ -192,7 +192,7 @@ namespace BrineTia.Common
         /// <param name="text"></param>
         /// <param name="maxLength"></param>
         /// <returns></returns>
-        public static string Left(string text, int maxLength)
+        public static string Left(this string text, int maxLength)
         {
             if (text.Length <= maxLength)
                 return text;

@@ -1,5 +1,4 @@
 using BrineTia.Common;
-using BrineTia.Common.Data;
 using BrineTia.Common.Diagnostics;
 using System;
 using System.ComponentModel;

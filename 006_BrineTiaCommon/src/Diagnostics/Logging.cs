@@ -57,7 +57,7 @@ namespace BrineTia.Common.Diagnostics
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public static Exception LogException(Exception ex, params object[] variableValues)
+    public static Exception LogException(this Exception ex, params object[] variableValues)
     {
       System.Diagnostics.StackFrame stackTrace = new System.Diagnostics.StackFrame(1, true);
       MethodBase method = stackTrace.GetMethod();
@@ -124,15 +124,15 @@ namespace BrineTia.Common.Diagnostics
     }
 
     /// <summary>
-    /// Arguments are read as name/value pairs: ("id", 5, "extra") gives id='5',extra. A null name
-    /// or value throws on ToString.
+    /// Arguments are read as name/value pairs: ("id", 5, "extra") gives id='5',extra. A null value
+    /// is written as null; a null name throws on ToString.
     /// </summary>
     private static string zzInfo(params object[] variableValues)
     {
       var values = new List<string>();
       int variablesCount = variableValues.Length / 2;
       for (int i = 0; i < variablesCount; i++)
-        values.Add(variableValues[i * 2].ToString() + "=" + Str.Quote(variableValues[i * 2 + 1].ToString(), '\''));
+        values.Add(variableValues[i * 2].ToString() + "=" + Str.Quote(variableValues[i * 2 + 1]?.ToString() ?? "null", '\''));
       if (variableValues.Length % 2 == 1)
         values.Add(variableValues[variableValues.Length - 1].ToString());
       return string.Join(",", values);

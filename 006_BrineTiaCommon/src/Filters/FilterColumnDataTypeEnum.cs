@@ -28,5 +28,17 @@ namespace BrineTia.Common.Filters
 
     Date,
     DateTime, // System.DateTime
+
+    Unknown,
+
+    // The same types under the names the filter forms use.
+    Int8 = SignedByte,
+    Int16 = SignedShort,
+    Int32 = SignedInt,
+    Int64 = SignedLong,
+    UInt8 = UnsignedByte,
+    UInt16 = UnsignedShort,
+    UInt32 = UnsignedInt,
+    UInt64 = UnsignedLong,
   }
 }

@@ -72,7 +72,7 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
                     // Column matching is by name only; a renamed column is treated as a drop of
                     // the old one plus an add of the new one, losing its data.
                     if(exCols.Contains(c.Name))
-                        zzUpdateColumn(db, c);
+                        zzUpdateColumn(db, c, exCols[c.Name]);
                     else
                         zzAppendColumn(db, c);
                 }
@@ -119,12 +119,10 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
             }
         }
         /// <summary>
-        /// The comparison looks the column up in this table's own definition rather than in the
-        /// existing columns read from the database.
+        /// The definition is compared with the existing column read from the database.
         /// </summary>
-        private void zzUpdateColumn(System.Data.SqlClient.SqlConnection db, Column col) {
+        private void zzUpdateColumn(System.Data.SqlClient.SqlConnection db, Column col, Column curCol) {
             try {
-                Column curCol = Columns[col.Name];
                 // Skips the ALTER when the two definitions are equal, so unchanged columns cost no
                 // statement.
                 if(col.Equals(curCol)) return; //its the same no changes to be done
@@ -158,7 +156,7 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
                     while(reader.Read()) {
                         cc.Add(
                             (string)reader["COLUMN_NAME"], 
-                            SafeCast.ToEnum<System.Data.SqlDbType>(reader["DATA_TYPE"]),
+                            Enum.TryParse((string)reader["DATA_TYPE"], true, out System.Data.SqlDbType dataType) ? dataType : default(System.Data.SqlDbType),
                             SafeCast.ToInt32(reader["CHARACTER_MAXIMUM_LENGTH"], 0),
                             SafeCast.ToBoolean(reader["IS_NULLABLE"], false),
                             false);
