@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 
 using BrineTia.BuyOut.PlugIns.Sage300CRETypes;
-using Sage.CRE300.CommittedCost_API;
 
 using BrineTia.Common;
 

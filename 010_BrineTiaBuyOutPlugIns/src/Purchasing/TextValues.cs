@@ -23,7 +23,7 @@ namespace BrineTia.BuyOut.PlugIns.Purchasing {
 				return "";
 			if (maxLen != 0)
 				text = Str.Left(text, maxLen);
-			var quotedText = Str.Quote(text.Trim());
+			var quotedText = Str.Quote(text.Trim(), Str.DoubleQuote);
 			quotedText = quotedText.Replace("\"\",", "\"\" ,"); // If blank, quoted text must contain space
 			if (quotedText.EndsWith("\"\"\""))
 				quotedText = quotedText.Substring(0, quotedText.Length - 1) + " \"";
