@@ -9,6 +9,7 @@ using BrineTia.Common;
 using BrineTia.Common.Diagnostics;
 using BrineTia.BuyOut.Core.Data;
 using BrineTia.BuyOut.Core.Models;
+using Table = BrineTia.BuyOut.Core.Data.ExternalSchema;
 
 namespace BrineTia.BuyOut.Core.Controllers
 {

@@ -165,8 +165,11 @@ namespace BrineTia.BuyOut.Core.Data
             public const string Country = "Country";
         }
 
-        public static class Company
+        public class Company
         {
+            // Each Fields class inherits the names of its own class, so the package controller's
+            // Table.Company.Fields.Name (Table being its alias of ExternalSchema) is Company.Name.
+            public class Fields : Company { }
             public const string SourceId = "SourceId";
             public const string Name = "Name";
             public const string SortAs = "SortAs";
@@ -190,10 +193,12 @@ namespace BrineTia.BuyOut.Core.Data
             public const string Notes = "Notes";
             public const string VendorNumber = "VendorNumber";
             public const string PrimaryContactId = "PrimaryContactId";
+            public const string OperationsId = "OperationsId";
         }
 
-        public static class CompanyAddress
+        public class CompanyAddress
         {
+            public class Fields : CompanyAddress { }
             public const string SourceId = "SourceId";
             public const string SourceCompanyId = "SourceCompanyId";
             public const string Address1 = "Address1";
@@ -201,17 +206,14 @@ namespace BrineTia.BuyOut.Core.Data
             public const string Address3 = "Address3";
             public const string Address4 = "Address4";
             public const string City = "City";
-            /// <summary>
-            /// The constant name lacks an r but its value is spelled StateOrProvince, so it matches
-            /// the other address tables.
-            /// </summary>
-            public const string StateOrPovince = "StateOrProvince";
+            public const string StateOrProvince = "StateOrProvince";
             public const string PostalCode = "PostalCode";
             public const string Country = "Country";
         }
 
-        public static class CompanyContact
+        public class CompanyContact
         {
+            public class Fields : CompanyContact { }
             public const string SourceId = "SourceId";
             public const string SourceCompanyId = "SourceCompanyId";
             public const string SourceAddressId = "SourceAddressId";
@@ -232,16 +234,18 @@ namespace BrineTia.BuyOut.Core.Data
             public const string Notes = "Notes";
         }
 
-        public static class Estimate
+        public class Estimate
         {
+            public class Fields : Estimate { }
             public const string SourceId = "SourceId";
             public const string Name = "Name";
             public const string JobNumber = "JobNumber";
             public const string Estimator = "Estimator";
         }
 
-        public static class EstimateItem
+        public class EstimateItem
         {
+            public class Fields : EstimateItem { }
             public const string SourceId = "SourceId";
             public const string PhaseCode = "PhaseCode";
             public const string ItemNumber = "ItemNumber";
@@ -265,10 +269,7 @@ namespace BrineTia.BuyOut.Core.Data
             public const string JobCostCode = "JobCostCode";
             public const string JobCostCategory = "JobCostCategory";
             public const string RoundDirection = "RoundDirection";
-            /// <summary>
-            /// The constant name has a lowercase u while the column value is RoundUnit.
-            /// </summary>
-            public const string Roundunit = "RoundUnit";
+            public const string RoundUnit = "RoundUnit";
             public const string SourceCompanyId = "SourceCompanyId";
             public const string ApplySalesTax = "ApplySalesTax";
             public const string Subcategory = "Subcategory";
@@ -319,8 +320,9 @@ namespace BrineTia.BuyOut.Core.Data
             public const string Notes = "Notes";
         }
 
-        public static class EstimatePhase
+        public class EstimatePhase
         {
+            public class Fields : EstimatePhase { }
             public const string SourceId = "SourceId";
             public const string PhaseCode = "PhaseCode";
             public const string Description = "Description";
@@ -330,6 +332,13 @@ namespace BrineTia.BuyOut.Core.Data
             /// </summary>
             public const string ParentSourceId = "ParentPhaseId";
             public const string ParentPhaseCode = "ParentPhaseCode";
+        }
+
+        public class TaxGroup
+        {
+            public class Fields : TaxGroup { }
+            public const string Description = "Description";
+            public const string Rate = "Rate";
         }
 
         public static class Job

@@ -5,6 +5,11 @@ namespace BrineTia.BuyOut.Core.Models {
    /// Header data for one buyout package. Ids of zero or null mean the related record is not set.
    /// </summary>
    public class BuyOutPackage : ModelBase {
+      public static class Fields {
+         public const string FolderId = Schema.Secured.BuyOutPackage.FolderId;
+         public const string Description = Schema.Secured.BuyOutPackage.Description;
+      }
+
       public long BuyOutPackageId { get; set; } = 0;
 
       public string Description { get; set; } = "";

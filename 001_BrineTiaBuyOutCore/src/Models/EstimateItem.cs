@@ -5,6 +5,14 @@ namespace BrineTia.BuyOut.Core.Models {
 	/// </summary>
 	public class EstimateItem : ModelBase {
 
+		public static class Fields {
+			public const string Units = Schema.Secured.EstimateItem.Units;
+			public const string UnitPrice = Schema.Secured.EstimateItem.UnitPrice;
+			public const string Amount = Schema.Secured.EstimateItem.Amount;
+			public const string EstimateId = Schema.Secured.EstimateItem.EstimateId;
+			public const string ItemId = Schema.Secured.EstimateItem.ItemId;
+		}
+
 		/// <summary>
 		/// Marks the item as deleted while keeping the object and its ids.
 		/// </summary>
