@@ -118,12 +118,15 @@ namespace BrineTia.Licensing
                     case "ReleaseUse":
                         this.zzReleaseUse(e.ClientNumber, doc);
                         break;
-                    
+                    default:
+                        this.mTCPIPServer.SendMessage(e.ClientNumber, this.zzErrorResponse("Unknown request: " + action));
+                        break;
                 }
             }
             catch (Exception ex)
             {
                 Logging.LogException(ex, new object[] { "action", action });
+                this.mTCPIPServer.SendMessage(e.ClientNumber, this.zzErrorResponse(ex.Message));
             }
         }
 
@@ -173,7 +176,7 @@ namespace BrineTia.Licensing
                 request.LoadXml("<SyncServerRq></SyncServerRq>");
                 this.zzEntitlementServerPreOp(request, clientId, registrationName);
                 XmlDocument response = new XmlDocument();
-                string resultXml = zzPostXMLRequest($"{EntitlementUrl}/SyncServer", request.OuterXml);
+                string resultXml = zzPostXMLRequest($"{this.zzEntitlementUrl()}/SyncServer", request.OuterXml);
                 if (resultXml == null)
                 {
                     zzSendLicenseDataToClient(clientNumber);
@@ -215,7 +218,13 @@ namespace BrineTia.Licensing
                 request.LoadXml("<DeauthorizeServerRq></DeauthorizeServerRq>");
                 this.zzEntitlementServerPreOp(request);
                 XmlDocument response = new XmlDocument();
-                response.LoadXml(zzPostXMLRequest($"{EntitlementUrl}/DeauthorizeServer", request.OuterXml));
+                string resultXml = zzPostXMLRequest($"{this.zzEntitlementUrl()}/DeauthorizeServer", request.OuterXml);
+                if (resultXml == null)
+                {
+                    this.mTCPIPServer.SendMessage(clientNumber, this.zzErrorResponse("The entitlement server could not be reached."));
+                    return;
+                }
+                response.LoadXml(resultXml);
                 if (response.DocumentElement.Name == "Error")
                 {
                     this.mTCPIPServer.SendMessage(clientNumber, this.zzErrorResponse(XMLHelper.GetElementText(response.DocumentElement, "Message", "")));
@@ -301,7 +310,7 @@ namespace BrineTia.Licensing
                 this.zzEntitlementServerPreOp(request);
                 XMLHelper.AddElement(request.DocumentElement, "ModuleId", moduleId);
                 XMLHelper.AddElement(request.DocumentElement, "Allocation", (allAvailable ? -1 : seats).ToString());
-                this.zzPostXMLRequest($"{EntitlementUrl}/AllocateSeats", request.OuterXml);
+                this.zzPostXMLRequest($"{this.zzEntitlementUrl()}/AllocateSeats", request.OuterXml);
                 this.zzSyncLicense(clientNumber);
             }
             catch (Exception ex)
@@ -314,7 +323,7 @@ namespace BrineTia.Licensing
         private string zzExpirationMessage()
         {
             string expirationMessage = "";
-            int daysToExpire = SafeCast.ToInt16((this.zzLicense().Expiration - DateTime.Today).TotalDays, 0);
+            int daysToExpire = SafeCast.ToInt32((this.zzLicense().Expiration - DateTime.Today).TotalDays, 0);
             if (daysToExpire == 0)
             {
                 expirationMessage = "expires at the end of today.";
@@ -481,7 +490,7 @@ namespace BrineTia.Licensing
             catch (Exception ex)
             {
                 Logging.LogException(ex, new object[0]);
-                this.mTCPIPServer.SendMessage(clientNumber, this.zzResultResponse("AcquireUse", "An unexpected error occured while trying to check out a license.", false, false));
+                this.mTCPIPServer.SendMessage(clientNumber, this.zzResultResponse("ReleaseUse", "An unexpected error occured while trying to release a license.", false, false));
             }
         }
 
@@ -556,6 +565,11 @@ namespace BrineTia.Licensing
             return key;
         }
 
+        private string zzEntitlementUrl()
+        {
+            return RegistryHelper.GetRegistryValue<string>(RegistryHive.LocalMachine, @"Software\BrineTia\License", "EntitlementUrl", EntitlementUrl, RegistryView.Default);
+        }
+
         private int zzPortNumber()
         {
             int port = RegistryHelper.GetRegistryValue<int>(RegistryHive.LocalMachine, @"Software\BrineTia\License", "Port", 0, RegistryView.Default);
@@ -588,7 +602,7 @@ namespace BrineTia.Licensing
 
         private void InitializeComponent()
         {
-            ServiceName = "Service1";
+            ServiceName = "Buyout License Server";
         }
 
     }
