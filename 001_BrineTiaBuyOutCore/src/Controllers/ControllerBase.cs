@@ -97,7 +97,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             }
         }
 
-        internal virtual void OnCreated(object sender, object[] keys)
+        internal virtual void OnCreated(object sender, params object[] keys)
         {
             try
             {
@@ -132,7 +132,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             }
         }
 
-        internal virtual void OnUpdated(object sender, object[] keys)
+        internal virtual void OnUpdated(object sender, params object[] keys)
         {
             try
             {
@@ -336,7 +336,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             try
             {
                 // Execute the command.
-                long keyVal = Convert.ToInt32(cmd.ExecuteScalar());
+                long keyVal = Convert.ToInt64(cmd.ExecuteScalar());
                 if (keyVal == 0)
                     throw new DataEntityInsertFailed();
                 // Need to check each model to make sure it is in sync with the database,
@@ -385,7 +385,7 @@ namespace BrineTia.BuyOut.Core.Controllers
         ///     The read model with the given key values, or a default
         ///     model instance if the keys do not match.
         /// </returns>
-        public virtual T SafeRead(object[] keys)
+        public virtual T SafeRead(params object[] keys)
         {
             try
             {
@@ -409,7 +409,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             return Read(new object[0]);
         } //Read
 
-        public virtual T Read(object[] keys)
+        public virtual T Read(params object[] keys)
         {
             return zzRead(keys, true);
         } //Read
@@ -517,7 +517,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             } //try/catch
         } //Read
 
-        public virtual T FullRead(object[] keys)
+        public virtual T FullRead(params object[] keys)
         {
             try
             {
@@ -608,7 +608,7 @@ namespace BrineTia.BuyOut.Core.Controllers
         /// <returns>
         ///     True if the data entity was located, false if there was no such key.
         /// </returns>
-        public bool Exists(out T model, object[] keys)
+        public bool Exists(out T model, params object[] keys)
         {
             try
             {
@@ -1404,7 +1404,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             return Count(new Filter[0]);
         } //Count
 
-        public virtual long Count(Filter[] filters)
+        public virtual long Count(params Filter[] filters)
         {
             try
             {
@@ -1431,9 +1431,12 @@ namespace BrineTia.BuyOut.Core.Controllers
 
         public virtual List<T> FullQuery()
         {
-            // The orderBy argument is not passed on to the find command, so results come back in
-            // whatever order the server chooses.
             return FullQuery(new Filter[0], "");
+        }
+
+        public virtual List<T> FullQuery(Filter filter, string orderBy)
+        {
+            return FullQuery(new Filter[] { filter }, orderBy);
         }
 
         public virtual List<T> FullQuery(Filter[] filters, string orderBy)
@@ -1442,7 +1445,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             {
                 var retVal = new List<T>();
 
-                var command = zzGetFindCmd(filters, "", "", true);
+                var command = zzGetFindCmd(filters, "", orderBy, true);
                 command.Transaction = mDatabase.CurrentTransaction;
 
                 foreach (var filter in filters)
@@ -1474,13 +1477,23 @@ namespace BrineTia.BuyOut.Core.Controllers
         ///     Gets all the rows from the table with the given filter and returns them as a list.
         /// </summary>
         /// <returns></returns>
+        public virtual List<T> Query(Filter filter, string orderBy)
+        {
+            return Query(new Filter[] { filter }, orderBy);
+        }
+
+        public virtual List<T> Query(Filter filter1, Filter filter2, Filter filter3, string orderBy)
+        {
+            return Query(new Filter[] { filter1, filter2, filter3 }, orderBy);
+        }
+
         public virtual List<T> Query(Filter[] filters, string orderBy)
         {
             try
             {
                 var retVal = new List<T>();
 
-                var command = zzGetFindCmd(filters, "", "", false);
+                var command = zzGetFindCmd(filters, "", orderBy, false);
                 command.Transaction = mDatabase.CurrentTransaction;
 
                 foreach (var filter in filters)

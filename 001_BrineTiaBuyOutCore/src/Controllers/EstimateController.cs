@@ -46,11 +46,8 @@ namespace BrineTia.BuyOut.Core.Controllers
         {
             try
             {
-                // Items are deleted before phases.
-                List<EstimateItem> items = mDatabase.EstimateItems.Query(new Filter[]
-                {
-                    new Filter("EstimateId", model.EstimateId)
-                }, "ItemId");
+                // Items are deleted before phases, soft-deleted ones included.
+                List<EstimateItem> items = mDatabase.EstimateItems.Query(model.EstimateId, false);
 
                 foreach (EstimateItem item in items)
                     mDatabase.EstimateItems.Delete(item, false);

@@ -55,6 +55,11 @@ namespace BrineTia.BuyOut.Core.Controllers
                 Value = value;
         }
         // ----------------------------------------------------------------------------------------
+        public static Filter Create(string field, object value)
+        {
+            return new Filter(field, value);
+        }
+        // ----------------------------------------------------------------------------------------
         public string Field
         {
             get

@@ -8,7 +8,6 @@ using System.Drawing.Printing;
 using BrineTia.Common;
 using BrineTia.Common.Diagnostics;
 using BrineTia.BuyOut.Core.Data;
-using BrineTia.BuyOut.Core.Interfaces;
 using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.Reporting;
 using SendGrid.Helpers.Mail;
@@ -2042,7 +2041,7 @@ namespace BrineTia.BuyOut.Core.Controllers
 
         public String GetEmailAddressStr(Quote quote)
         {
-            return Email.EmailToString(GetEmailAddress(quote));
+            return BrineTia.Common.Email.EmailToString(GetEmailAddress(quote));
         }
 
     }

@@ -312,11 +312,11 @@ namespace BrineTia.BuyOut.Core.Controllers
 
             if(!mDatabase.Companies.Exists(out Models.Company _, model.VendorId))
             {
-                throw new Data.DataValidationException("Vendor not found.", nameof(Models.VendorItem.VendorId));
+                throw new DataValidationException("Vendor not found.", nameof(Models.VendorItem.VendorId));
             }
             if(!mDatabase.StandardItems.Exists(out Models.StandardItem _, model.StandardItemId))
             {
-                throw new Data.DataValidationException("Item not found.", nameof(Models.VendorItem.StandardItemId));
+                throw new DataValidationException("Item not found.", nameof(Models.VendorItem.StandardItemId));
             }
 
             // ------------------------------------------------------------
@@ -324,7 +324,7 @@ namespace BrineTia.BuyOut.Core.Controllers
 
             if(model.UnitPrice == 0)
             {
-                throw new Data.DataValidationException("Unit Price is required.", nameof(Models.VendorItem.UnitPrice));
+                throw new DataValidationException("Unit Price is required.", nameof(Models.VendorItem.UnitPrice));
             }
 
             // Pricing for the same item and vendor cannot overlap in time
@@ -381,7 +381,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             // duplicate found?
             if(duplicateFound)
             {
-                throw new Data.DataValidationException("Cannot save pricing when the date range overlaps with other pricing for the same vendor and item.", nameof(Models.VendorItem.FromDate));
+                throw new DataValidationException("Cannot save pricing when the date range overlaps with other pricing for the same vendor and item.", nameof(Models.VendorItem.FromDate));
             }
         }
 

@@ -393,8 +393,9 @@ namespace BrineTia.BuyOut.Core.Data
 
         public void RefreshStatus()
         {
-            // The version is read first because the IsUpgradeRequired check below depends on it.
-            mVersion = SQLHelper.GetDatabaseProperty(mServerName, mDatabaseName, "Version");
+            // The version is read first because the IsUpgradeRequired check below depends on it. A
+            // missing database has none.
+            mVersion = SQLHelper.DatabaseExists(mServerName, mDatabaseName) ? SQLHelper.GetDatabaseProperty(mServerName, mDatabaseName, "Version") : null;
 
             // The checks run in a set order and the first match wins. An open connection hides
             // every other state, so an open database that needs an upgrade still shows Open.

@@ -83,17 +83,17 @@ namespace BrineTia.BuyOut.Core.Models {
             if ( Utility.IsBlank( FromAddress ) )
                throw new DataValidationException( "From email address is required.", nameof( FromAddress ) );
 
-            if ( !Email.IsValidEmail( FromAddress ) )
+            if ( !BrineTia.Common.Email.IsValidEmail( FromAddress ) )
                throw new DataValidationException( "From email address it not valid.", nameof( FromAddress ) );
          
             // Compared to "" only, so a whitespace-only list is still passed to the list check.
             if ( CcAddress != "" ) {
-               if ( !Email.IsValidEmailList( CcAddress ) )
+               if ( !BrineTia.Common.Email.IsValidEmailList( CcAddress ) )
                throw new DataValidationException( "Cc email list contains an invalid email address.", nameof( CcAddress ) );
             }
          
             if ( BccAddress != "" ) {
-               if ( !Email.IsValidEmailList( BccAddress ) )
+               if ( !BrineTia.Common.Email.IsValidEmailList( BccAddress ) )
                   throw new DataValidationException( "Bcc email list contains an invalid email address.", nameof( BccAddress ) );
             }
          }  /* if em else */

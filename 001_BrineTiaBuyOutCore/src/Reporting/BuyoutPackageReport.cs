@@ -12,7 +12,7 @@ namespace BrineTia.BuyOut.Core.Reporting
         private BrineTia.BuyOut.Core.Data.Database mDb;
         protected BrineTia.BuyOut.Core.Models.BuyOutPackage mPackage = null;
         
-        public BuyoutPackageReport(BrineTia.BuyOut.Core.Data.Database db, string title, string heading) : base(title)
+        public BuyoutPackageReport(BrineTia.BuyOut.Core.Data.Database db, string title, string heading = "") : base(title)
         {
             mDb = db;
         }
