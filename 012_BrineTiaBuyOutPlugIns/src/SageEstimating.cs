@@ -17,7 +17,7 @@ using Core = BrineTia.BuyOut.Core.PlugIns;
 		/// address book and standard items. Connections are opened by OpenDatabase and must be open
 		/// before any query method is called.
 		/// </summary>
-		public class SageEstimating : Core.EstimatingPlugInBase {
+		public class SageEstimating : Core::EstimatingPlugInBase {
 			SqlConnection mEstimatesDB;
 			SqlConnection mAddressBookDB;
 			SqlConnection mStandardItemDB;
