@@ -50,12 +50,12 @@ namespace BrineTia.Common.WindowsClient
 		}
 
 		/// <summary>
-		/// Because this returns false, OK cannot close a dialog unless a derived class overrides
-		/// this.
+		/// A derived class overrides this to keep the dialog open on OK while its input is not
+		/// valid.
 		/// </summary>
 		protected virtual bool zzIsValid()
 		{
-			return false;
+			return true;
 		}
 
 		private void DialogBase_Load(object sender, EventArgs e)

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using BrineTia.Common.Diagnostics;
-using BrineTia.Common.Extensions;
 using BrineTia.Common.SQLServer;
 
 namespace BrineTia.Common.WindowsClient.CustomControls;
@@ -29,7 +28,14 @@ public partial class ServerComboBox : UserControl
 
     public void RefreshList(bool showProgress = true)
     {
-        bgwServerList.RunWorkerAsync(showProgress);
+        if (showProgress)
+        {
+            cmdRefreshServers.Enabled = false;
+            progressBar.Visible = true;
+        }
+        if (bgwServerList.IsBusy) return;
+
+        bgwServerList.RunWorkerAsync(false);
     }
 
     public string Text

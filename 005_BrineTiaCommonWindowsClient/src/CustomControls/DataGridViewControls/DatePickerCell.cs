@@ -33,7 +33,7 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
             DatePickerEditingControl editingControl = this.DataGridView.EditingControl as DatePickerEditingControl;
 
             //if current cell has no value set control to bind to the return value of DefaultNewRowValue
-            if (this.Value == null)
+            if (this.Value == null || this.Value == DBNull.Value)
             {
                 // DefaultNewRowValue is null, so an empty cell leaves the picker with a null value
                 // rather than today's date.

@@ -33,7 +33,7 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
             DateTimePickerEditingControl editingControl = this.DataGridView.EditingControl as DateTimePickerEditingControl;
 
             //if current cell has no value set control to bind to the return value of DefaultNewRowValue
-            if (this.Value == null)
+            if (this.Value == null || this.Value == DBNull.Value)
             {
                 editingControl.Value = (DateTime?)DefaultNewRowValue;
             }
