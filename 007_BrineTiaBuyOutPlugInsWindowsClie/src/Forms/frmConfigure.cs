@@ -160,7 +160,7 @@ namespace BrineTia.BuyOut.PlugIns.WindowsClient.Forms
             }
             catch (Exception ex)
             {
-                Messaging.HandleUnexpected(ex, this.ParentForm);
+                Messaging.HandleUnexpected(ex, this);
             }
 
         }
