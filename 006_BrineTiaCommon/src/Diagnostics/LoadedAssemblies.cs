@@ -19,7 +19,7 @@ namespace BrineTia.Common.Diagnostics {
                 // The key is upper-cased so full names differing only in case are listed once.
                 string key = a.FullName.ToUpper();
                 if(!list.ContainsKey(key))
-                    list.Add(key, a.FullName + "\r\nLocation: "  + a.Location + "\r\nAssembly Version: " + AssemblyName.GetAssemblyName(a.Location).Version +  "\r\nFramework Version: " + GetFrameworkVersion(a));
+                    list.Add(key, a.FullName + "\r\nLocation: "  + (a.IsDynamic ? "" : a.Location) + "\r\nAssembly Version: " + a.GetName().Version +  "\r\nFramework Version: " + GetFrameworkVersion(a));
             }
         }
         public static string GetFrameworkVersion(Assembly assembly) {

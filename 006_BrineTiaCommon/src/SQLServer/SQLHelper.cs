@@ -65,7 +65,10 @@ namespace BrineTia.Common.SQLServer {
                 zzGetLocalServerInstances(result, true);
 
                 // ask the SQL service to provide all the other instances on the network (including this one).
-                DataTable instList = System.Data.Sql.SqlDataSourceEnumerator.Instance.GetDataSources();
+                // Runtimes without SQL Browser discovery (Mono) leave the list to the registry part.
+                DataTable instList;
+                try { instList = System.Data.Sql.SqlDataSourceEnumerator.Instance.GetDataSources(); }
+                catch (NotImplementedException) { instList = new DataTable(); }
                 foreach (DataRow row in instList.Rows) {
                     String serverName = (String)row[SQL_SERVERNAME_COLUMN];
                     String instance = "";
