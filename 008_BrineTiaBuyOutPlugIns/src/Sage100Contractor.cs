@@ -53,8 +53,8 @@ namespace BrineTia.BuyOut.PlugIns {
       string asmName = fullName[0];
 
       // Missing assemblies are resolved from the accounting program's install folder by simple
-      // name, ignoring version and culture.
-      string filename = Path.Combine(@"C:\Program Files (x86)\Sage\Sage 100 Contractor SQL", asmName + ".dll");
+      // name, ignoring version and culture; SAGE100CONTRACTOR_FOLDER names another folder.
+      string filename = Path.Combine(Environment.GetEnvironmentVariable("SAGE100CONTRACTOR_FOLDER") ?? @"C:\Program Files (x86)\Sage\Sage 100 Contractor SQL", asmName + ".dll");
       if (File.Exists(filename)) {
         Assembly asm = Assembly.LoadFile(filename);
         return asm;
@@ -113,7 +113,8 @@ namespace BrineTia.BuyOut.PlugIns {
     }
 
     public override bool IsValidTaxGroup(string taxGroup) {
-      throw new Exception("Not Implemented");
+      DataTable table = QueryTaxGroup(taxGroup);
+      return (table != null && table.Rows.Count > 0);
     }
 
     public override bool JobExists(string jobNumber) {
@@ -320,7 +321,8 @@ namespace BrineTia.BuyOut.PlugIns {
             "  0 AS " + Str.Enclose("IsDisadvantagedBusiness", "[]") + ",\r\n" +
             "  0 AS " + Str.Enclose("IsVeteranBusiness", "[]") + ",\r\n" +
             "  0 AS " + Str.Enclose("IsInactive", "[]") + ",\r\n" +
-            "  '' AS " + Str.Enclose("VendorNumber", "[]") + "\r\n" +
+            "  '' AS " + Str.Enclose("VendorNumber", "[]") + ",\r\n" +
+            "  'reccln.'+CONVERT(varchar,[recnum])+'.1' AS " + Str.Enclose("PrimaryContactId", "[]") + "\r\n" +
             "FROM \r\n  [dbo].[reccln]" +
             "WHERE \r\n" +
             "  'reccln.'+CONVERT(varchar,[recnum])=@CompanyId";
@@ -790,9 +792,7 @@ namespace BrineTia.BuyOut.PlugIns {
         // execute query
         using (SqlDataReader reader = qry.ExecuteReader()) {
           if (reader.Read()) {
-            // The query aliases the column as "District Name", so reading it as "dstnme" does not
-            // match that alias.
-            return SafeCast.ToString(reader["dstnme"]);
+            return SafeCast.ToString(reader["District Name"]);
           } else {
             return "";
           }
@@ -908,9 +908,8 @@ namespace BrineTia.BuyOut.PlugIns {
         long result = zzRetrieveTaxGroupFromJob(jobId);
 
         // get vendor tax group
-        if (result != 0) {
-          // The vendor's tax district replaces the job's only when the job has one; a job without
-          // a district returns blank.
+        if (result == 0) {
+          // The vendor's tax district is used only when the job has none.
           long vendorId = Convert.ToInt64(vendorCompanyId.Replace("actpay.", ""));
           result = zzRetrieveTaxGroupFromVendor(vendorId);
         }
@@ -1156,8 +1155,9 @@ namespace BrineTia.BuyOut.PlugIns {
 
       }
       catch (Exception e) {
-        // A failure here is logged and swallowed so one bad commitment does not stop the others in
-        // the same batch from being created.
+        // A failure here is logged and recorded on the row, so one bad commitment does not stop the
+        // others in the same batch from being created.
+        zzUpdateCommitmentStatus(data, false, e.Message);
         Logging.LogException(e, "commitmentId", commitmentId, "commitmentType", commitmentType);
       }
 
