@@ -1,5 +1,4 @@
 using BrineTia.BuyOut.Core.PlugIns;
-using BrineTia.BuyOut.PlugIns.Sage100;
 using BrineTia.Common;
 using BrineTia.Common.Diagnostics;
 using System;
