@@ -16,7 +16,7 @@ namespace StandIn.SqlServer {
         const string Template = "tsql_template";
 
         public Server(string pg, string tcpHost) {
-            mBase = new NpgsqlConnectionStringBuilder(pg) { SearchPath = "dbo,tsql,pg_catalog,public", Enlist = false, MaxPoolSize = 200 };
+            mBase = new NpgsqlConnectionStringBuilder(pg) { SearchPath = "dbo,tsql,pg_catalog,public", Enlist = false, IncludeErrorDetail = true, MaxPoolSize = 200 };
             mTcpHost = tcpHost;
         }
 
@@ -43,6 +43,9 @@ namespace StandIn.SqlServer {
         }
 
         public bool IsDatabase(string name) => FindDatabase(name) != null;
+
+        /// <summary>The dblink connection string of a database of the cluster.</summary>
+        public string LinkTo(string db) => $"host={mBase.Host} port={mBase.Port} user={mBase.Username} dbname={db}";
 
         public void CreateDatabase(string name) {
             if (FindDatabase(name) != null) throw new TsqlException(1801, $"Database '{name}' already exists. Choose a different database name.");

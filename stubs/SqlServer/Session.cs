@@ -202,6 +202,71 @@ namespace StandIn.SqlServer {
 
         // ---------------- execution ----------------
 
+        Translator NewTranslator() {
+            var known = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
+            return new Translator(mDatabase, db => known.TryGetValue(db, out var k) ? k : known[db] = mServer.IsDatabase(db)) { CrossDatabase = CrossDatabase };
+        }
+
+        /// <summary>Reads an object of another database through dblink, typed as it is there.</summary>
+        string CrossDatabase(string db, string schema, string obj) {
+            string real = mServer.FindDatabase(db) ?? throw new TsqlException(911, $"Database '{db}' does not exist. Make sure that the name is entered correctly.");
+            if (schema.Equals("sys", StringComparison.OrdinalIgnoreCase)) { schema = "sys"; obj = obj.ToLowerInvariant(); }
+            if (schema.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase)) { schema = "INFORMATION_SCHEMA"; obj = obj.ToUpperInvariant(); }
+            string qn = "\"" + schema.Replace("\"", "\"\"") + "\".\"" + obj.Replace("\"", "\"\"") + "\"";
+            var cols = new List<string>();
+            using (var c = mServer.Connect(real))
+            using (var cmd = new NpgsqlCommand("SELECT attname, format_type(atttypid, atttypmod) FROM pg_attribute WHERE attrelid = to_regclass($1) AND attnum > 0 AND NOT attisdropped ORDER BY attnum", c)) {
+                cmd.Parameters.Add(new NpgsqlParameter { Value = qn });
+                using var rd = cmd.ExecuteReader();
+                while (rd.Read()) cols.Add("\"" + rd.GetString(0).Replace("\"", "\"\"") + "\" " + rd.GetString(1));
+            }
+            if (cols.Count == 0) throw new TsqlException(208, $"Invalid object name '{db}.{schema}.{obj}'.");
+            string L(string x) => "'" + x.Replace("'", "''") + "'";
+            return $"(SELECT * FROM tsql.dblink({L(mServer.LinkTo(real))}, {L("SELECT * FROM " + qn)}) AS _x({string.Join(", ", cols)}))";
+        }
+
+        /// <summary>Runs a stored procedure from its kept T-SQL, with the call's values as its parameters.</summary>
+        void ExecProc(TdsWriter w, List<string> name, List<(string Name, RpcParam Value)> args) {
+            string schema = name.Count > 1 ? name[name.Count - 2] : "dbo", proc = name[name.Count - 1];
+            string def;
+            using (var cmd = new NpgsqlCommand("SELECT definition FROM tsql_meta.procedures WHERE lower(schema_name) = lower($1) AND lower(proc_name) = lower($2)", mConn)) {
+                cmd.Parameters.Add(new NpgsqlParameter { Value = schema });
+                cmd.Parameters.Add(new NpgsqlParameter { Value = proc });
+                def = cmd.ExecuteScalar() as string ?? throw new TsqlException(2812, $"Could not find stored procedure '{string.Join(".", name)}'.");
+            }
+            var toks = Translator.Tokenize(def);
+            int i = 0;
+            while (i < toks.Count && toks[i].T != TT.Var && toks[i].Up != "AS") i++;
+            var ps = new List<RpcParam>();
+            int pos = 0;
+            while (i < toks.Count && toks[i].Up != "AS") {
+                if (toks[i].T != TT.Var) { i++; continue; }
+                string pn = toks[i].S;
+                int k = i + 1, depth = 0;
+                while (k < toks.Count && !(depth == 0 && (toks[k].T == TT.Comma || toks[k].Up == "AS" || toks[k].S == "="))) {
+                    if (toks[k].T == TT.LP) depth++;
+                    if (toks[k].T == TT.RP) depth--;
+                    k++;
+                }
+                Tok dflt = k < toks.Count && toks[k].S == "=" ? toks[k + 1] : null;
+                var given = args.FirstOrDefault(a => a.Name != null && a.Name.TrimStart('@').Equals(pn.TrimStart('@'), StringComparison.OrdinalIgnoreCase));
+                RpcParam v = given.Value ?? (pos < args.Count && args[pos].Name == null ? args[pos].Value : null);
+                if (v == null && dflt != null) v = Literal(dflt);
+                if (v == null) throw new TsqlException(201, $"Procedure or function '{proc}' expects parameter '{pn}', which was not supplied.");
+                ps.Add(new RpcParam { Name = pn, Value = v.Value, PgType = v.PgType });
+                pos++;
+                i = k;
+            }
+            var body = toks.Skip(i + 1).ToList();
+            RunStatements(w, Translator.Split(body), def, ps, TdsWriter.TokDoneInProc);
+        }
+
+        static RpcParam Literal(Tok t) {
+            if (t.T == TT.Word && t.Up == "NULL") return new RpcParam { Value = null, PgType = NpgsqlDbType.Unknown };
+            if (t.T == TT.Str || t.T == TT.Num) return new RpcParam { Value = t.S, PgType = NpgsqlDbType.Unknown };
+            throw new TsqlException(102, $"Incorrect syntax near '{t.S}'.");
+        }
+
         void RunText(TdsWriter w, string sql, List<RpcParam> ps, bool rpc) {
             byte doneTok = rpc ? TdsWriter.TokDoneInProc : TdsWriter.TokDone;
             List<List<Tok>> stmts;
@@ -213,22 +278,24 @@ namespace StandIn.SqlServer {
                 stmts = new List<List<Tok>>();
                 failed = true;
             }
-            bool any = false;
-            foreach (var toks in stmts) {
-                try {
-                    var tr = new Translator(mDatabase, mServer.IsDatabase);
-                    var st = tr.Translate(toks, SourceText(sql, toks));
-                    Execute(w, st, ps, doneTok);
-                    any = true;
-                } catch (Exception e) {
-                    Error(w, e);
-                    failed = true;
-                    break;
-                }
-            }
+            bool any = stmts.Count > 0;
+            if (!failed) failed = !RunStatements(w, stmts, sql, ps, doneTok);
             if (rpc) w.Done(TdsWriter.TokDoneProc, failed ? TdsWriter.DoneError : (ushort)0, 0, 0);
             else if (failed || !any) w.Done(TdsWriter.TokDone, failed ? TdsWriter.DoneError : (ushort)0, 0, 0);
             else FinalDone(w);
+        }
+
+        bool RunStatements(TdsWriter w, List<List<Tok>> stmts, string sql, List<RpcParam> ps, byte doneTok) {
+            foreach (var toks in stmts) {
+                try {
+                    var st = NewTranslator().Translate(toks, SourceText(sql, toks));
+                    Execute(w, st, ps, doneTok);
+                } catch (Exception e) {
+                    Error(w, e);
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>The last DONE of a batch must not carry the MORE bit.</summary>
@@ -248,13 +315,10 @@ namespace StandIn.SqlServer {
 
         void RunProc(TdsWriter w, string proc, List<RpcParam> ps) {
             try {
-                var toks = Translator.Tokenize(proc);
-                var names = new List<string>();
                 var sb = new StringBuilder("EXEC " + proc);
-                for (int i = 0; i < ps.Count; i++) sb.Append((i == 0 ? " " : ", ") + ps[i].Name + "=" + ps[i].Name);
-                var tr = new Translator(mDatabase, mServer.IsDatabase);
+                for (int i = 0; i < ps.Count; i++) sb.Append((i == 0 ? " " : ", ") + "@" + ps[i].Name.TrimStart('@') + "=@" + ps[i].Name.TrimStart('@'));
                 string text = sb.ToString();
-                var st = tr.Translate(Translator.Tokenize(text), text);
+                var st = NewTranslator().Translate(Translator.Tokenize(text), text);
                 Execute(w, st, ps, TdsWriter.TokDoneInProc);
                 w.Byte(0x79); w.Int(0);
                 w.Done(TdsWriter.TokDoneProc, 0, 0, 0);
@@ -285,6 +349,14 @@ namespace StandIn.SqlServer {
             if (st.Tran != null) {
                 if (st.Tran == "BEGIN") Begin(w); else End(w, st.Tran == "COMMIT");
                 w.Done(doneTok, TdsWriter.DoneMore, 0, 0);
+                return;
+            }
+            if (st.Proc != null) {
+                var args = st.ProcArgs.Select(a => (a.Name, a.Value.T == TT.Var
+                    ? ps.FirstOrDefault(p => p.Name.TrimStart('@').Equals(a.Value.S.TrimStart('@'), StringComparison.OrdinalIgnoreCase))
+                        ?? throw new TsqlException(137, $"Must declare the scalar variable \"{a.Value.S}\".")
+                    : Literal(a.Value))).ToList();
+                ExecProc(w, st.Proc, args);
                 return;
             }
             if (st.Steps.Count == 0) { w.Done(doneTok, TdsWriter.DoneMore, 0, 0); return; }
@@ -321,7 +393,7 @@ namespace StandIn.SqlServer {
                 using var cmd = new NpgsqlCommand(step.Sql, mConn);
                 cmd.CommandTimeout = 0;
                 foreach (var name in step.Params) {
-                    var p = ps.FirstOrDefault(x => x.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+                    var p = ps.FirstOrDefault(x => x.Name.TrimStart('@').Equals(name.TrimStart('@'), StringComparison.OrdinalIgnoreCase))
                         ?? throw new TsqlException(137, $"Must declare the scalar variable \"{name}\".");
                     var np = new NpgsqlParameter { Value = p.Value ?? DBNull.Value };
                     np.NpgsqlDbType = p.PgType == NpgsqlDbType.Unknown && attempt > 0 ? NpgsqlDbType.Text : p.PgType;
@@ -392,8 +464,7 @@ namespace StandIn.SqlServer {
                 if (v.Item3 == null) continue;
                 Sql("SAVEPOINT standin_view");
                 try {
-                    var tr = new Translator(mDatabase, mServer.IsDatabase);
-                    var st = tr.Translate(Translator.Tokenize(v.Item3), v.Item3);
+                    var st = NewTranslator().Translate(Translator.Tokenize(v.Item3), v.Item3);
                     foreach (var step in st.Steps) Sql(step.Sql);
                     Sql("RELEASE SAVEPOINT standin_view");
                 } catch (Exception) {
@@ -430,6 +501,7 @@ namespace StandIn.SqlServer {
         }
 
         static string Between(string s) {
+            if (s.StartsWith("There is already") || s.StartsWith("Invalid")) return s.Substring(s.IndexOf('\''), s.LastIndexOf('\'') - s.IndexOf('\'') + 1);
             int a = s.IndexOf('"'), b = a >= 0 ? s.IndexOf('"', a + 1) : -1;
             return b > a ? "'" + s.Substring(a + 1, b - a - 1) + "'" : s;
         }

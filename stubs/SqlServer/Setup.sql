@@ -132,6 +132,29 @@ BEGIN
   DELETE FROM tsql_meta.users WHERE name = u;
 END$$;
 
+-- Stored procedures: their T-SQL is kept and run by the stand-in when they are called.
+CREATE OR REPLACE FUNCTION tsql.create_procedure(s text, n text, d text, replace_it bool) RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+  IF NOT replace_it AND EXISTS (SELECT 1 FROM tsql_meta.procedures WHERE lower(schema_name) = lower(s) AND lower(proc_name) = lower(n)) THEN
+    RAISE EXCEPTION 'There is already an object named ''%'' in the database.', n USING ERRCODE = '42P07';
+  END IF;
+  IF replace_it AND NOT EXISTS (SELECT 1 FROM tsql_meta.procedures WHERE lower(schema_name) = lower(s) AND lower(proc_name) = lower(n)) THEN
+    RAISE EXCEPTION 'Invalid object name ''%''.', n USING ERRCODE = '42P01';
+  END IF;
+  IF NOT EXISTS (SELECT 1 FROM pg_namespace WHERE nspname = s) THEN
+    RAISE EXCEPTION 'The specified schema name "%" either does not exist or you do not have permission to use it.', s USING ERRCODE = '3F000';
+  END IF;
+  INSERT INTO tsql_meta.procedures VALUES (s, n, d) ON CONFLICT (schema_name, proc_name) DO UPDATE SET definition = EXCLUDED.definition;
+END$$;
+CREATE OR REPLACE FUNCTION tsql.drop_procedure(s text, n text, if_exists bool) RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tsql_meta.procedures WHERE lower(schema_name) = lower(s) AND lower(proc_name) = lower(n);
+  IF NOT FOUND AND NOT if_exists THEN
+    RAISE EXCEPTION 'Cannot drop the procedure ''%'', because it does not exist or you do not have permission.', n USING ERRCODE = 'P3701';
+  END IF;
+END$$;
+CREATE EXTENSION IF NOT EXISTS dblink SCHEMA tsql;
+
 -- Catalog views.
 DROP SCHEMA IF EXISTS sys CASCADE;
 DROP SCHEMA IF EXISTS "INFORMATION_SCHEMA" CASCADE;
@@ -157,8 +180,8 @@ CREATE VIEW sys.objects AS
     0::numeric(1,0)
   FROM pg_constraint k JOIN sys.schemas s ON s.schema_id = k.connamespace::int WHERE k.contype IN ('p', 'f', 'u', 'c')
   UNION ALL
-  SELECT p.oid::int, p.proname::varchar(128), p.pronamespace::int, 0, 'P '::char(2), 'SQL_STORED_PROCEDURE'::varchar(60), 0::numeric(1,0)
-  FROM pg_proc p JOIN sys.schemas s ON s.schema_id = p.pronamespace::int;
+  SELECT abs(hashtext(p.schema_name || '.' || p.proc_name)), p.proc_name::varchar(128), s.schema_id, 0, 'P '::char(2), 'SQL_STORED_PROCEDURE'::varchar(60), 0::numeric(1,0)
+  FROM tsql_meta.procedures p JOIN sys.schemas s ON s.name = p.schema_name;
 CREATE VIEW sys.tables AS SELECT object_id, name, schema_id, parent_object_id, type, type_desc, is_ms_shipped FROM sys.objects WHERE type = 'U ';
 CREATE VIEW sys.views AS SELECT object_id, name, schema_id, parent_object_id, type, type_desc, is_ms_shipped FROM sys.objects WHERE type = 'V ';
 CREATE VIEW sys.procedures AS SELECT object_id, name, schema_id, parent_object_id, type, type_desc, is_ms_shipped FROM sys.objects WHERE type = 'P ';

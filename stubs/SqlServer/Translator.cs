@@ -29,6 +29,8 @@ namespace StandIn.SqlServer {
         public List<Step> Steps = new List<Step>();
         public string Use, CreateDb, DropDb, Tran;
         public string Relation;
+        public List<string> Proc;
+        public List<(string Name, Tok Value)> ProcArgs;
         public bool Ddl;
         public string Text;
         public Step Add(string sql, ushort cmd = 0xC1, bool count = false, bool helper = false) {
@@ -54,6 +56,8 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
 
         readonly string mDb;
         readonly Func<string, bool> mIsDatabase;
+        /// <summary>Gives the FROM item that reads an object of another database (db, schema, object).</summary>
+        public Func<string, string, string, string> CrossDatabase;
         List<Tok> t;
         List<string> mParams;
 
@@ -321,6 +325,20 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
         void Exec(Stmt st, int i) {
             if (i < t.Count && t[i].T == TT.Var && i + 1 < t.Count && t[i + 1].S == "=") i += 2;
             var name = ObjName(ref i);
+            string last = name[name.Count - 1];
+            if (!last.StartsWith("sp_", StringComparison.OrdinalIgnoreCase)) {
+                st.Proc = name;
+                st.ProcArgs = new List<(string, Tok)>();
+                foreach (var (s, e) in SplitArgs(i, t.Count)) {
+                    int k = s;
+                    string pn = null;
+                    if (e - s >= 3 && t[s].T == TT.Var && t[s + 1].S == "=") { pn = t[s].S; k = s + 2; }
+                    if (e - k > 1 && !(e - k == 2 && (t[k + 1].Up == "OUTPUT" || t[k + 1].Up == "OUT")))
+                        throw new TsqlException(102, "The stand-in passes parameters, literals and NULL to procedures, not expressions.");
+                    st.ProcArgs.Add((pn, t[k]));
+                }
+                return;
+            }
             var args = new List<string>();
             foreach (var (s, e) in SplitArgs(i, t.Count)) {
                 if (e - s >= 3 && t[s].T == TT.Var && t[s + 1].S == "=") args.Add(Q(t[s].S.Substring(1)) + " => " + Expr(s + 2, e));
@@ -383,6 +401,12 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
                 case "ROLE":
                     Add(st, $"SELECT tsql.create_user({L(t[i].S)}, NULL, NULL)", 0xE0, false);
                     break;
+                case "PROCEDURE": case "PROC": {
+                        var n = ObjName(ref i);
+                        if (n.Count == 1) n.Insert(0, "dbo");
+                        Add(st, $"SELECT tsql.create_procedure({L(n[0])}, {L(n[1])}, {L(st.Text.Trim())}, false)", 0, false);
+                        break;
+                    }
                 default:
                     throw new TsqlException(102, $"The stand-in does not run CREATE {t[i - 1].S}.");
             }
@@ -536,6 +560,12 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
                         break;
                     }
                 case "DATABASE": break;
+                case "PROCEDURE": case "PROC": {
+                        var n = ObjName(ref i);
+                        if (n.Count == 1) n.Insert(0, "dbo");
+                        Add(st, $"SELECT tsql.create_procedure({L(n[0])}, {L(n[1])}, {L("CREATE" + st.Text.TrimStart().Substring(5).Trim())}, true)", 0, false);
+                        break;
+                    }
                 case "SCHEMA": {
                         string schema = t[i].S;
                         int k = i + 2;
@@ -587,9 +617,10 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
                 case "SCHEMA": Add(st, $"DROP SCHEMA {ie}{Q(t[i].S)}", 0, false); break;
                 case "USER": Add(st, $"SELECT tsql.drop_user({L(t[i].S)})", 0xE0, false); break;
                 case "LOGIN": Add(st, $"DROP ROLE {Q(t[i].S)}", 0, false); break;
-                case "PROCEDURE": case "PROC": case "FUNCTION": {
+                case "PROCEDURE": case "PROC": {
                         var n = ObjName(ref i);
-                        Add(st, $"DROP FUNCTION {ie}{QName(n)}", 0, false);
+                        if (n.Count == 1) n.Insert(0, "dbo");
+                        Add(st, $"SELECT tsql.drop_procedure({L(n[0])}, {L(n[1])}, {(ifExists ? "true" : "false")})", 0, false);
                         break;
                     }
                 default: throw new TsqlException(102, $"The stand-in does not run DROP {t[1].S}.");
@@ -739,7 +770,10 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
                                 break;
                             }
                             if (inSet && parts.Count > 1 && j < b && t[j].S == "=" && (o.Count > 0 && (o[o.Count - 1] == "SET" || o[o.Count - 1] == ","))) parts.RemoveRange(0, parts.Count - 1);
-                            o.Add(Chain(parts));
+                            string c = Chain(parts);
+                            if (c.StartsWith("(SELECT") && !(j < b && (t[j].T == TT.Ident || t[j].T == TT.Word && (!Keywords.Contains(t[j].Up) || t[j].Up == "AS"))))
+                                c += " AS " + Q(parts[parts.Count - 1]);
+                            o.Add(c);
                             break;
                         }
                 }
@@ -765,7 +799,8 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
                         return "tsql.db_extended_properties(" + L(db) + ")";
                     if (db.Equals(mDb, StringComparison.OrdinalIgnoreCase) || db.Equals("master", StringComparison.OrdinalIgnoreCase) && parts[1].Equals("sys", StringComparison.OrdinalIgnoreCase))
                         parts.RemoveAt(0);
-                    else throw new TsqlException(2760, $"The stand-in reads other databases' extended properties only, not {string.Join(".", parts)}.");
+                    else if (CrossDatabase != null) return CrossDatabase(db, parts[1], parts[2]);
+                    else throw new TsqlException(2760, $"The stand-in does not read {string.Join(".", parts)} from here.");
                 }
             }
             var q = new List<string>();
