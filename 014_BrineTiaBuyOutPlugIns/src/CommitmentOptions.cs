@@ -15,12 +15,12 @@ namespace BrineTia.BuyOut.PlugIns
         }
         public bool AutoCommit
         {
-            get { return SafeCast.ToBoolean(XMLHelper.GetElementText(mData, "AutoCommit", "true"), true); }
+            get { return SafeCast.ToBoolean(XMLHelper.GetElementText(mData, "AutoCommit", "true"), false); }
             set { XMLHelper.SetElementText(mData, "AutoCommit", value.ToString()); }
         }
         public bool CombineItems
         {
-            get { return SafeCast.ToBoolean(XMLHelper.GetElementText(mData, "CombineItems", "true"), true); }
+            get { return SafeCast.ToBoolean(XMLHelper.GetElementText(mData, "CombineItems", "true"), false); }
             set { XMLHelper.SetElementText(mData, "CombineItems", value.ToString()); }
         }
 
@@ -30,7 +30,7 @@ namespace BrineTia.BuyOut.PlugIns
         /// </summary>
         public bool AssignedByDestination
         {
-            get { return SafeCast.ToBoolean(XMLHelper.GetElementText(mData, "AssignedByDestination", "true"), true); }
+            get { return SafeCast.ToBoolean(XMLHelper.GetElementText(mData, "AssignedByDestination", "true"), false); }
             set { XMLHelper.SetElementText(mData, "AssignedByDestination", value.ToString()); }
         }
 

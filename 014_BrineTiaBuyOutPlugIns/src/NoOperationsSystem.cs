@@ -58,11 +58,12 @@ namespace BrineTia.BuyOut.PlugIns
         }
 
         /// <summary>
-        /// The XSL file each commitment is rendered through; the shipped template until one is set.
+        /// The XSL file each commitment is rendered through; blank renders through the shipped
+        /// template.
         /// </summary>
         public string OutputTemplate
         {
-            get { return XMLHelper.GetElementText(Settings.DocumentElement, "OutputTemplate", DefaultOutputTemplate); }
+            get { return XMLHelper.GetElementText(Settings.DocumentElement, "OutputTemplate", ""); }
             set { XMLHelper.SetElementText(Settings.DocumentElement, "OutputTemplate", value ?? ""); }
         }
 
