@@ -181,7 +181,7 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
                 case "SET": return !(first == "UPDATE" || first == "ALTER" || first == "CREATE");
                 case "DELETE": case "UPDATE": case "INSERT":
                     return !(prev == "ON" || prev == "FOR" || prev == "OF" || prev == "," || first == "GRANT" || first == "DENY" || first == "REVOKE");
-                case "DROP": case "ADD": return first != "ALTER";
+                case "DROP": case "ALTER": return first != "ALTER";
                 case "BEGIN": case "COMMIT": case "ROLLBACK": return !(first == "BEGIN" || first == "COMMIT" || first == "ROLLBACK") || cur.Count > 2;
                 default: return true;
             }

@@ -1,0 +1,172 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using BrineTia.Common.SQLServer;
+using BrineTia.Common.SQLServer.SchemaManagement;
+using Xunit;
+
+namespace BrineTia.Common.Sql.Tests
+{
+    /// <summary>A database made by DatabaseDefinition on the SQL Server stand-in (scripts/services.sh starts it).</summary>
+    public class SqlFixture : IDisposable
+    {
+        public const string Server = "localhost";
+        public readonly string Name = "SqlJobs_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly DatabaseDefinition Definition = SqlJobsTests.Define();
+        public readonly SqlConnection Db;
+
+        public SqlFixture() { Db = Definition.CreateDatabase(Server, Name); }
+
+        public void Dispose() { Db.Dispose(); Definition.DropDatabase(Server, Name); }
+    }
+
+    public class SqlJobsTests : IClassFixture<SqlFixture>
+    {
+        readonly SqlFixture f;
+        public SqlJobsTests(SqlFixture fixture) { f = fixture; }
+
+        /// <summary>Two tables joined by a foreign key, and a view over them.</summary>
+        public static DatabaseDefinition Define(int nameLength = 50)
+        {
+            var d = new DatabaseDefinition();
+            d.Schemas.Add("Secured", "Secured");
+            Table vendor = d.Tables.Add("Secured", "Vendor");
+            vendor.PrimaryKey.Add(vendor.Columns.Add("VendorId", SqlDbType.BigInt, 0, false, true));
+            vendor.Columns.Add("Name", SqlDbType.NVarChar, nameLength, false);
+            vendor.Indexes.Add("IDX_Name", "Name");
+            Table quote = d.Tables.Add("Secured", "Quote");
+            quote.PrimaryKey.Add(quote.Columns.Add("QuoteId", SqlDbType.BigInt, 0, false, true));
+            quote.Columns.Add("VendorId", SqlDbType.BigInt, 0, false);
+            quote.Columns.Add("Amount", SqlDbType.Float);
+            quote.Columns.Add("RowVersion", SqlDbType.VarChar, 36);
+            quote.Indexes.Add("IDX_Name", "VendorId");
+            quote.ForeignKeys.Add("FK_Quote_Vendor", "Secured", "Vendor", new ForeignKeyColumn("VendorId", "VendorId"));
+            d.Views.Add("dbo", "QuoteList", "CREATE VIEW [dbo].[QuoteList] AS SELECT [Secured].[Quote].[QuoteId], [Secured].[Vendor].[Name], " +
+                "ISNULL([Secured].[Quote].[Amount], 0) AS [Amount] FROM [Secured].[Quote] INNER JOIN [Secured].[Vendor] ON [Secured].[Vendor].[VendorId] = [Secured].[Quote].[VendorId]");
+            return d;
+        }
+
+        static object Scalar(SqlConnection db, string sql, params object[] values)
+        {
+            var cmd = new SqlCommand(sql, db);
+            for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+            return cmd.ExecuteScalar();
+        }
+
+        [Fact]
+        public void OpenConnectionWithWindowsSignInAndWithUserAndPassword()
+        {
+            using (var db = SQLHelper.OpenConnection(SqlFixture.Server, f.Name))
+                Assert.Equal(ConnectionState.Open, db.State);
+            string password = Environment.GetEnvironmentVariable("SQLSERVER_SA_PASSWORD") ?? "StandIn-sa-1";
+            using (var db = SQLHelper.OpenConnection(SqlFixture.Server, f.Name, "sa", password))
+                Assert.Equal(f.Name, db.Database);
+            var e = Assert.Throws<SqlException>(() => SQLHelper.OpenConnection(SqlFixture.Server, f.Name, "sa", password + "x"));
+            Assert.Contains("Login failed for user 'sa'", e.Message);
+        }
+
+        [Fact]
+        public void DatabaseListAndExistence()
+        {
+            Assert.Contains(f.Name, SQLHelper.GetDatabaseList(SqlFixture.Server, ""));
+            Assert.True(SQLHelper.DatabaseExists(SqlFixture.Server, f.Name));
+            Assert.False(SQLHelper.DatabaseExists(SqlFixture.Server, f.Name + "_none"));
+        }
+
+        [Fact]
+        public void DatabasePropertyIsSetUpdatedAndReadFromAnotherDatabase()
+        {
+            SQLHelper.SetDatabaseProperty(f.Db, "Version", "1.0");
+            SQLHelper.SetDatabaseProperty(f.Db, "Version", "1.1");
+            Assert.Equal("1.1", SQLHelper.GetDatabaseProperty(f.Db, "Version"));
+            using (var master = SQLHelper.OpenConnection(SqlFixture.Server, "master"))
+            {
+                Assert.Equal("1.1", SQLHelper.GetDatabaseProperty(master, f.Name, "Version", ""));
+                Assert.Equal("none", SQLHelper.GetDatabaseProperty(master, f.Name, "Application", "none"));
+            }
+        }
+
+        [Fact]
+        public void SchemaTableViewAndIndexExistence()
+        {
+            Assert.True(SQLHelper.SchemaExists(f.Db, "Secured"));
+            Assert.True(SQLHelper.TableExists(f.Db, "Secured", "Quote"));
+            Assert.False(SQLHelper.TableExists(f.Db, "dbo", "QuoteList"));
+            string definition = "";
+            Assert.True(SQLHelper.ViewExists(f.Db, "dbo", "QuoteList", ref definition));
+            Assert.StartsWith("CREATE VIEW [dbo].[QuoteList]", definition);
+            Assert.True(SQLHelper.IndexExists(f.Db, "IDX_Name"));
+            Assert.True(SQLHelper.ForeignKeyExists(f.Db, "Secured", "Quote", "FK_Quote_Vendor"));
+            Assert.False(SQLHelper.IndexExists(f.Db, "PK_Secured_Quote"));
+        }
+
+        [Fact]
+        public void LoginUserAndRoleCalls()
+        {
+            string login = Environment.MachineName + "\\Tester" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.False(SQLHelper.ServerLoginExists(f.Db, login));
+            SQLHelper.CreateServerLogin(f.Db, login);
+            Assert.True(SQLHelper.ServerLoginExists(f.Db, login));
+            SQLHelper.CreateDatabaseUser(f.Db, login);
+            Assert.True(SQLHelper.DatabaseUserExists(f.Db, login));
+            Assert.False(SQLHelper.DatabaseUserRoleExists(f.Db, login, "db_datawriter"));
+            SQLHelper.AddDatabaseUserRole(f.Db, login, "db_datawriter");
+            Assert.True(SQLHelper.DatabaseUserRoleExists(f.Db, login, "db_datawriter"));
+            SQLHelper.RemoveDatabaseUser(f.Db, login);
+            Assert.False(SQLHelper.DatabaseUserExists(f.Db, login));
+        }
+
+        [Fact]
+        public void UpdateTableAddsRemovesAndChangesColumns()
+        {
+            var table = new Table("dbo", "Contact");
+            table.PrimaryKey.Add(table.Columns.Add("ContactId", SqlDbType.BigInt, 0, false, true));
+            table.Columns.Add("Name", SqlDbType.NVarChar, 20, false);
+            table.Columns.Add("Fax", SqlDbType.NVarChar, 20);
+            table.CreateTable(f.Db);
+            Assert.True(table.Exists(f.Db));
+
+            table.Columns.Remove("Fax");
+            table.Columns.Remove("Name");
+            table.Columns.Add("Name", SqlDbType.NVarChar, 80, true);
+            table.Columns.Add("IsActive", SqlDbType.Bit);
+            table.UpdateTable(f.Db);
+
+            string sql = "SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME=@p0 AND COLUMN_NAME=@p1";
+            Assert.Equal(0, Scalar(f.Db, sql, "Contact", "Fax"));
+            Assert.Equal(1, Scalar(f.Db, sql, "Contact", "IsActive"));
+            Assert.Equal(80, Scalar(f.Db, "SELECT CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME=@p0 AND COLUMN_NAME=@p1 AND IS_NULLABLE='YES'", "Contact", "Name"));
+        }
+
+        [Fact]
+        public void DatabaseDefinitionCreatesUpgradesAfterAColumnChangeAndDrops()
+        {
+            string name = f.Name + "_def";
+            using (var db = Define().CreateDatabase(SqlFixture.Server, name))
+                Scalar(db, "INSERT INTO [Secured].[Vendor]([Name]) OUTPUT INSERTED.[VendorId] VALUES(@p0)", "Acme Ready Mix");
+            using (var db = Define(120).UpgradeDatabase(SqlFixture.Server, name))
+            {
+                Assert.Equal(120, Scalar(db, "SELECT CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA=@p0 AND TABLE_NAME=@p1 AND COLUMN_NAME=@p2", "Secured", "Vendor", "Name"));
+                Assert.True(SQLHelper.ViewExists(db, "dbo", "QuoteList"));
+                Assert.Equal("Acme Ready Mix", Scalar(db, "SELECT [Name] FROM [Secured].[Vendor]"));
+            }
+            Define().DropDatabase(SqlFixture.Server, name);
+            Assert.False(SQLHelper.DatabaseExists(SqlFixture.Server, name));
+        }
+
+        [Fact]
+        public void UpdateReportsTheRowsItChanged()
+        {
+            long vendorId = (long)Scalar(f.Db, "INSERT INTO [Secured].[Vendor]([Name]) OUTPUT INSERTED.[VendorId] VALUES(@p0)", "Vendor");
+            long quoteId = (long)Scalar(f.Db, "INSERT INTO [Secured].[Quote]([VendorId],[Amount],[RowVersion]) OUTPUT INSERTED.[QuoteId] VALUES(@p0,@p1,@p2)", vendorId, 10.5, "v1");
+            var update = new SqlCommand("UPDATE [Secured].[Quote] SET [Amount]=@Amount WHERE [QuoteId]=@QuoteId AND [RowVersion]=@CurrentRowVersion", f.Db);
+            update.Parameters.AddWithValue("@Amount", 12.0);
+            update.Parameters.AddWithValue("@QuoteId", quoteId);
+            update.Parameters.AddWithValue("@CurrentRowVersion", "stale");
+            Assert.Equal(0, update.ExecuteNonQuery());
+            update.Parameters["@CurrentRowVersion"].Value = "v1";
+            Assert.Equal(1, update.ExecuteNonQuery());
+            Assert.Equal(12.0, Scalar(f.Db, "SELECT [Amount] FROM [dbo].[QuoteList] WHERE [QuoteId]=@p0", quoteId));
+        }
+    }
+}
