@@ -18,9 +18,27 @@ namespace BrineTia.BuyOut.Core.Models {
 		public long QuoteItemId { get; set; } = 0;
 		public long QuoteId { get; set; } = 0;
 		public long ItemId { get; set; } = 0;
-		public double? Units { get; set; } = null;
+		public double? Units {
+			get {
+				return mUnits;
+			}
+			set {
+				mUnits = value;
+				zzCalcAmount();
+			}
+		}
+		private double? mUnits = null;
 		public string UnitOfMeasure { get; set; } = null;
-		public double? UnitPrice { get; set; } = null;
+		public double? UnitPrice {
+			get {
+				return mUnitPrice;
+			}
+			set {
+				mUnitPrice = value;
+				zzCalcAmount();
+			}
+		}
+		private double? mUnitPrice = null;
 		public double? Amount { get; set; } = null;
 		public bool IsLumpSum { get; set; } = false;
 		public bool IsProrated { get; set; } = false;
@@ -46,6 +64,17 @@ namespace BrineTia.BuyOut.Core.Models {
 					mDetailItems = new List<QuoteItem>();
 				return mDetailItems;
 			}
+		}
+
+		/// <summary>
+		/// A line that is not lump sum is worth its units (the estimate's while it has none) times
+		/// its unit price. A lump-sum line keeps the amount it is given. Reads set Amount after
+		/// Units and UnitPrice, so the stored amount is what a read gives.
+		/// </summary>
+		private void zzCalcAmount() {
+			double? units = mUnits ?? EstimateUnits;
+			if (!IsLumpSum && mUnitPrice.HasValue && units.HasValue)
+				Amount = units * mUnitPrice;
 		}
 
 		// re-declare clone to avoid unnecessary casting...
