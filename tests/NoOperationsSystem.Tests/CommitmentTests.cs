@@ -30,7 +30,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             long quoteId = zzSelectedQuote();
 
             List<string> messages;
-            Db.Quotes.CreateCommitments(new List<Quote> { Db.Quotes.Read(quoteId) }, out messages);
+            Db.Quotes.CreateCommitments(new List<Quote> { Db.Quotes.FullRead(quoteId) }, out messages);
 
             Quote quote = Db.Quotes.Read(quoteId);
             Assert.True(quote.IsCommitted);
@@ -47,7 +47,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             Db.Quotes.Uncommit(quote);
             Assert.False(Db.Quotes.Read(quoteId).IsCommitted);
 
-            Db.Quotes.CreateCommitments(new List<Quote> { Db.Quotes.Read(quoteId) }, out messages);
+            Db.Quotes.CreateCommitments(new List<Quote> { Db.Quotes.FullRead(quoteId) }, out messages);
             Assert.Equal("PO-0042", Db.Quotes.Read(quoteId).CommitmentNumber);
             Assert.True(File.Exists(Path.Combine(mFixture.Folder, "PO-0042.txt")));
             Assert.Contains("<NextNumber>43</NextNumber>", mFixture.SavedOperationsSettings());
@@ -79,8 +79,9 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             Db.Companies.Create(vendor);
             var quote = new Quote { QuoteGroupId = group.QuoteGroupId, VendorCompanyId = vendor.CompanyId };
             Db.Quotes.Create(quote);
+            double price = 4.5;
             foreach (DataRow row in Db.Quotes.QueryItemData(quote.QuoteId, false).Tables["Details"].Rows.Cast<DataRow>().ToList())
-                Db.Quotes.UpdateItemData(new[] { row }, "Amount", row["ItemNumber"].Equals("100") ? 45.0 : 110.0);
+                Db.Quotes.UpdateItemData(new[] { row }, "UnitPrice", (price += 6.5) - 6.5);
             group = Db.QuoteGroups.Read(group.QuoteGroupId);
             group.SelectedQuoteId = quote.QuoteId;
             Db.QuoteGroups.Update(group);

@@ -28,11 +28,12 @@ namespace BrineTia.BuyOut.PlugIns.Tests
 
             // The database manager's choice: an estimating plug-in (its database is not opened
             // here) and this operations plug-in, which needs no database.
-            DatabaseSettings settings = Db.CurrentSettings;
-            settings.EstimatingPlugInTypeID = App.EstimatingPlugIns.First().TypeGUID;
-            settings.EstimatingDatabaseIdentifier = "localhost;Estimates;AddressBook;StandardItems";
-            settings.OperationsPlugInTypeID = NoOperationsSystemTypeID;
-            Db.DatabaseSettings.CreateOrUpdate(settings);
+            Db.DatabaseSettings.Create(new DatabaseSettings
+            {
+                EstimatingPlugInTypeID = App.EstimatingPlugIns.First().TypeGUID,
+                EstimatingDatabaseIdentifier = "localhost;Estimates;AddressBook;StandardItems",
+                OperationsPlugInTypeID = NoOperationsSystemTypeID
+            });
         }
 
         /// <summary>
