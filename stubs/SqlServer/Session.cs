@@ -204,7 +204,19 @@ namespace StandIn.SqlServer {
 
         Translator NewTranslator() {
             var known = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
-            return new Translator(mDatabase, db => known.TryGetValue(db, out var k) ? k : known[db] = mServer.IsDatabase(db)) { CrossDatabase = CrossDatabase };
+            return new Translator(mDatabase, db => known.TryGetValue(db, out var k) ? k : known[db] = mServer.IsDatabase(db)) { CrossDatabase = CrossDatabase, ColumnType = ColumnType };
+        }
+
+        /// <summary>The type of a numeric column with a set precision (bit, tinyint, money) of that name, when only one such type is found.</summary>
+        string ColumnType(string table, string column) {
+            using var cmd = new NpgsqlCommand(@"SELECT DISTINCT format_type(a.atttypid, a.atttypmod) FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid
+                JOIN pg_namespace n ON n.oid = c.relnamespace WHERE a.attname = $2 AND ($1::text IS NULL OR c.relname = $1) AND c.relkind IN ('r', 'v')
+                AND a.attnum > 0 AND NOT a.attisdropped AND n.nspname NOT IN ('pg_catalog', 'information_schema', 'sys', 'INFORMATION_SCHEMA') LIMIT 2", mConn);
+            cmd.Parameters.Add(new NpgsqlParameter { Value = (object)table ?? DBNull.Value, NpgsqlDbType = NpgsqlDbType.Text });
+            cmd.Parameters.Add(new NpgsqlParameter { Value = column });
+            var types = new List<string>();
+            using (var rd = cmd.ExecuteReader()) while (rd.Read()) types.Add(rd.GetString(0));
+            return types.Count == 1 && types[0].StartsWith("numeric(") ? types[0] : null;
         }
 
         /// <summary>Reads an object of another database through dblink, typed as it is there.</summary>
@@ -289,7 +301,8 @@ namespace StandIn.SqlServer {
             foreach (var toks in stmts) {
                 try {
                     var st = NewTranslator().Translate(toks, SourceText(sql, toks));
-                    Execute(w, st, ps, doneTok);
+                    try { Execute(w, st, ps, doneTok); }
+                    catch (PostgresException pe) { Console.Error.WriteLine($"stand-in: {pe.MessageText}\n  T-SQL: {st.Text}\n  PostgreSQL: {string.Join(";\n  ", st.Steps.Select(x => x.Sql))}"); throw; }
                 } catch (Exception e) {
                     Error(w, e);
                     return false;
@@ -476,7 +489,7 @@ namespace StandIn.SqlServer {
         static readonly Dictionary<string, int> Numbers = new Dictionary<string, int> {
             { "42P01", 208 }, { "42703", 207 }, { "23505", 2627 }, { "23503", 547 }, { "23502", 515 }, { "42P07", 2714 }, { "42P04", 1801 },
             { "3D000", 911 }, { "22001", 8152 }, { "22003", 8115 }, { "22012", 8134 }, { "P1523", 15233 }, { "P1521", 15217 }, { "42710", 15025 },
-            { "P5023", 15023 }, { "P5007", 15007 }, { "P5151", 15151 }, { "42601", 102 }, { "42883", 195 }, { "2BP01", 3729 }, { "22P02", 245 },
+            { "P5023", 15023 }, { "P3701", 3701 }, { "3F000", 2760 }, { "P5007", 15007 }, { "P5151", 15151 }, { "42601", 102 }, { "42883", 195 }, { "2BP01", 3729 }, { "22P02", 245 },
             { "42804", 206 }, { "40P01", 1205 } };
 
         void Error(TdsWriter w, Exception e) {

@@ -275,3 +275,17 @@ BEGIN
   IF add_member THEN INSERT INTO tsql_meta.role_members VALUES (r, m) ON CONFLICT DO NOTHING;
   ELSE DELETE FROM tsql_meta.role_members WHERE role_name = r AND member_name = m; END IF;
 END$$;
+-- DROP VIEW: a view whose T-SQL is kept but that could not be made again (a column it read is
+-- gone) is dropped too, as SQL Server drops a broken view.
+CREATE OR REPLACE FUNCTION tsql.drop_view(s text, n text, if_exists bool) RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+  IF to_regclass(quote_ident(s) || '.' || quote_ident(n)) IS NOT NULL THEN
+    EXECUTE format('DROP VIEW %I.%I', s, n);
+  ELSIF NOT EXISTS (SELECT 1 FROM tsql_meta.views WHERE schema_name = s AND view_name = n) AND NOT if_exists THEN
+    RAISE EXCEPTION 'Cannot drop the view ''%'', because it does not exist or you do not have permission.', n USING ERRCODE = 'P3701';
+  END IF;
+  DELETE FROM tsql_meta.views WHERE schema_name = s AND view_name = n;
+END$$;
+-- SUM of int and bigint keeps the type of its values, as in SQL Server.
+CREATE OR REPLACE AGGREGATE tsql.sum(int4) (SFUNC = int4pl, STYPE = int4);
+CREATE OR REPLACE AGGREGATE tsql.sum(int8) (SFUNC = int8pl, STYPE = int8);

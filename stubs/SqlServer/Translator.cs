@@ -58,6 +58,8 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
         readonly Func<string, bool> mIsDatabase;
         /// <summary>Gives the FROM item that reads an object of another database (db, schema, object).</summary>
         public Func<string, string, string, string> CrossDatabase;
+        /// <summary>Gives the PostgreSQL type of a column (table or alias, column), or null when unknown.</summary>
+        public Func<string, string, string> ColumnType;
         List<Tok> t;
         List<string> mParams;
 
@@ -594,9 +596,9 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
                             if (n.Count == 1) n.Insert(0, "dbo");
                             names.Add(QName(n));
                             st.Relation = QName(n);
-                            if (w == "VIEW") st.Add($"DELETE FROM tsql_meta.views WHERE schema_name = {L(n[0])} AND view_name = {L(n[1])}", 0, false, true);
+                            if (w == "VIEW") st.Add($"SELECT tsql.drop_view({L(n[0])}, {L(n[1])}, {(ifExists ? "true" : "false")})", 0, false);
                         }
-                        st.Steps.Insert(0, new Step { Sql = $"DROP {w} {ie}" + string.Join(", ", names), Cmd = 0 });
+                        if (w == "TABLE") st.Add($"DROP TABLE {ie}" + string.Join(", ", names), 0, false);
                         st.Ddl = true;
                         break;
                     }
@@ -787,12 +789,14 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
             return sb.ToString();
         }
 
+        static readonly HashSet<string> SystemDbs = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "master", "tempdb", "model", "msdb" };
+
         string Chain(List<string> parts) {
             for (int k = 0; k < parts.Count; k++) if (parts[k] == "" ) parts[k] = "dbo";
             if (parts.Count == 4) parts.RemoveAt(0);
             if (parts.Count == 3 && parts[2] != "*" || parts.Count == 4) {
                 string db = parts[0];
-                bool isDb = db.Equals("master", StringComparison.OrdinalIgnoreCase) || db.Equals(mDb, StringComparison.OrdinalIgnoreCase) || mIsDatabase(db);
+                bool isDb = SystemDbs.Contains(db) || db.Equals(mDb, StringComparison.OrdinalIgnoreCase) || mIsDatabase(db);
                 if (isDb) {
                     if (parts[1].Equals("sys", StringComparison.OrdinalIgnoreCase) && parts[2].Equals("extended_properties", StringComparison.OrdinalIgnoreCase)
                         && !db.Equals(mDb, StringComparison.OrdinalIgnoreCase))
@@ -838,7 +842,18 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
             string A(int n) => Expr(args[n].Item1, args[n].Item2);
             string all = Expr(lp + 1, rp);
             switch (name) {
-                case "ISNULL": o.Add($"COALESCE({all})"); break;
+                case "ISNULL": {
+                        // ISNULL takes the type of its first value: a bit, tinyint or money column keeps
+                        // its type when the replacement is a number.
+                        string type = null;
+                        if (args.Count == 2 && args[1].Item2 - args[1].Item1 == 1 && t[args[1].Item1].T == TT.Num && ColumnType != null) {
+                            var (s0, e0) = args[0];
+                            bool simple = (e0 - s0) % 2 == 1 && Enumerable.Range(s0, e0 - s0).All(k => (k - s0) % 2 == 1 ? t[k].T == TT.Dot : t[k].T == TT.Ident || t[k].T == TT.Word);
+                            if (simple) type = ColumnType(e0 - s0 >= 3 ? t[e0 - 3].S : null, t[e0 - 1].S);
+                        }
+                        o.Add(type != null ? $"COALESCE({A(0)}, CAST({A(1)} AS {type}))" : $"COALESCE({all})");
+                        break;
+                    }
                 case "IIF": o.Add($"CASE WHEN {A(0)} THEN {A(1)} ELSE {A(2)} END"); break;
                 case "COUNT":
                     if (rp + 2 < b && t[rp + 1].Up == "OVER" && t[rp + 2].T == TT.LP) {
