@@ -1108,6 +1108,7 @@ namespace BrineTia.BuyOut.Core.Controllers
                 XMLHelper.AddElement(doc.DocumentElement, "QuoteDueDateTime", qg.DueDateTimeText);
                 XMLHelper.AddElement(doc.DocumentElement, "ItemType", qg.ItemType.ToString());
                 XMLHelper.AddElement(doc.DocumentElement, "CommitmentNumber", quote.CommitmentNumber);
+                XMLHelper.AddElement(doc.DocumentElement, "CommitmentDate", quote.CommitmentDate.HasValue ? quote.CommitmentDate.Value.ToShortDateString() : "");
                 XMLHelper.AddElement(doc.DocumentElement, "BidAmount", quote.BidAmount.ToString());
                 XMLHelper.AddElement(doc.DocumentElement, "TaxGroup", qg.TaxGroup);
                 XMLHelper.AddElement(doc.DocumentElement, "Tax", quote.Tax.ToString());

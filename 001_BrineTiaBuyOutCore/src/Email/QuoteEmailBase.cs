@@ -181,7 +181,7 @@ namespace BrineTia.BuyOut.Core.Email
         {
             try
             {
-                SendGridClient client = new SendGridClient("***REMOVED***");
+                SendGridClient client = BrineTia.Common.Email.CreateClient("***REMOVED***");
                 
                 quoteEmail.Quote.EmailStatus = "Sending";
                 progress.Report(quoteEmail.Quote);

@@ -91,14 +91,14 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls {
       if (mSendOptions == null) return;
       // set method of delivery
       switch (mSendOptions.Method) {
-        case SendMethodEnum.Print:
+        case SendMethodEnum.SendViaPrintOrFax:
           rbPrint.Checked = true;
           break;
-        case SendMethodEnum.Email:
+        case SendMethodEnum.SendViaEmail:
           rbEmail.Checked = true;
           cbSendAsExcel.Checked = false;
           break;
-        case SendMethodEnum.EmailAsExcel:
+        case SendMethodEnum.SendViaEmailAsExcel:
           rbEmail.Checked = true;
           cbSendAsExcel.Checked = true;
           break;
@@ -191,16 +191,16 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls {
     /// <summary>Processes a change in the delivery method (window visibility).</summary>
     private void zzSendMethodUpdated() {
       // update collected send option
-      if (rbPrint.Checked) mSendOptions.Method = SendMethodEnum.Print;
+      if (rbPrint.Checked) mSendOptions.Method = SendMethodEnum.SendViaPrintOrFax;
       else {
         // This handler serves both radio buttons and the check box. If neither radio button is
         // checked, Email is recorded.
-        mSendOptions.Method = (rbEmail.Checked && cbSendAsExcel.Checked) ? SendMethodEnum.EmailAsExcel : SendMethodEnum.Email;
+        mSendOptions.Method = (rbEmail.Checked && cbSendAsExcel.Checked) ? SendMethodEnum.SendViaEmailAsExcel : SendMethodEnum.SendViaEmail;
       }
       // set visibilaty of different send elements based on selection
-      grpEmailOptions.Visible = mSendOptions.Method == SendMethodEnum.Email || mSendOptions.Method == SendMethodEnum.EmailAsExcel;
+      grpEmailOptions.Visible = mSendOptions.Method == SendMethodEnum.SendViaEmail || mSendOptions.Method == SendMethodEnum.SendViaEmailAsExcel;
       // Both groups sit in the same area below the method group, so only one is shown at a time.
-      grpPrintOptions.Visible = mSendOptions.Method == SendMethodEnum.Print;
+      grpPrintOptions.Visible = mSendOptions.Method == SendMethodEnum.SendViaPrintOrFax;
       // Listeners can receive this more than once for one user change, because both radio buttons
       // raise CheckedChanged when the choice moves.
       OnSendMethodChanged();
