@@ -77,6 +77,8 @@ _svc_stop_pid() {
 case "${1:-}" in
     start)
         _svc_start_postgres && _svc_start_signin && _svc_start_sqlserver || return 1
+        # Stand-in printer (stubs/Printer): the CUPS queue BuyOutPrinter, the default printer.
+        source "$_svc_root/stubs/Printer/printer.sh" && _prn_start || return 1
         # --- SendGrid stand-in: start (its helper adds its lines here) ---
         # --- licence-server stand-in: start (its helper adds its lines here) ---
         # Entitlement server stand-in for the licence service (stubs/LicenseServer), 127.0.0.1:48990.
@@ -92,6 +94,7 @@ case "${1:-}" in
         _svc_stop_pid licenceserver
         # --- licence-server stand-in: end ---
         _svc_stop_pid sqlserver
+        source "$_svc_root/stubs/Printer/printer.sh" && _prn_stop
         if [ -f "$BUYOUT_SERVICES_DIR/pg/PG_VERSION" ]; then
             _svc_as_owner "$(_svc_pg_bin)/pg_ctl" -D "$BUYOUT_SERVICES_DIR/pg" -m fast stop >/dev/null 2>&1
         fi

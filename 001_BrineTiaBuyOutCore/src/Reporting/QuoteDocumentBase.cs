@@ -58,7 +58,8 @@ namespace BrineTia.BuyOut.Core.Reporting
 			mCurrentItemIndex = -1;
 			mQuote = null;
 			mPageNumber = 0;
-			mPreviewing = (e.PrintAction == PrintAction.PrintToPreview);
+			// Mono leaves PrintAction at its default on every run, so the controller also tells a preview.
+			mPreviewing = (e.PrintAction == PrintAction.PrintToPreview) || PrintController.IsPreview;
 			mDocumentTitleFont = new Font("Arial", 12, FontStyle.Bold);
 			mNormalFont = new Font("Arial", 8, FontStyle.Regular);
 			mBoldFont = new Font("Arial", 8, FontStyle.Bold);
