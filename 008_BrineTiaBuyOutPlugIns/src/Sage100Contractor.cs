@@ -1838,10 +1838,9 @@ namespace BrineTia.BuyOut.PlugIns {
         // commit subcontract
         creator.CreateObject(commitment);
         data.BeginEdit();
-        // The number is read back after creation and written to the row, but the success message
-        // below still reports the ID passed in, which is empty when the accounting system assigned
-        // it.
-        data["CommitmentID"] = zzLookupSubcontractNumber(SafeCast.ToInt64(commitment.ObjectId));
+        // The number is read back after creation, as the accounting system may have assigned it.
+        commitmentId = zzLookupSubcontractNumber(SafeCast.ToInt64(commitment.ObjectId));
+        data["CommitmentID"] = commitmentId;
         data.EndEdit();
 
         // report

@@ -18,7 +18,9 @@ namespace BrineTia.BuyOut.PlugIns.API
 		private string mDatabase;
 		private string mUser;
 		private string mPassword;
-		private IMBXML mAPI;
+		// Bound late: on Mono, a field typed IMBXML makes loading this class (as when the host scans
+		// the plug-in's types) need Sage's assembly before the plug-in resolves it from Sage's folder.
+		private dynamic mAPI;
 		/// <summary>
 		/// Incremented before each request so every add in this instance carries a distinct
 		/// requestID, which is then used to find the matching response node.

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using BrineTia.BuyOut.Core.Controllers;
+using BrineTia.BuyOut.Core.Data;
+using BrineTia.BuyOut.Core.Models;
+using BrineTia.BuyOut.Core.PlugIns;
+using BrineTia.BuyOut.PlugIns.WindowsClient;
+using BrineTia.Common.WindowsClient.Tests;
+using Xunit;
+
+namespace BrineTia.BuyOut.PlugIns.Tests
+{
+    public class Sage100ContractorTests : IClassFixture<Sage100Fixture>
+    {
+        private readonly Sage100Fixture mFixture;
+        private Database Db => mFixture.Db;
+
+        public Sage100ContractorTests(Sage100Fixture fixture)
+        {
+            mFixture = fixture;
+        }
+
+        [Fact]
+        public void ConfigureSavesTheNumberingAndAWrongPasswordAsksAgain()
+        {
+            DialogResult result = DialogResult.None;
+            UI.Drive(() => result = mFixture.LoadUI(Db.OperationsSystem).EditConfiguration(null), f =>
+            {
+                UI.Find<CheckBox>(f, "chkSystemIds").Checked = true;
+                Control po = UI.Find<Control>(f, "ctlPurchaseOrderOptions");
+                UI.Find<CheckBox>(po, "chkSageAssignedIds").Checked = false;
+                UI.Find<TextBox>(po, "txtPrefix").Text = "PO";
+                UI.Find<NumericUpDown>(po, "numDigits").Value = 3;
+                UI.Find<CheckBox>(UI.Find<Control>(f, "ctlSubcontractOptions"), "chkSageAssignedIds").Checked = true;
+                UI.Find<Button>(f, "cmdOK").PerformClick();
+            });
+            Assert.Equal(DialogResult.OK, result);
+            string saved = Db.DatabaseSettings.Read().OperationsSettings;
+            Assert.Contains("<SystemAssignedCommitmentIds>True</SystemAssignedCommitmentIds>", saved);
+            Assert.Contains("<SubcontractOptions><SageAssignedIds>True</SageAssignedIds>", saved);
+            Assert.Contains("<Prefix>PO</Prefix>", saved);
+            Assert.Contains("<DigitsInIdSequence>3</DigitsInIdSequence>", saved);
+
+            // A second instance, as the Core creates it, logs in through the plug-in's login form.
+            OperationsPlugInBase ops = Db.OperationsPlugIn.CreateInstance();
+            ops.DatabaseIdentifier = "localhost;" + mFixture.Company;
+            OperationsPlugInBaseUI ui = mFixture.LoadUI(ops);
+            var prompts = new List<string>();
+            ops.Authenticating += (s, e) =>
+            {
+                string user = ops.UserName, password = ops.Password;
+                e.Cancel = ui.PromptForCredentials(null, ref user, ref password) != DialogResult.OK;
+                ops.UserName = user;
+                ops.Password = password;
+            };
+            bool cancel = false;
+            UI.Drive(() => ops.OpenDatabase(ref cancel), f =>
+            {
+                prompts.Add(UI.Find<Label>(f, "lblCompany").Text);
+                UI.Find<TextBox>(f, "txtUserName").Text = mFixture.Login;
+                UI.Find<TextBox>(f, "txtPassword").Text = "wrong";
+                UI.Find<Button>(f, "cmdOK").PerformClick();
+            }, f =>
+            {
+                prompts.Add(UI.Find<TextBox>(f, "txtUserName").Text);
+                UI.Find<TextBox>(f, "txtPassword").Text = Sage100Fixture.Password;
+                UI.Find<Button>(f, "cmdOK").PerformClick();
+            });
+            Assert.Equal(new[] { "Company " + mFixture.Company + " on localhost", mFixture.Login }, prompts);
+            Assert.False(cancel);
+            Assert.Equal("Riverside Office Building", ops.QueryJobName("1024"));
+            ops.CloseDatabase();
+        }
+
+        [Fact]
+        public void VendorCustomerJobAndTaxGroupArePickedAndTheVendorImported()
+        {
+            OperationsPlugInBaseUI ui = mFixture.LoadUI(Db.OperationsSystem);
+            string vendorId = "", customerId = "", job = "", jobName = "", taxGroup = "", taxGroupName = "";
+            UI.Drive(() =>
+            {
+                ui.SelectCompany(null, ref vendorId, CompanyQueryTypeEnum.Vendor);
+                ui.SelectCompany(null, ref customerId, CompanyQueryTypeEnum.Customer);
+                ui.SelectJob(null, ref job, ref jobName);
+                ui.SelectTaxGroup(null, ref taxGroup, ref taxGroupName);
+            }, f => zzPickRow(f, "actpay.101"), f => zzPickRow(f, "reccln.501"), f => zzPickItem(f, "1024"), f => zzPickItem(f, "2"));
+            Assert.Equal(new[] { "actpay.101", "reccln.501", "1024", "Riverside Office Building", "2", "City Sales Tax" },
+                         new[] { vendorId, customerId, job, jobName, taxGroup, taxGroupName });
+
+            // What ExternalUI.SelectCompany does with the choice when it imports.
+            Company vendor = Db.BuyOutPackages.ImportCompany(SourceTypeEnum.Operations, vendorId);
+            Assert.Equal("Northside Concrete Supply", vendor.Name);
+            Assert.Equal("101", vendor.VendorNumber);
+            Assert.Equal("1200 Quarry Road|Suite 4|Springfield", string.Join("|", vendor.Addresses.Select(a => a.Address1 + "|" + a.Address2 + "|" + a.City)));
+            Assert.Equal("Dana Miller", vendor.Contacts.Single().Name);
+        }
+
+        [Fact]
+        public void ACustomerImportsWithItsThreeContacts()
+        {
+            Company customer = Db.BuyOutPackages.ImportCompany(SourceTypeEnum.Operations, "reccln.501");
+            Assert.Equal(new[] { "Alex Chen", "Jordan Lee", "Pat Kim" }, customer.Contacts.Select(c => c.Name).OrderBy(n => n));
+            Assert.Equal(2, customer.Addresses.Count);
+        }
+
+        [Fact]
+        public void ACommitmentNumberTooLongOrAlreadyUsedIsRefused()
+        {
+            Quote quote = zzSelectedQuote("Numbers", EstimateItemTypeEnum.Material, "101", ("1024", "1", "3300", "MAT"));
+            quote.CommitmentNumber = "1024-0001";
+            Assert.Equal("Commitment already exists.", Assert.Throws<DataValidationException>(() => Db.Quotes.Update(quote)).Message);
+            quote.CommitmentNumber = new string('9', 21);
+            Assert.Equal("Commitment ID is too long.", Assert.Throws<DataValidationException>(() => Db.Quotes.Update(quote)).Message);
+            quote.CommitmentNumber = "1024-0900";
+            Db.Quotes.Update(quote);
+        }
+
+        [Fact]
+        public void SelectedQuotesBecomeASubcontractAndAPurchaseOrderInSageAndAFailingOneSaysWhy()
+        {
+            dynamic sage = Db.OperationsSystem;
+            sage.SystemAssignedCommitmentIds = true;
+            sage.SubcontractOptions.SageAssignedIds = true;
+            sage.PurchaseOrderOptions.SageAssignedIds = false;
+            sage.PurchaseOrderOptions.Prefix = "";
+            sage.PurchaseOrderOptions.IncludeJobNumber = true;
+            sage.PurchaseOrderOptions.DigitsInSequence = 4;
+            Quote sub = zzSelectedQuote("Drywall", EstimateItemTypeEnum.Subcontract, "102", ("1024", "3", "9200", "SUB"));
+            Quote po = zzSelectedQuote("Concrete", EstimateItemTypeEnum.Material, "101", ("1024", "1", "3300", "MAT"), ("1024", "1", "3100", "1"));
+            Quote bad = zzSelectedQuote("Rebar", EstimateItemTypeEnum.Material, "999", ("1024", "1", "3300", "MAT"));
+
+            List<string> messages;
+            Db.Quotes.CreateCommitments(new List<Quote> { sub, po, bad }, out messages);
+
+            DataRow subcontract = mFixture.Query("SELECT * FROM [dbo].[subcon] WHERE [recnum]=2").Rows[0];
+            Assert.Equal("2|102|1024|3|1500.00", string.Join("|", subcontract["ctcnum"], subcontract["vndnum"], subcontract["jobnum"], subcontract["phsnum"], subcontract["ctcamt"]));
+            Assert.Equal(1, mFixture.Query("SELECT * FROM [dbo].[sbcgln] WHERE [recnum]=2").Rows.Count);
+            DataRow order = mFixture.Query("SELECT * FROM [dbo].[pchord] WHERE [recnum]=2").Rows[0];
+            Assert.Equal("1024-0002|101|1024|1|3000.00", string.Join("|", order["ordnum"], order["vndnum"], order["jobnum"], order["phsnum"], order["pchttl"]));
+            Assert.Equal(2, mFixture.Query("SELECT * FROM [dbo].[pcorln] WHERE [recnum]=2").Rows.Count);
+
+            Assert.Equal("2", Db.Quotes.Read(sub.QuoteId).CommitmentNumber);
+            Assert.Equal("1024-0002", Db.Quotes.Read(po.QuoteId).CommitmentNumber);
+            Assert.True(Db.Quotes.Read(po.QuoteId).IsCommitted);
+            Assert.False(Db.Quotes.Read(bad.QuoteId).IsCommitted);
+            Assert.Contains(messages, m => m.Contains("Rebar") && m.EndsWith("Invalid field values."));
+            Assert.Contains(messages, m => m.Trim() == "Vendor not found: 999");
+            Assert.Contains(messages, m => m.StartsWith("Created Subcontract 2 with vendor 102"));
+        }
+
+        /// <summary>
+        /// A package with one item per job cost line (job, extra, cost code, category; 10 units of
+        /// 150) in a quote group of its own, and the selected, priced quote of the vendor with that
+        /// Sage vendor number.
+        /// </summary>
+        private Quote zzSelectedQuote(string name, EstimateItemTypeEnum type, string vendorNumber, params (string Job, string Extra, string Code, string Category)[] lines)
+        {
+            var package = new BuyOutPackage { Description = name + " " + Guid.NewGuid().ToString("N").Substring(0, 6) };
+            Db.BuyOutPackages.Create(package);
+            var estimate = new Estimate { BuyOutPackageId = package.BuyOutPackageId, Name = name, JobNumber = "1024" };
+            Db.Estimates.Create(estimate);
+            var phase = new EstimatePhase { EstimateId = estimate.EstimateId, PhaseCode = "01", Description = name };
+            Db.EstimatePhases.Create(phase);
+            foreach (var line in lines)
+            {
+                var item = new EstimateItem { EstimateId = estimate.EstimateId, PhaseId = phase.PhaseId, ItemNumber = line.Code, Description = name + " " + line.Code,
+                                              ItemType = type, Units = 10, UnitOfMeasure = "EA", UnitPrice = 150, Amount = 1500,
+                                              JobCostJob = line.Job, JobCostExtra = line.Extra, JobCostCode = line.Code, JobCostCategory = line.Category };
+                Db.EstimateItems.Create(item);
+                item = Db.EstimateItems.Read(item.ItemId);
+                Db.BuyOutPackages.AssignQuoteGroup(package.BuyOutPackageId, name, item.ItemId, item.RowVersion);
+            }
+
+            QuoteGroup group = Db.QuoteGroups.Find(package.BuyOutPackageId, name);
+            var vendor = new Company { Name = "Vendor " + vendorNumber, VendorNumber = vendorNumber };
+            Db.Companies.Create(vendor);
+            var quote = new Quote { QuoteGroupId = group.QuoteGroupId, VendorCompanyId = vendor.CompanyId };
+            Db.Quotes.Create(quote);
+            foreach (DataRow row in Db.Quotes.QueryItemData(quote.QuoteId, false).Tables["Details"].Rows.Cast<DataRow>().ToList())
+                Db.Quotes.UpdateItemData(new[] { row }, "UnitPrice", 150.0);
+            group = Db.QuoteGroups.Read(group.QuoteGroupId);
+            group.SelectedQuoteId = quote.QuoteId;
+            Db.QuoteGroups.Update(group);
+            return Db.Quotes.FullRead(quote.QuoteId);
+        }
+
+        private static void zzPickRow(Form form, string companyId)
+        {
+            DataGridView grid = UI.Find<DataGridView>(form, "dgvCompanies");
+            grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == companyId).Selected = true;
+            UI.Find<Button>(form, "cmdOK").PerformClick();
+        }
+
+        private static void zzPickItem(Form form, string id)
+        {
+            UI.Find<ListView>(form, "lvwItems").Items.Cast<ListViewItem>().Single(i => i.Text == id).Selected = true;
+            UI.Find<Button>(form, "cmdOK").PerformClick();
+        }
+    }
+}
