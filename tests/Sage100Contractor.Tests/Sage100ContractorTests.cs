@@ -8,7 +8,6 @@ using BrineTia.BuyOut.Core.Data;
 using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.PlugIns;
 using BrineTia.BuyOut.PlugIns.WindowsClient;
-using BrineTia.Common.WindowsClient.Tests;
 using Xunit;
 
 namespace BrineTia.BuyOut.PlugIns.Tests
