@@ -46,6 +46,18 @@ namespace BrineTia.BuyOut.Core.Tests
         }
 
         [Fact]
+        public void AnEstimateWithADeletedItemIsDeleted()
+        {
+            BuyOutPackage package;
+            var items = mFixture.CreatePackageWithItems(out package, ("1", 1, 1), ("2", 1, 1));
+            Db.BuyOutPackages.DeleteItems(package.BuyOutPackageId, items[0].ItemId, items[0].RowVersion);
+
+            Db.Estimates.Delete(Db.Estimates.Read(items[0].EstimateId), false);
+            Assert.Null(Db.EstimateItems.SafeRead(items[0].ItemId));
+            Assert.Empty(Db.Estimates.Query(package.BuyOutPackageId));
+        }
+
+        [Fact]
         public void AnUpdateWithAStaleRowVersionIsRefused()
         {
             var package = new BuyOutPackage { Description = "Stale " + Guid.NewGuid().ToString("N").Substring(0, 6) };
@@ -79,7 +91,7 @@ namespace BrineTia.BuyOut.Core.Tests
 
             Quote quoteA = zzQuote(group, "Acme Supply"), quoteB = zzQuote(group, "Best Materials");
             foreach (DataRow row in Db.Quotes.QueryItemData(quoteA.QuoteId, false).Tables["Details"].Rows.Cast<DataRow>().ToList())
-                Db.Quotes.UpdateItemData(new[] { row }, "Amount", (long)row["ItemId"] == items[0].ItemId ? 45.0 : 110.0);
+                Db.Quotes.UpdateItemData(new[] { row }, "UnitPrice", (long)row["ItemId"] == items[0].ItemId ? 4.5 : 27.5);
             Db.Quotes.SetLumpSumQuotePrice(quoteB, 160);
 
             group = Db.QuoteGroups.Read(group.QuoteGroupId);
