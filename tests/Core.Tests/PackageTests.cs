@@ -120,9 +120,9 @@ namespace BrineTia.BuyOut.Core.Tests
         public void TheItemGridFiltersGroupsAndSorts()
         {
             BuyOutPackage package;
-            var items = mFixture.CreatePackageWithItems(out package, ("B-1", 2, 10), ("A-1", 3, 10), ("C-1", 1, 500));
-            items[1].UnitOfMeasure = "LF";
-            Db.EstimateItems.Update(items[1]);
+            var items = mFixture.CreatePackageWithItems(out package, ("B-1", 2, 10), ("B-1", 3, 10), ("A-1", 3, 10), ("C-1", 1, 500));
+            items[2].UnitOfMeasure = "LF";
+            Db.EstimateItems.Update(items[2]);
 
             var view = new ItemView { Name = "Cheap items by unit" };
             view.AddDefaultDisplayColumns();
@@ -136,12 +136,18 @@ namespace BrineTia.BuyOut.Core.Tests
             view = Db.ItemViews.Read(view.ItemViewId);
 
             var rows = Db.BuyOutPackages.QueryItemData(view, package.BuyOutPackageId).Tables["Items"].Rows.Cast<DataRow>().ToList();
-            Assert.Equal(new[] { "EA|B-1", "LF|A-1" }, rows.Select(r => r["EstimateItem_UnitOfMeasure"] + "|" + r["EstimateItem_ItemNumber"]));
-            Assert.Equal(items[0].ItemId.ToString(), rows[0]["_ROWKEY"]);
-            Assert.Equal(items[0].RowVersion, rows[0]["_ROWVERSION"]);
+            Assert.Equal(new[] { "EA|B-1", "EA|B-1", "LF|A-1" }, rows.Select(r => r["EstimateItem_UnitOfMeasure"] + "|" + r["EstimateItem_ItemNumber"]));
+            Assert.Equal(items[2].ItemId.ToString(), rows[2]["_ROWKEY"]);
+            Assert.Equal(items[2].RowVersion, rows[2]["_ROWVERSION"]);
+
+            var combined = Db.BuyOutPackages.QueryItemData(view, package.BuyOutPackageId, "", true);
+            var first = combined.Tables["Items"].Rows[0];
+            Assert.Equal(new object[] { "B-1", 5.0 }, new[] { first["EstimateItem_ItemNumber"], first["EstimateItem_Units"] });
+            Assert.Equal(2, first.GetChildRows("RowKeys").Length);
+            Assert.Equal(2, combined.Tables["Items"].Rows.Count);
 
             var groups = Db.BuyOutPackages.QueryGroups(view, package.BuyOutPackageId);
-            Assert.Equal(new[] { "EA", "LF" }, groups.Rows.Cast<DataRow>().Select(r => (string)r["EstimateItem_UnitOfMeasure"]));
+            Assert.Equal(new[] { "EA:2", "LF:1" }, groups.Rows.Cast<DataRow>().Select(r => r["EstimateItem_UnitOfMeasure"] + ":" + r["_ITEMCOUNT"]));
         }
     }
 }
