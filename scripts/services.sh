@@ -80,6 +80,14 @@ case "${1:-}" in
         # Stand-in printer (stubs/Printer): the CUPS queue BuyOutPrinter, the default printer.
         source "$_svc_root/stubs/Printer/printer.sh" && _prn_start || return 1
         # --- SendGrid stand-in: start (its helper adds its lines here) ---
+        # SendGrid mail send stand-in (stubs/SendGrid), 127.0.0.1:48993; accepted messages go to
+        # $BUYOUT_SERVICES_DIR/sendgrid-outbox as .eml files. BRINETIA_SENDGRID_HOST points Email at it.
+        _svc_stop_pid sendgrid
+        python3 "$_svc_root/stubs/SendGrid/sendgrid_server.py" 48993 "$BUYOUT_SERVICES_DIR/sendgrid-outbox" >"$BUYOUT_SERVICES_DIR/sendgrid.log" 2>&1 &
+        echo $! >"$BUYOUT_SERVICES_DIR/sendgrid.pid"
+        export BRINETIA_SENDGRID_HOST="http://127.0.0.1:48993"
+        for _i in $(seq 1 50); do (exec 3<>/dev/tcp/127.0.0.1/48993) 2>/dev/null && break; sleep 0.1; done
+        # --- SendGrid stand-in: end ---
         # --- licence-server stand-in: start (its helper adds its lines here) ---
         # Entitlement server stand-in for the licence service (stubs/LicenseServer), 127.0.0.1:48990.
         _svc_stop_pid licenceserver
@@ -90,6 +98,9 @@ case "${1:-}" in
         ;;
     stop)
         # --- SendGrid stand-in: stop (its helper adds its lines here) ---
+        _svc_stop_pid sendgrid
+        unset BRINETIA_SENDGRID_HOST
+        # --- SendGrid stand-in: end ---
         # --- licence-server stand-in: stop (its helper adds its lines here) ---
         _svc_stop_pid licenceserver
         # --- licence-server stand-in: end ---

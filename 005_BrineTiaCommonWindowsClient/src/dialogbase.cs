@@ -74,6 +74,9 @@ namespace BrineTia.Common.WindowsClient
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize(e);
+			// FormBase's InitializeComponent sizes the form before the buttons exist.
+			if (cmdOK == null)
+				return;
 			// With client 426x298 and 128x46 buttons, OK lands at (150,240) and Cancel at
 			// (286,240), leaving a 12 pixel right margin.
 			cmdOK.Location = new Point(this.ClientSize.Width - cmdOK.Width - cmdCancel.Width - 20, this.ClientSize.Height - cmdOK.Height - 12);

@@ -168,7 +168,7 @@ namespace BrineTia.Common.WindowsClient
 				}
 
 				// State is written even when neither persist flag is set.
-				RegistryHelper.SetRegistryValue(RegistryHive.CurrentUser, registryPath, "State", this.WindowState, RegistryValueKind.String);
+				RegistryHelper.SetRegistryValue(RegistryHive.CurrentUser, registryPath, "State", this.WindowState.ToString(), RegistryValueKind.String);
 			}
 			catch (Exception ex)
 			{

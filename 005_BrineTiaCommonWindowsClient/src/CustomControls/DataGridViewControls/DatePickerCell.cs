@@ -30,7 +30,7 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
             base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
             //attempt to cast to DatePickerEditingControl
-            DatePickerEditingControl editingControl = this.DataGridView.EditingControl as DatePickerEditingControl;
+            DatePickerEditingControl editingControl = EditingControlHost.Attach<DatePickerEditingControl>(this.DataGridView);
 
             //if current cell has no value set control to bind to the return value of DefaultNewRowValue
             if (this.Value == null || this.Value == DBNull.Value)

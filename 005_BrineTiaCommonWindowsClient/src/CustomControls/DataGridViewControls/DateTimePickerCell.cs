@@ -30,7 +30,7 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
             base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
             //attempt to cast to DateTimePickerEditingControl
-            DateTimePickerEditingControl editingControl = this.DataGridView.EditingControl as DateTimePickerEditingControl;
+            DateTimePickerEditingControl editingControl = EditingControlHost.Attach<DateTimePickerEditingControl>(this.DataGridView);
 
             //if current cell has no value set control to bind to the return value of DefaultNewRowValue
             if (this.Value == null || this.Value == DBNull.Value)

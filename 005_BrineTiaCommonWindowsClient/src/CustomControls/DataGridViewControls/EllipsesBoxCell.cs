@@ -53,7 +53,7 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
                 // hosted control before it is configured.
                 base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
-                EllipsesBoxEditingControl ctl = this.DataGridView.EditingControl as EllipsesBoxEditingControl;
+                EllipsesBoxEditingControl ctl = EditingControlHost.Attach<EllipsesBoxEditingControl>(this.DataGridView);
 
                 if (this.ButtonClickHandler != null)
                 {

@@ -25,7 +25,7 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
                 // fetched.
                 base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
-                NumericTextBoxEditingControl ctl = this.DataGridView.EditingControl as NumericTextBoxEditingControl;
+                NumericTextBoxEditingControl ctl = EditingControlHost.Attach<NumericTextBoxEditingControl>(this.DataGridView);
 
                 if (this.Value == null)
                 {
@@ -168,6 +168,19 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
             {
                 Logging.LogException(ex);
             }
+        }
+        /// <summary>
+        /// Reads the edited text back in any number style of the cell's culture, as the .NET grid
+        /// does, so text shown with group separators ("1,234.50" for format "N2") is accepted; the
+        /// Mono grid would otherwise use the Double converter, which refuses them.
+        /// </summary>
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle,
+            System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
+        {
+            double value;
+            if (formattedValue is string && double.TryParse((string)formattedValue, System.Globalization.NumberStyles.Any, cellStyle.FormatProvider, out value))
+                return value;
+            return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
         }
         #region Editing Control Overrides
         public override Type EditType

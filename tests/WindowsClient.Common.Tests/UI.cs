@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using BrineTia.Common;
+
+namespace BrineTia.Common.WindowsClient.Tests
+{
+    /// <summary>
+    /// Plays the user: runs code that shows modal forms while a WinForms timer hands each form
+    /// that comes on top, in turn, to the next step.
+    /// </summary>
+    static class UI
+    {
+        public static void Drive(Action show, params Action<Form>[] steps)
+        {
+            int next = 0;
+            Form last = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 150 };
+            timer.Tick += (s, e) =>
+            {
+                var top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+                if (top == null || top == last || next >= steps.Length)
+                    return;
+                last = top;
+                // Posted, so a modal form the step opens does not hold up this timer.
+                var step = steps[next++];
+                top.BeginInvoke(new Action(() => step(top)));
+            };
+            timer.Start();
+            try { show(); }
+            finally { timer.Dispose(); }
+            if (next != steps.Length)
+                throw new InvalidOperationException($"Only {next} of {steps.Length} forms came up.");
+        }
+
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>
+        /// Runs the message loop until done() holds (background work finishing), for at most 30 s.
+        /// </summary>
+        public static void WaitFor(Func<bool> done)
+        {
+            var until = DateTime.Now.AddSeconds(30);
+            while (!done() && DateTime.Now < until)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The SendGrid stand-in (stubs/SendGrid) on a free port with an outbox of its own; the e-mail
+    /// host setting points this process at it.
+    /// </summary>
+    public sealed class SendGridFixture : IDisposable
+    {
+        private readonly Process mServer;
+        public string Outbox { get; } = Path.Combine(Path.GetTempPath(), "sendgrid-outbox-" + Guid.NewGuid().ToString("N"));
+
+        public SendGridFixture()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "stubs", "SendGrid", "sendgrid_server.py")))
+                dir = dir.Parent;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            mServer = Process.Start(new ProcessStartInfo("python3", $"stubs/SendGrid/sendgrid_server.py {port} \"{Outbox}\"") { WorkingDirectory = dir.FullName, UseShellExecute = false });
+            Environment.SetEnvironmentVariable(Email.HostSetting, "http://127.0.0.1:" + port);
+            UI.WaitFor(() => { try { using (new TcpClient("127.0.0.1", port)) return true; } catch (SocketException) { return false; } });
+        }
+
+        /// <summary>
+        /// The texts of the messages written to the outbox so far, oldest first.
+        /// </summary>
+        public List<string> Messages()
+        {
+            return Directory.Exists(Outbox) ? Directory.GetFiles(Outbox, "*.eml").OrderBy(f => f).Select(File.ReadAllText).ToList() : new List<string>();
+        }
+
+        public void Dispose()
+        {
+            mServer.Kill();
+            mServer.WaitForExit();
+        }
+    }
+}
