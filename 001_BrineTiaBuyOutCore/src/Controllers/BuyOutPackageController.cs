@@ -1528,7 +1528,7 @@ namespace BrineTia.BuyOut.Core.Controllers
           List<QuoteItem> quoteItems = mDatabase.QuoteItems.Query(quote.QuoteId, itemId);
 
           foreach (QuoteItem quoteItem in quoteItems)
-            mDatabase.QuoteItems.Delete(quoteItem);
+            mDatabase.QuoteItems.Delete(quoteItem, false);
         }
       }
       catch (Exception e)
@@ -1790,7 +1790,7 @@ namespace BrineTia.BuyOut.Core.Controllers
         foreach (QuoteGroup quoteGroup in quoteGroups)
         {
           zzDeleteQuotes(quoteGroup);
-          mDatabase.QuoteGroups.Delete(quoteGroup);
+          mDatabase.QuoteGroups.Delete(quoteGroup, false);
         }
       }
       catch (Exception e)
@@ -1806,7 +1806,7 @@ namespace BrineTia.BuyOut.Core.Controllers
         List<Quote> quotes = mDatabase.Quotes.Query(quoteGroup.QuoteGroupId);
 
         foreach (Quote quote in quotes)
-          mDatabase.Quotes.Delete(quote);
+          mDatabase.Quotes.Delete(quote, false);
       }
       catch (Exception e)
       {
@@ -1826,11 +1826,11 @@ namespace BrineTia.BuyOut.Core.Controllers
           List<EstimateItem> estimateItems = mDatabase.EstimateItems.Query(estimate.EstimateId, false);
 
           foreach (EstimateItem estimateItem in estimateItems)
-            mDatabase.EstimateItems.Delete(estimateItem);
+            mDatabase.EstimateItems.Delete(estimateItem, false);
 
           zzDeleteEstimatePhases(estimate);
 
-          mDatabase.Estimates.Delete(estimate);
+          mDatabase.Estimates.Delete(estimate, false);
         }
       }
       catch (Exception e)
@@ -1851,7 +1851,7 @@ namespace BrineTia.BuyOut.Core.Controllers
         foreach (EstimatePhase estimatePhase in estimatePhases)
         {
           zzDeleteEstimatePhases(estimate, estimatePhase.PhaseId);
-          mDatabase.EstimatePhases.Delete(estimatePhase);
+          mDatabase.EstimatePhases.Delete(estimatePhase, false);
         }
       }
       catch (Exception e)
@@ -1889,7 +1889,7 @@ namespace BrineTia.BuyOut.Core.Controllers
                                                                 "QuoteItemId");
 
         foreach (QuoteItem quoteItem in quoteItems)
-          mDatabase.QuoteItems.Delete(quoteItem);
+          mDatabase.QuoteItems.Delete(quoteItem, false);
       }
       catch (Exception e)
       {
