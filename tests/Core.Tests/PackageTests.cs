@@ -58,6 +58,18 @@ namespace BrineTia.BuyOut.Core.Tests
         }
 
         [Fact]
+        public void APackageIsDeletedWithItsEstimateAndQuoteGroups()
+        {
+            BuyOutPackage package;
+            var items = mFixture.CreatePackageWithItems(out package, ("1", 1, 1));
+            Db.BuyOutPackages.AssignQuoteGroup(package.BuyOutPackageId, "Doors", items[0].ItemId, items[0].RowVersion);
+
+            Db.BuyOutPackages.Delete(Db.BuyOutPackages.Read(package.BuyOutPackageId), false);
+            Assert.Null(Db.BuyOutPackages.SafeRead(package.BuyOutPackageId));
+            Assert.Null(Db.EstimateItems.SafeRead(items[0].ItemId));
+        }
+
+        [Fact]
         public void AnUpdateWithAStaleRowVersionIsRefused()
         {
             var package = new BuyOutPackage { Description = "Stale " + Guid.NewGuid().ToString("N").Substring(0, 6) };
