@@ -7,6 +7,7 @@ using BrineTia.Common.Diagnostics;
 using BrineTia.BuyOut.PlugIns.WindowsClient;
 using BrineTia.BuyOut.Core.Controllers;
 using BrineTia.BuyOut.Core.Models;
+using BrineTia.BuyOut.Core.PlugIns;
 
 namespace BrineTia.BuyOut.WindowsClient
 {
