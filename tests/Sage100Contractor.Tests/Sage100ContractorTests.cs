@@ -150,6 +150,28 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             Assert.Contains(messages, m => m.StartsWith("Created Subcontract 2 with vendor 102"));
         }
 
+        [Fact]
+        public void TaxGroupsAreCheckedNamedAndTheJobsDistrictComesBeforeTheVendors()
+        {
+            Assert.Throws<DataValidationException>(() => Db.BuyOutPackages.Create(new BuyOutPackage { Description = "Tax 9", DefaultTaxGroup = "9" }));
+            Db.BuyOutPackages.Create(new BuyOutPackage { Description = "Tax 1", DefaultTaxGroup = "1" });
+            Assert.Equal("City Sales Tax", Db.OperationsSystem.QueryTaxGroupName("2"));
+            Assert.Equal("1", Db.OperationsSystem.RetrieveTaxGroup("1024", "1", "3300", "1", "actpay.101"));
+        }
+
+        [Fact]
+        public void ACommitmentWithoutANumberFailsWithItsReason()
+        {
+            Db.OperationsSystem.SystemAssignedCommitmentIds = false;
+            Quote quote = zzSelectedQuote("Unnumbered", EstimateItemTypeEnum.Material, "101", ("1024", "1", "3300", "MAT"));
+
+            List<string> messages;
+            Db.Quotes.CreateCommitments(new List<Quote> { quote }, out messages);
+
+            Assert.False(Db.Quotes.Read(quote.QuoteId).IsCommitted);
+            Assert.Contains(messages, m => m.Contains("Unnumbered") && m.EndsWith("was not created because no commitment Id was entered."));
+        }
+
         /// <summary>
         /// A package with one item per job cost line (job, extra, cost code, category; 10 units of
         /// 150) in a quote group of its own, and the selected, priced quote of the vendor with that
