@@ -21,10 +21,18 @@ namespace BrineTia.Common.WindowsClient.Tests
         {
             int next = 0;
             Form last = null;
+            var deadline = DateTime.Now.AddSeconds(60);
             var timer = new System.Windows.Forms.Timer { Interval = 150 };
             timer.Tick += (s, e) =>
             {
                 var top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+                // A form no step expected stays open: close them all so the test fails, not hangs.
+                if (DateTime.Now > deadline && top != null)
+                {
+                    next = -1;
+                    top.Close();
+                    return;
+                }
                 if (top == null || top == last || next >= steps.Length)
                     return;
                 last = top;
@@ -36,7 +44,7 @@ namespace BrineTia.Common.WindowsClient.Tests
             try { show(); }
             finally { timer.Dispose(); }
             if (next != steps.Length)
-                throw new InvalidOperationException($"Only {next} of {steps.Length} forms came up.");
+                throw new InvalidOperationException(next < 0 ? "The forms were still open after 60 s." : $"Only {next} of {steps.Length} forms came up.");
         }
 
         public static T Find<T>(Control parent, string name) where T : Control
