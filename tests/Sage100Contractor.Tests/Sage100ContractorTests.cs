@@ -8,6 +8,7 @@ using BrineTia.BuyOut.Core.Data;
 using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.PlugIns;
 using BrineTia.BuyOut.PlugIns.WindowsClient;
+using BrineTia.BuyOut.WindowsClient;
 using Xunit;
 
 namespace BrineTia.BuyOut.PlugIns.Tests
@@ -77,20 +78,20 @@ namespace BrineTia.BuyOut.PlugIns.Tests
         [Fact]
         public void VendorCustomerJobAndTaxGroupArePickedAndTheVendorImported()
         {
-            OperationsPlugInBaseUI ui = mFixture.LoadUI(Db.OperationsSystem);
             string vendorId = "", customerId = "", job = "", jobName = "", taxGroup = "", taxGroupName = "";
+            Company vendor = null, customer = null;
             UI.Drive(() =>
             {
-                ui.SelectCompany(null, ref vendorId, CompanyQueryTypeEnum.Vendor);
-                ui.SelectCompany(null, ref customerId, CompanyQueryTypeEnum.Customer);
-                ui.SelectJob(null, ref job, ref jobName);
-                ui.SelectTaxGroup(null, ref taxGroup, ref taxGroupName);
+                ExternalUI.Operations = null;
+                ExternalUI.SelectCompany(null, SourceTypeEnum.Operations, true, ref vendorId, ref vendor, CompanyQueryTypeEnum.Vendor);
+                ExternalUI.SelectCompany(null, SourceTypeEnum.Operations, false, ref customerId, ref customer, CompanyQueryTypeEnum.Customer);
+                ExternalUI.Operations.SelectJob(null, ref job, ref jobName);
+                ExternalUI.Operations.SelectTaxGroup(null, ref taxGroup, ref taxGroupName);
             }, f => zzPickRow(f, "actpay.101"), f => zzPickRow(f, "reccln.501"), f => zzPickItem(f, "1024"), f => zzPickItem(f, "2"));
             Assert.Equal(new[] { "actpay.101", "reccln.501", "1024", "Riverside Office Building", "2", "City Sales Tax" },
                          new[] { vendorId, customerId, job, jobName, taxGroup, taxGroupName });
+            Assert.Equal("Riverside Holdings LLC", customer.Name);
 
-            // What ExternalUI.SelectCompany does with the choice when it imports.
-            Company vendor = Db.BuyOutPackages.ImportCompany(SourceTypeEnum.Operations, vendorId);
             Assert.Equal("Northside Concrete Supply", vendor.Name);
             Assert.Equal("101", vendor.VendorNumber);
             Assert.Equal("1200 Quarry Road|Suite 4|Springfield", string.Join("|", vendor.Addresses.Select(a => a.Address1 + "|" + a.Address2 + "|" + a.City)));

@@ -26,7 +26,8 @@ namespace BrineTia.BuyOut.PlugIns.Tests
 
         public string Company { get; } = "Sage100Test_" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public string Login { get; } = "s100_" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        public BuyOutApplication App { get; } = new BuyOutApplication();
+        // The client's application, whose ExternalUI the tests go through.
+        public BuyOutApplication App { get; } = BrineTia.BuyOut.WindowsClient.Program.BuyOutApp;
         public Database Db { get; }
 
         public Sage100Fixture()
@@ -45,6 +46,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             settings.OperationsPlugInTypeID = Sage100ContractorTypeID;
             settings.OperationsDatabaseIdentifier = "localhost;" + Company;
             Db.DatabaseSettings.CreateOrUpdate(settings);
+            App.CurrentDatabase = Db;
 
             OperationsPlugInBase ops = Db.OperationsSystem;
             ops.UserName = Login;
