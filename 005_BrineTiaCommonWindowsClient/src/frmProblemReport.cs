@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 using BrineTia.Common.Diagnostics;
 
@@ -8,17 +7,14 @@ namespace BrineTia.Common.WindowsClient
 	/// Lets the user fill in a ProblemReport: contact details, the problem and its impact, the
 	/// service provider to copy, and files to attach. The report is written only on OK.
 	/// </summary>
-	public partial class frmProblemReport : DialogBase
+	public partial class frmProblemReport : CommunicationDialogBase
 	{
 		private ProblemReport mReport;
 
 		public frmProblemReport()
 		{
 			InitializeComponent();
-			foreach (ProblemReport.ContactMethodEnum method in Enum.GetValues(typeof(ProblemReport.ContactMethodEnum)))
-				ddlBestContactMethod.Items.Add(new KeyedTextItem<ProblemReport.ContactMethodEnum>(method, Str.TitleCaseify(method.ToString())));
-			foreach (ProblemReport.SeverityEnum severity in Enum.GetValues(typeof(ProblemReport.SeverityEnum)))
-				ddlImpactSeverity.Items.Add(new KeyedTextItem<ProblemReport.SeverityEnum>(severity, Str.TitleCaseify(severity.ToString())));
+			zzFillList(ddlImpactSeverity, typeof(ProblemReport.SeverityEnum));
 		}
 
 		public DialogResult ShowDialog(IWin32Window parent, ProblemReport report)
@@ -29,11 +25,7 @@ namespace BrineTia.Common.WindowsClient
 
 		protected override void zzCopyDataToUI()
 		{
-			txtCompanyName.Text = mReport.CompanyName ?? "";
-			txtContactName.Text = mReport.ContactName ?? "";
-			txtPhoneNumber.Text = mReport.PhoneNumber ?? "";
-			txtEmailAddress.Text = mReport.EmailAddress ?? "";
-			ddlBestContactMethod.SelectedIndex = (int)mReport.BestContactMethod;
+			zzCopyContactToUI(mReport);
 			txtProblemType.Text = mReport.ProblemType ?? "";
 			txtProblemDescription.Text = mReport.ProblemDescription ?? "";
 			txtProblemBegan.Text = mReport.ProblemBegan ?? "";
@@ -41,86 +33,30 @@ namespace BrineTia.Common.WindowsClient
 			txtProblemForOtherUsers.Text = mReport.ProblemForOtherUsers ?? "";
 			txtImpactDescription.Text = mReport.ImpactDescription ?? "";
 			ddlImpactSeverity.SelectedIndex = (int)mReport.ImpactSeverity;
-			cbCopyServiceProvider.Checked = mReport.CopyServiceProvider;
-			txtServiceProviderCompany.Text = mReport.ServiceProviderCompany ?? "";
-			txtServiceProviderRepresentative.Text = mReport.ServiceProviderRepresentative ?? "";
-			txtServiceProviderPhone.Text = mReport.ServiceProviderPhone ?? "";
-			txtServiceProviderEmail.Text = mReport.ServiceProviderEmail ?? "";
-			txtServiceProviderRelationship.Text = mReport.ServiceProviderRelationship ?? "";
-			lstFiles.Items.Clear();
-			foreach (string file in mReport.FilesToAttach)
-				lstFiles.Items.Add(file);
 		}
 
 		protected override void zzCopyUIToData()
 		{
-			mReport.CompanyName = txtCompanyName.Text.Trim();
-			mReport.ContactName = txtContactName.Text.Trim();
-			mReport.PhoneNumber = txtPhoneNumber.Text.Trim();
-			mReport.EmailAddress = txtEmailAddress.Text.Trim();
-			mReport.BestContactMethod = ((KeyedTextItem<ProblemReport.ContactMethodEnum>)ddlBestContactMethod.SelectedItem).Key;
+			zzCopyContactToData(mReport);
 			mReport.ProblemType = txtProblemType.Text.Trim();
 			mReport.ProblemDescription = txtProblemDescription.Text.Trim();
 			mReport.ProblemBegan = txtProblemBegan.Text.Trim();
 			mReport.ProblemEnvironmentChanges = txtProblemEnvironmentChanges.Text.Trim();
 			mReport.ProblemForOtherUsers = txtProblemForOtherUsers.Text.Trim();
 			mReport.ImpactDescription = txtImpactDescription.Text.Trim();
-			mReport.ImpactSeverity = ((KeyedTextItem<ProblemReport.SeverityEnum>)ddlImpactSeverity.SelectedItem).Key;
-			mReport.CopyServiceProvider = cbCopyServiceProvider.Checked;
-			mReport.ServiceProviderCompany = txtServiceProviderCompany.Text.Trim();
-			mReport.ServiceProviderRepresentative = txtServiceProviderRepresentative.Text.Trim();
-			mReport.ServiceProviderPhone = txtServiceProviderPhone.Text.Trim();
-			mReport.ServiceProviderEmail = txtServiceProviderEmail.Text.Trim();
-			mReport.ServiceProviderRelationship = txtServiceProviderRelationship.Text.Trim();
-			mReport.FilesToAttach.Clear();
-			foreach (string file in lstFiles.Items)
-				mReport.FilesToAttach.Add(file);
+			mReport.ImpactSeverity = (ProblemReport.SeverityEnum)ddlImpactSeverity.SelectedIndex;
 		}
 
 		/// <summary>
-		/// Support needs a name and an e-mail address to answer, and a description of the problem.
+		/// Support also needs a description of the problem.
 		/// </summary>
 		protected override bool zzIsValid()
 		{
-			if (Utility.IsBlank(txtContactName.Text))
-				return zzRefuse(tabContact, txtContactName, "Please enter your name.");
-			if (!Email.IsValidEmail(txtEmailAddress.Text))
-				return zzRefuse(tabContact, txtEmailAddress, "Please enter a valid e-mail address.");
+			if (!base.zzIsValid())
+				return false;
 			if (Utility.IsBlank(txtProblemDescription.Text))
 				return zzRefuse(tabProblem, txtProblemDescription, "Please describe the problem.");
-			if (cbCopyServiceProvider.Checked && !Utility.IsBlank(txtServiceProviderEmail.Text) && !Email.IsValidEmail(txtServiceProviderEmail.Text))
-				return zzRefuse(tabServiceProvider, txtServiceProviderEmail, "Please enter a valid e-mail address for your service provider.");
 			return true;
-		}
-
-		private bool zzRefuse(TabPage page, Control control, string message)
-		{
-			tabReport.SelectedTab = page;
-			control.Focus();
-			Messaging.Alert(this, message, this.Text);
-			return false;
-		}
-
-		private void cmdAddFile_Click(object sender, EventArgs e)
-		{
-			try
-			{
-				if (dlgOpenFile.ShowDialog(this) != DialogResult.OK)
-					return;
-				foreach (string file in dlgOpenFile.FileNames)
-					if (!lstFiles.Items.Contains(file))
-						lstFiles.Items.Add(file);
-			}
-			catch (Exception ex)
-			{
-				ex.HandleUnexpected(this);
-			}
-		}
-
-		private void cmdRemoveFile_Click(object sender, EventArgs e)
-		{
-			for (int i = lstFiles.SelectedIndices.Count - 1; i >= 0; i--)
-				lstFiles.Items.RemoveAt(lstFiles.SelectedIndices[i]);
 		}
 	}
 }
