@@ -1,8 +1,6 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using BrineTia.Common.Diagnostics;
 using BrineTia.Common.Filters;
 
 namespace BrineTia.Common.WindowsClient.CustomControls.FilterBuilderControl {
@@ -10,35 +8,11 @@ namespace BrineTia.Common.WindowsClient.CustomControls.FilterBuilderControl {
 	/// 	The box on the left of a group that shows how its members are
 	/// 	combined (AND / OR). Clicks on it stand for clicks on the group.
 	/// </summary>
-	public class FilterLogicalControl : UserControl, IFilterMemberControl {
+	public class FilterLogicalControl : FilterMemberControl {
 
 		//Variables
 		//**********************************
 		private FilterLogicalOperatorEnum mOperator = FilterLogicalOperatorEnum.And;
-		private bool mSelected = false;
-		private FilterGroupControl mParent = null;
-
-
-		//Events
-		//**********************************
-		public event EventHandler<FilterControlEventArgs> ItemClick;
-		public event EventHandler<FilterControlEventArgs> ItemDoubleClick;
-
-		private void zzRaise(EventHandler<FilterControlEventArgs> lDelegate, string eventName) {
-			try {
-				if(lDelegate == null) return;
-				lDelegate(this, new FilterControlEventArgs(this));
-			} catch(Exception ex) {
-				Logging.LogEventException<FilterControlEventArgs>(ex, eventName, lDelegate);
-			}
-		}
-
-
-		//Construction
-		//**********************************
-		public FilterLogicalControl() {
-			this.SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
-		}
 
 
 		//Methods and Properties
@@ -51,25 +25,12 @@ namespace BrineTia.Common.WindowsClient.CustomControls.FilterBuilderControl {
 			}
 		}
 
-		public bool Selected {
-			get { return mSelected; }
-			set {
-				mSelected = value;
-				Invalidate();
-			}
-		}
-
 		/// <summary>
 		/// 	The group this operator belongs to.
 		/// </summary>
-		public IFilterMember Member {
-			get { return mParent?.FilterGroup; }
+		public override IFilterMember Member {
+			get { return ParentGroup?.FilterGroup; }
 			set { }
-		}
-
-		public FilterGroupControl ParentGroup {
-			get { return mParent; }
-			set { mParent = value; }
 		}
 
 		public override string Text {
@@ -84,20 +45,10 @@ namespace BrineTia.Common.WindowsClient.CustomControls.FilterBuilderControl {
 
 		protected override void OnPaint(PaintEventArgs e) {
 			base.OnPaint(e);
-			Rectangle lRect = ClientRectangle;
-			if(mSelected) e.Graphics.FillRectangle(SystemBrushes.Highlight, lRect);
-			TextRenderer.DrawText(e.Graphics, Text, new Font(Font, FontStyle.Bold), lRect,
-				mSelected ? SystemColors.HighlightText : ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
-		}
-
-		protected override void OnClick(EventArgs e) {
-			base.OnClick(e);
-			zzRaise(ItemClick, "ItemClick");
-		}
-
-		protected override void OnDoubleClick(EventArgs e) {
-			base.OnDoubleClick(e);
-			zzRaise(ItemDoubleClick, "ItemDoubleClick");
+			if(Selected) e.Graphics.FillRectangle(SystemBrushes.Highlight, ClientRectangle);
+			using(Font lBold = new Font(Font, FontStyle.Bold))
+				TextRenderer.DrawText(e.Graphics, Text, lBold, ClientRectangle,
+					Selected ? SystemColors.HighlightText : ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using BrineTia.Common.Diagnostics;
 using BrineTia.Common.Filters;
 
 namespace BrineTia.Common.WindowsClient.CustomControls.FilterBuilderControl {
@@ -10,34 +9,16 @@ namespace BrineTia.Common.WindowsClient.CustomControls.FilterBuilderControl {
 	/// 	One term of a group, shown as a line of text such as
 	/// 	"Quote.Vendor like 'Acme%'". It follows changes of its term.
 	/// </summary>
-	public class FilterTermControl : UserControl, IFilterMemberControl {
+	public class FilterTermControl : FilterMemberControl {
 
 		//Variables
 		//**********************************
 		private FilterTerm mTerm = null;
-		private bool mSelected = false;
-		private FilterGroupControl mParent = null;
-
-
-		//Events
-		//**********************************
-		public event EventHandler<FilterControlEventArgs> ItemClick;
-		public event EventHandler<FilterControlEventArgs> ItemDoubleClick;
-
-		private void zzRaise(EventHandler<FilterControlEventArgs> lDelegate, string eventName) {
-			try {
-				if(lDelegate == null) return;
-				lDelegate(this, new FilterControlEventArgs(this));
-			} catch(Exception ex) {
-				Logging.LogEventException<FilterControlEventArgs>(ex, eventName, lDelegate);
-			}
-		}
 
 
 		//Construction
 		//**********************************
 		public FilterTermControl() {
-			this.SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
 			this.AutoSize = true;
 			this.BackColor = SystemColors.Window;
 		}
@@ -62,22 +43,9 @@ namespace BrineTia.Common.WindowsClient.CustomControls.FilterBuilderControl {
 			}
 		}
 
-		public IFilterMember Member {
+		public override IFilterMember Member {
 			get { return mTerm; }
 			set { FilterTerm = (FilterTerm)value; }
-		}
-
-		public bool Selected {
-			get { return mSelected; }
-			set {
-				mSelected = value;
-				Invalidate();
-			}
-		}
-
-		public FilterGroupControl ParentGroup {
-			get { return mParent; }
-			set { mParent = value; }
 		}
 
 		public override Size GetPreferredSize(Size proposedSize) {
@@ -87,19 +55,9 @@ namespace BrineTia.Common.WindowsClient.CustomControls.FilterBuilderControl {
 
 		protected override void OnPaint(PaintEventArgs e) {
 			base.OnPaint(e);
-			if(mSelected) e.Graphics.FillRectangle(SystemBrushes.Highlight, ClientRectangle);
+			if(Selected) e.Graphics.FillRectangle(SystemBrushes.Highlight, ClientRectangle);
 			TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle,
-				mSelected ? SystemColors.HighlightText : ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
-		}
-
-		protected override void OnClick(EventArgs e) {
-			base.OnClick(e);
-			zzRaise(ItemClick, "ItemClick");
-		}
-
-		protected override void OnDoubleClick(EventArgs e) {
-			base.OnDoubleClick(e);
-			zzRaise(ItemDoubleClick, "ItemDoubleClick");
+				Selected ? SystemColors.HighlightText : ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
 		}
 
 
