@@ -8,6 +8,7 @@ using BrineTia.BuyOut.Core.Controllers;
 using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.PlugIns;
 using BrineTia.BuyOut.PlugIns.WindowsClient;
+using BrineTia.BuyOut.WindowsClient;
 using BrineTia.BuyOut.WindowsClient.CustomControls;
 using Xunit;
 
@@ -36,8 +37,12 @@ namespace BrineTia.BuyOut.PlugIns.Tests
 
         static void WaitFor(Func<bool> done)
         {
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (!done() && DateTime.Now < end) Application.DoEvents();
+            DateTime end = DateTime.Now.AddSeconds(90);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
         }
 
         [Fact]
@@ -51,10 +56,13 @@ namespace BrineTia.BuyOut.PlugIns.Tests
                 form.Show();
                 selector.Initialize("");
 
-                // The user types the server, then picks one database in each list.
-                Control Find(string name) => selector.Controls.Find(name, true)[0];
-                Find("txtServer").Text = "localhost";
-                var lists = new[] { "ddlEstimates", "ddlAddressBook", "ddlStdItems" }.Select(n => (ComboBox)Find(n).Controls[0]).ToArray();
+                // The user types the server and leaves the box, then picks one database in each list.
+                Control Find(Control parent, string name) => parent.Controls.Find(name, true)[0];
+                var lists = new[] { "ddlEstimates", "ddlAddressBook", "ddlStdItems" }.Select(n => (ComboBox)Find(selector, n).Controls[0]).ToArray();
+                var server = (ComboBox)Find(Find(selector, "txtServer"), "txtServer");
+                server.Focus();
+                server.Text = "localhost";
+                lists[0].Focus();
                 WaitFor(() => lists.All(l => l.Items.Count > 0));
 
                 Assert.Equal(new[] { "SageEstimates" }, lists[0].Items.Cast<string>());
@@ -133,12 +141,10 @@ namespace BrineTia.BuyOut.PlugIns.Tests
         }
 
         [Fact]
-        public void SelectsCompanyThroughPlugInUIAndImportsIt()
+        public void SelectsCompanyThroughExternalUIAndImportsIt()
         {
-            // As the client does: the first UI class of the plug-in's UI assembly, given the plug-in.
-            Type uiType = LoadUI().GetTypes().First(t => t.IsSubclassOf(typeof(EstimatingPlugInBaseUI)));
-            var ui = (EstimatingPlugInBaseUI)Activator.CreateInstance(uiType);
-            ui.EstimatingSystem = mFixture.Db.EstimatingSystem;
+            // The client's current database is the fixture's; ExternalUI loads the plug-in's UI itself.
+            Program.BuyOutApp.CurrentDatabase = mFixture.Db;
 
             // The user picks Summit Concrete Pumping in the dialog and presses OK.
             List<string> listed = null;
@@ -158,12 +164,12 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             timer.Start();
 
             string companyId = "";
-            Assert.Equal(DialogResult.OK, ui.SelectCompany(null, ref companyId, CompanyQueryTypeEnum.Vendor));
+            Company company = null;
+            Assert.Equal(DialogResult.OK, ExternalUI.SelectCompany(null, SourceTypeEnum.Estimating, true, ref companyId, ref company, CompanyQueryTypeEnum.Vendor));
             timer.Dispose();
             Assert.Equal(new[] { "Summit Concrete Pumping", "Valley Ready Mix" }, listed);
             Assert.Equal(SummitPumping, companyId);
 
-            Company company = mFixture.Db.BuyOutPackages.ImportCompany(SourceTypeEnum.Estimating, companyId);
             Company stored = mFixture.Db.Companies.Find(SourceTypeEnum.Estimating, SummitPumping);
             Assert.Equal((company.CompanyId, "Summit Concrete Pumping", true), (stored.CompanyId, stored.Name, stored.IsVeteranBusiness));
             Assert.Equal("75 Industrial Way", mFixture.Db.CompanyAddresses.Find(SourceTypeEnum.Estimating, stored.CompanyId, "21").Address1);

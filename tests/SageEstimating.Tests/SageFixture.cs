@@ -28,11 +28,18 @@ namespace BrineTia.BuyOut.PlugIns.Tests
 
             Db = new Database(App, "localhost", "SageEstTest_" + Guid.NewGuid().ToString("N").Substring(0, 10), true);
             Db.CreateDatabase();
-            DatabaseSettings settings = Db.CurrentSettings;
-            settings.EstimatingPlugInTypeID = SageEstimatingTypeID;
-            settings.EstimatingDatabaseIdentifier = Identifier;
-            settings.OperationsPlugInTypeID = "B0C21D3F-515A-4D27-9461-D2C03D2D0B98";
-            Db.DatabaseSettings.CreateOrUpdate(settings);
+            // The Database Manager's choice of plug-ins and databases.
+            Db.DatabaseSettings.CreateOrUpdate(new DatabaseSettings
+            {
+                EstimatingPlugInTypeID = SageEstimatingTypeID,
+                EstimatingDatabaseIdentifier = Identifier,
+                OperationsPlugInTypeID = "B0C21D3F-515A-4D27-9461-D2C03D2D0B98"
+            });
+            // Material and subcontract items are grouped for quotes by their phase.
+            GeneralSettings general = Db.GeneralSettings.Read();
+            general.MaterialQuoteGroupAssignment = "PhaseCode";
+            general.SubcontractQuoteGroupAssignment = "PhaseCode";
+            Db.GeneralSettings.CreateOrUpdate(general);
 
             bool cancel = false;
             Db.OpenDatabase(ref cancel);
