@@ -54,6 +54,8 @@ namespace BrineTia.Common.WindowsClient.CustomControls
 			// cmdEllipses
 			// 
 			this.cmdEllipses.Dock = System.Windows.Forms.DockStyle.Right;
+			// A small font, so the dots fit the 20 pixel high button.
+			this.cmdEllipses.Font = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont.FontFamily, 6.75F);
 			this.cmdEllipses.Name = "cmdEllipses";
 			this.cmdEllipses.Size = new System.Drawing.Size(24, 20);
 			this.cmdEllipses.TabIndex = 1;
