@@ -31,7 +31,7 @@ _svc_start_postgres() {
     fi
     if ! _svc_as_owner "$bin/pg_ctl" -D "$dir" status >/dev/null 2>&1; then
         _svc_as_owner "$bin/pg_ctl" -D "$dir" -w -l "$BUYOUT_SERVICES_DIR/postgres.log" \
-            -o "-k $BUYOUT_SERVICES_DIR -p $BUYOUT_PG_PORT -c listen_addresses=127.0.0.1" start >/dev/null ||
+            -o "-k $BUYOUT_SERVICES_DIR -p $BUYOUT_PG_PORT -c listen_addresses=127.0.0.1 -c max_connections=300" start >/dev/null ||
             { cat "$BUYOUT_SERVICES_DIR/postgres.log" >&2; return 1; }
     fi
 }
@@ -59,10 +59,11 @@ _svc_start_sqlserver() {
 # mapped in a copy of Mono's config that MONO_CONFIG names.
 _svc_start_signin() {
     local lib="$BUYOUT_SERVICES_DIR/libStandInSignIn.so"
-    cc -shared -fPIC -O2 -o "$lib" "$_svc_root/stubs/WindowsSignIn/signin.c" || return 1
+    # Written aside and moved in place, so a program starting meanwhile never reads half a file.
+    cc -shared -fPIC -O2 -o "$lib.$$" "$_svc_root/stubs/WindowsSignIn/signin.c" && mv -f "$lib.$$" "$lib" || return 1
     grep -v 'dll="System.Net.Security.Native"' /etc/mono/config |
         sed "s|</configuration>|\t<dllmap dll=\"System.Net.Security.Native\" target=\"$lib\" os=\"!windows\" />\n</configuration>|" \
-        >"$BUYOUT_SERVICES_DIR/mono-config"
+        >"$BUYOUT_SERVICES_DIR/mono-config.$$" && mv -f "$BUYOUT_SERVICES_DIR/mono-config.$$" "$BUYOUT_SERVICES_DIR/mono-config"
     export MONO_CONFIG="$BUYOUT_SERVICES_DIR/mono-config"
 }
 

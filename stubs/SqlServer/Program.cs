@@ -56,7 +56,8 @@ namespace StandIn.SqlServer {
 
         public void DropDatabase(string name) {
             string real = FindDatabase(name) ?? throw new TsqlException(3701, $"Cannot drop the database '{name}', because it does not exist or you do not have permission.");
-            if (real == "master") throw new TsqlException(3708, "Cannot drop the database 'master' because it is a system database.");
+            if (real == "master" || real == "tempdb" || real == "model" || real == "msdb")
+                throw new TsqlException(3708, $"Cannot drop the database '{real}' because it is a system database.");
             NpgsqlConnection.ClearAllPools();
             using var c = Connect("postgres");
             using var cmd = new NpgsqlCommand($"DROP DATABASE \"{real.Replace("\"", "\"\"")}\" WITH (FORCE)", c);
@@ -91,7 +92,8 @@ namespace StandIn.SqlServer {
             NpgsqlConnection.ClearAllPools();
             using (var c = Connect("postgres")) {
                 using (var cmd = new NpgsqlCommand($"UPDATE pg_database SET datistemplate = true WHERE datname = '{Template}'", c)) cmd.ExecuteNonQuery();
-                if (!dbs.Contains("master")) using (var cmd = new NpgsqlCommand($"CREATE DATABASE master TEMPLATE {Template}", c)) cmd.ExecuteNonQuery();
+                foreach (string system in new[] { "master", "tempdb", "model", "msdb" })
+                    if (!dbs.Contains(system)) using (var cmd = new NpgsqlCommand($"CREATE DATABASE {system} TEMPLATE {Template}", c)) cmd.ExecuteNonQuery();
             }
         }
 

@@ -162,8 +162,7 @@ CREATE SCHEMA sys;
 CREATE SCHEMA "INFORMATION_SCHEMA";
 CREATE VIEW sys.databases AS
   SELECT d.datname::varchar(128) AS name, d.oid::int AS database_id, 0::numeric(1,0) AS is_read_only, 'ONLINE'::varchar(60) AS state_desc
-  FROM pg_database d WHERE NOT d.datistemplate AND d.datname NOT IN ('postgres', 'tsql_template')
-  UNION ALL SELECT v.n::varchar(128), v.i, 0::numeric(1,0), 'ONLINE'::varchar(60) FROM (VALUES ('tempdb', 2), ('model', 3), ('msdb', 4)) v(n, i);
+  FROM pg_database d WHERE NOT d.datistemplate AND d.datname NOT IN ('postgres', 'tsql_template');
 CREATE VIEW sys.extended_properties AS SELECT * FROM tsql.db_extended_properties(current_database());
 CREATE VIEW sys.schemas AS
   SELECT n.nspname::varchar(128) AS name, n.oid::int AS schema_id, 1 AS principal_id FROM pg_namespace n
@@ -289,3 +288,20 @@ END$$;
 -- SUM of int and bigint keeps the type of its values, as in SQL Server.
 CREATE OR REPLACE AGGREGATE tsql.sum(int4) (SFUNC = int4pl, STYPE = int4);
 CREATE OR REPLACE AGGREGATE tsql.sum(int8) (SFUNC = int8pl, STYPE = int8);
+-- uniqueidentifier turns into upper-case text, also inside string functions and comparisons.
+CREATE OR REPLACE FUNCTION tsql.uuid_text(u uuid) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS 'SELECT upper(uuid_out(u)::text)';
+CREATE OR REPLACE FUNCTION tsql.uuid_varchar(u uuid) RETURNS varchar LANGUAGE sql IMMUTABLE STRICT AS 'SELECT upper(uuid_out(u)::text)';
+CREATE OR REPLACE FUNCTION tsql.upper(u uuid) RETURNS varchar(36) LANGUAGE sql IMMUTABLE STRICT AS 'SELECT tsql.uuid_text(u)';
+CREATE OR REPLACE FUNCTION tsql.lower(u uuid) RETURNS varchar(36) LANGUAGE sql IMMUTABLE STRICT AS 'SELECT uuid_out(u)::text';
+CREATE OR REPLACE FUNCTION tsql.uuid_eq_text(a uuid, b text) RETURNS bool LANGUAGE sql IMMUTABLE STRICT AS 'SELECT a = b::uuid';
+CREATE OR REPLACE FUNCTION tsql.text_eq_uuid(a text, b uuid) RETURNS bool LANGUAGE sql IMMUTABLE STRICT AS 'SELECT a::uuid = b';
+DO $$ BEGIN
+  IF NOT EXISTS (SELECT 1 FROM pg_cast WHERE castsource = 'uuid'::regtype AND casttarget = 'text'::regtype) THEN
+    CREATE CAST (uuid AS text) WITH FUNCTION tsql.uuid_text(uuid) AS ASSIGNMENT;
+    CREATE CAST (uuid AS varchar) WITH FUNCTION tsql.uuid_varchar(uuid) AS ASSIGNMENT;
+  END IF;
+  IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.oid = o.oprnamespace WHERE n.nspname = 'tsql' AND o.oprname = '=') THEN
+    CREATE OPERATOR tsql.= (LEFTARG = uuid, RIGHTARG = text, FUNCTION = tsql.uuid_eq_text);
+    CREATE OPERATOR tsql.= (LEFTARG = text, RIGHTARG = uuid, FUNCTION = tsql.text_eq_uuid);
+  END IF;
+END $$;
