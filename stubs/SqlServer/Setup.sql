@@ -80,7 +80,7 @@ CREATE OR REPLACE FUNCTION tsql.type_id(n text) RETURNS int LANGUAGE sql IMMUTAB
 -- shared catalog, so any database's properties can be read from every connection.
 CREATE OR REPLACE FUNCTION tsql.db_props(db text) RETURNS jsonb LANGUAGE sql STABLE AS $$
   SELECT CASE WHEN shobj_description(d.oid, 'pg_database') LIKE '{%' THEN shobj_description(d.oid, 'pg_database')::jsonb ELSE '{}'::jsonb END
-  FROM pg_database d WHERE d.datname = db$$;
+  FROM pg_database d WHERE lower(d.datname) = lower(db) ORDER BY d.datname = db DESC LIMIT 1$$;
 CREATE OR REPLACE FUNCTION tsql.db_extended_properties(db text)
   RETURNS TABLE(class int, class_desc varchar(60), major_id int, minor_id int, name varchar(128), value text) LANGUAGE sql STABLE AS $$
   SELECT 0, 'DATABASE'::varchar(60), 0, 0, e.key::varchar(128), e.value FROM jsonb_each_text(coalesce(tsql.db_props(db), '{}'::jsonb)) e$$;

@@ -177,6 +177,7 @@ UNBOUNDED UNION UNIQUE UPDATE USE USER USING VALUES VIEW WHEN WHERE WINDOWS WITH
             string w = all[i].Up, first = cur[0].Up, prev = cur[cur.Count - 1].Up;
             switch (w) {
                 case "WITH": return false;
+                case "IF": return first != "DROP";
                 case "SELECT":
                     return !(first == "INSERT" || first == "CREATE" || first == "ALTER" || first == "WITH" || first == "DECLARE"
                         || prev == "UNION" || prev == "ALL" || prev == "EXCEPT" || prev == "INTERSECT");
