@@ -7,6 +7,7 @@
 _svc_root="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
 export BUYOUT_SERVICES_DIR="${BUYOUT_SERVICES_DIR:-${TMPDIR:-/tmp}/buyout-services-$(id -u)}"
 export BUYOUT_PG_PORT="${BUYOUT_PG_PORT:-54329}"
+_svc_sql_port="${BUYOUT_SQLSERVER_PORT:-1433}"
 # Password of the SQL Server stand-in's "sa" login (SQL Server authentication).
 export SQLSERVER_SA_PASSWORD="${SQLSERVER_SA_PASSWORD:-StandIn-sa-1}"
 
@@ -24,6 +25,9 @@ _svc_start_postgres() {
     mkdir -p "$BUYOUT_SERVICES_DIR"
     [ "$(id -u)" = 0 ] && chown postgres "$BUYOUT_SERVICES_DIR"
     if [ ! -f "$dir/PG_VERSION" ]; then
+        # ICU orders text as SQL Server does (a A b B), without regard to case first.
+        _svc_as_owner "$bin/initdb" -D "$dir" -A trust -U postgres -E UTF8 --locale=C.UTF-8 --locale-provider=icu --icu-locale=en-US \
+            --no-sync >"$BUYOUT_SERVICES_DIR/initdb.log" 2>&1 ||
         _svc_as_owner "$bin/initdb" -D "$dir" -A trust -U postgres -E UTF8 --locale=C.UTF-8 --no-sync >"$BUYOUT_SERVICES_DIR/initdb.log" 2>&1 ||
             { cat "$BUYOUT_SERVICES_DIR/initdb.log" >&2; return 1; }
         # Sockets trust the local owner; TCP checks passwords (SQL Server logins with a password).
@@ -41,7 +45,7 @@ _svc_start_sqlserver() {
     _svc_stop_pid sqlserver
     dotnet build "$proj" -nologo -v q -clp:ErrorsOnly >"$BUYOUT_SERVICES_DIR/sqlserver-build.log" 2>&1 ||
         { cat "$BUYOUT_SERVICES_DIR/sqlserver-build.log" >&2; return 1; }
-    dotnet "$dll" --pg "Host=$BUYOUT_SERVICES_DIR;Port=$BUYOUT_PG_PORT;Username=postgres" --port 1433 \
+    dotnet "$dll" --pg "Host=$BUYOUT_SERVICES_DIR;Port=$BUYOUT_PG_PORT;Username=postgres" --port "$_svc_sql_port" \
         --sa-password "$SQLSERVER_SA_PASSWORD" >"$BUYOUT_SERVICES_DIR/sqlserver.log" 2>&1 &
     echo $! >"$BUYOUT_SERVICES_DIR/sqlserver.pid"
     local i
