@@ -73,9 +73,10 @@ namespace BrineTia.BuyOut.PlugIns.WindowsClient
 
 		private void EstimatingDatabaseSelector_Resize(object sender, EventArgs e)
 		{
-			// Matches the fixed 196 height in MinimumSize and MaximumSize; width is kept at 300 or
-			// more.
-			Height = 196;
+			// The height fits the group box: 196 at the designer's font, more where a larger font
+			// scales the controls up (MinimumSize and MaximumSize are not scaled); width is kept at
+			// 300 or more.
+			Height = groupBox1.Bottom + 3;
 			if (Width < 300) Width = 300;
 		}
 
@@ -297,7 +298,7 @@ namespace BrineTia.BuyOut.PlugIns.WindowsClient
 			Controls.Add(txtServer);
 			Controls.Add(label1);
 			MinimumSize = new System.Drawing.Size(300, 196);
-			MaximumSize = new System.Drawing.Size(10000, 196);
+			MaximumSize = new System.Drawing.Size(10000, 0);
 			Name = "EstimatingDatabaseSelector";
 			Size = new System.Drawing.Size(500, 196);
 			Resize += EstimatingDatabaseSelector_Resize;

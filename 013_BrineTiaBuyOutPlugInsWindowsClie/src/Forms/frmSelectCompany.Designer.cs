@@ -15,7 +15,6 @@ namespace BrineTia.BuyOut.PlugIns.WindowsClient.Forms
 			this.dgvCompanies.AllowUserToAddRows = false;
 			this.dgvCompanies.AllowUserToDeleteRows = false;
 			this.dgvCompanies.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
-			this.dgvCompanies.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
 			this.dgvCompanies.Location = new System.Drawing.Point(12, 12);
 			this.dgvCompanies.MultiSelect = false;
 			this.dgvCompanies.Name = "dgvCompanies";

@@ -42,6 +42,7 @@ namespace BrineTia.BuyOut.PlugIns.WindowsClient.Forms
 
 			// The grid has its columns and rows once the form is shown.
 			dgvCompanies.Columns[0].Visible = false;
+			dgvCompanies.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
 
 			// The company passed in is selected when it is in the list.
 			dgvCompanies.ClearSelection();
