@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using BrineTia.BuyOut.Core.Controllers;
 using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.PlugIns;
-using BrineTia.BuyOut.PlugIns.WindowsClient;
 using BrineTia.BuyOut.WindowsClient;
 using BrineTia.BuyOut.WindowsClient.CustomControls;
 using Xunit;
@@ -37,7 +36,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
 
         static void WaitFor(Func<bool> done)
         {
-            DateTime end = DateTime.Now.AddSeconds(90);
+            DateTime end = DateTime.Now.AddSeconds(30);
             while (!done() && DateTime.Now < end)
             {
                 Application.DoEvents();
