@@ -20,8 +20,8 @@ mono "$runner" $dlls -noshadow -parallel none 2>&1 | tee "$log"
 status=${PIPESTATUS[0]}
 [ -n "${xvfb:-}" ] && kill "$xvfb" 2>/dev/null
 if [ -f scripts/services.sh ]; then source scripts/services.sh stop; fi
-# One summary line per test assembly: "Name  Total: T, Errors: E, Failed: F, Skipped: S, Time: ..."
-read total errors failed skipped < <(grep -E '^\s+\S+\s+Total: [0-9]+' "$log" | sed -E 's/.*Total: ([0-9]+), Errors: ([0-9]+), Failed: ([0-9]+), Skipped: ([0-9]+).*/\1 \2 \3 \4/' |
+# One summary line per test assembly: "Name  Total: T, Errors: E, Failed: F, Skipped: S, Time: ..." (numbers padded)
+read total errors failed skipped < <(grep -E '^\s+\S+\s+Total: +[0-9]+' "$log" | sed -E 's/.*Total: +([0-9]+), Errors: +([0-9]+), Failed: +([0-9]+), Skipped: +([0-9]+).*/\1 \2 \3 \4/' |
     awk '{t+=$1; e+=$2; f+=$3; s+=$4} END {print t+0, e+0, f+0, s+0}')
 rm -f "$log"
 failed=$((failed + errors))
