@@ -289,7 +289,9 @@ namespace BrineTia.BuyOut.Core.Reporting
                 var textPlacement = zzCalcTextPlacement(startingPoint, contentAlignment, textSize, boxWidth, boxHeight);
 
 				// Draw text
-				var textArea = new RectangleF(textPlacement, textSize);
+				// The text is laid out in the width it was measured in; a rectangle only as wide as the measured text
+				// wraps its last letter out of sight under Mono.
+				var textArea = new RectangleF(textPlacement, new SizeF(boxWidth - this.TextBoxPaddingLeft - this.TextBoxPaddingRight, textSize.Height));
 				e.Graphics.DrawString(text, boldText ? ContentBoldFont : ContentFont, Brushes.Black, textArea);
 
 				// Return bounds of the box

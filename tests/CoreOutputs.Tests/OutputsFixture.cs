@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using BrineTia.BuyOut.Core.Models;
+
+namespace BrineTia.BuyOut.Core.Tests
+{
+    /// <summary>
+    /// A database on the SQL Server stand-in holding one package with two quote groups ("03" with
+    /// items 100 and 200, "Grout" with item 300) and quotes from two vendors in each; Acme Supply's
+    /// quote for "03" is selected and committed as PO-1001. The SendGrid stand-in (stubs/SendGrid)
+    /// runs on a free port with an outbox of its own, and the e-mail host setting points at it.
+    /// </summary>
+    public class OutputsFixture : CoreFixture, IDisposable
+    {
+        private readonly Process mSendGrid;
+        public string Outbox { get; } = Path.Combine(Path.GetTempPath(), "outputs-outbox-" + Guid.NewGuid().ToString("N"));
+        public BuyOutPackage Package;
+        public QuoteGroup Concrete, Grout;
+        public Company Acme, Best;
+
+        public OutputsFixture()
+        {
+            var builder = zzCompany("Brine Builders", "buyer@brine.test", "Pat Buyer", "pat@brine.test");
+            Acme = zzCompany("Acme Supply", "office@acme.test", "Ann Lee", "ann@acme.test");
+            Best = zzCompany("Best Materials", "sales@best.test", null, null);
+
+            var items = CreatePackageWithItems(out Package, ("100", 10, 5), ("200", 4, 25), ("300", 1, 50));
+            Package = Db.BuyOutPackages.Read(Package.BuyOutPackageId);
+            Package.FromCompanyId = builder.CompanyId;
+            Package.FromContactId = builder.PrimaryContactId;
+            Package.SiteAddressLine1 = "12 Main Street";
+            Package.SiteAddressCity = "Springfield";
+            Db.BuyOutPackages.Update(Package);
+            var settings = Db.GeneralSettings.Read();
+            settings.ImportMaterialDefault = true;
+            settings.MaterialQuoteGroupAssignment = "PhaseCode";
+            Db.GeneralSettings.CreateOrUpdate(settings);
+            Db.BuyOutPackages.AutoCreateQuoteGroups(Package.BuyOutPackageId);
+            var moved = Db.EstimateItems.Read(items[2].ItemId);
+            Db.BuyOutPackages.AssignQuoteGroup(Package.BuyOutPackageId, "Grout", moved.ItemId, moved.RowVersion);
+            Concrete = Db.QuoteGroups.Find(Package.BuyOutPackageId, "03");
+            Concrete.DueDateTime = new DateTime(2026, 12, 18, 17, 0, 0);
+            Db.QuoteGroups.Update(Concrete);
+            Grout = Db.QuoteGroups.Find(Package.BuyOutPackageId, "Grout");
+
+            var committed = zzQuote(Concrete, Acme, 4.5, 27.5);
+            zzQuote(Concrete, Best, 5.5, 30);
+            zzQuote(Grout, Acme, 48);
+            zzQuote(Grout, Best, 52);
+            Concrete = Db.QuoteGroups.Read(Concrete.QuoteGroupId);
+            Concrete.SelectedQuoteId = committed.QuoteId;
+            Db.QuoteGroups.Update(Concrete);
+            committed = Db.Quotes.Read(committed.QuoteId);
+            committed.CommitmentNumber = "PO-1001";
+            committed.CommitmentDate = new DateTime(2026, 12, 1);
+            committed.IsCommitted = true;
+            Db.Quotes.UpdateCommitment(committed);
+
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "stubs", "SendGrid", "sendgrid_server.py")))
+                root = root.Parent;
+            mSendGrid = Process.Start(new ProcessStartInfo("python3", $"stubs/SendGrid/sendgrid_server.py {port} \"{Outbox}\"") { WorkingDirectory = root.FullName, UseShellExecute = false });
+            Environment.SetEnvironmentVariable(BrineTia.Common.Email.HostSetting, "http://127.0.0.1:" + port);
+            for (int i = 0; i < 100 && !zzListening(port); i++)
+                Thread.Sleep(100);
+        }
+
+        /// <summary>
+        /// The package's quotes as the client lists them (with vendor and group names), by quote id.
+        /// </summary>
+        public List<Quote> Quotes()
+        {
+            return new[] { Concrete, Grout }.SelectMany(g => Db.Quotes.FullQuery(g.QuoteGroupId)).ToList();
+        }
+
+        /// <summary>
+        /// Prints the document through a PreviewPrintController and reads its pages back with OCR
+        /// (tesseract), after the table rules are whitened and the page scaled up three times.
+        /// Returns the text of each page.
+        /// </summary>
+        public static List<string> PreviewText(PrintDocument document)
+        {
+            var controller = new PreviewPrintController();
+            document.PrintController = controller;
+            document.Print();
+            var pages = new List<string>();
+            foreach (var page in controller.GetPreviewPageInfo())
+            {
+                string png = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+                using (var plain = zzWithoutRules(new Bitmap(page.Image)))
+                using (var big = new Bitmap(plain.Width * 3, plain.Height * 3))
+                {
+                    using (var g = Graphics.FromImage(big))
+                    {
+                        g.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                        g.DrawImage(plain, 0, 0, big.Width, big.Height);
+                    }
+                    big.Save(png, ImageFormat.Png);
+                }
+                var ocr = Process.Start(new ProcessStartInfo("tesseract", $"\"{png}\" stdout") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                pages.Add(ocr.StandardOutput.ReadToEnd());
+                ocr.WaitForExit();
+                File.Delete(png);
+            }
+            return pages;
+        }
+
+        /// <summary>
+        /// Whitens the dark runs longer than a letter (table rules and box edges), which OCR reads
+        /// as noise.
+        /// </summary>
+        private static Bitmap zzWithoutRules(Bitmap page)
+        {
+            int w = page.Width, h = page.Height;
+            var dark = new bool[w, h];
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                {
+                    var c = page.GetPixel(x, y);
+                    dark[x, y] = c.R + c.G + c.B < 600;
+                }
+            for (int y = 0; y < h; y++)
+            {
+                int run = 0;
+                for (int x = 0; x <= w; x++)
+                {
+                    if (x < w && dark[x, y]) { run++; continue; }
+                    if (run > 30) for (int i = x - run; i < x; i++) page.SetPixel(i, y, Color.White);
+                    run = 0;
+                }
+            }
+            for (int x = 0; x < w; x++)
+            {
+                int run = 0;
+                for (int y = 0; y <= h; y++)
+                {
+                    if (y < h && dark[x, y]) { run++; continue; }
+                    if (run > 15) for (int i = y - run; i < y; i++) page.SetPixel(x, i, Color.White);
+                    run = 0;
+                }
+            }
+            return page;
+        }
+
+        /// <summary>
+        /// The messages written to the outbox so far, oldest first.
+        /// </summary>
+        public List<string> Messages()
+        {
+            return Directory.Exists(Outbox) ? Directory.GetFiles(Outbox, "*.eml").OrderBy(f => f).Select(File.ReadAllText).ToList() : new List<string>();
+        }
+
+        private Company zzCompany(string name, string email, string contactName, string contactEmail)
+        {
+            var company = new Company { Name = name, EmailAddress = email, PrimaryPhone = "555-0100", PrimaryContactId = null };
+            Db.Companies.Create(company);
+            var address = new CompanyAddress { CompanyId = company.CompanyId, Address1 = "1 " + name + " Way", City = "Shelbyville" };
+            Db.CompanyAddresses.Create(address);
+            company.StreetAddressId = address.AddressId;
+            if (contactName != null)
+            {
+                var contact = new CompanyContact { CompanyId = company.CompanyId, Name = contactName, EmailAddress = contactEmail, AddressId = null };
+                Db.CompanyContacts.Create(contact);
+                company.PrimaryContactId = contact.ContactId;
+            }
+            Db.Companies.Update(company);
+            return company;
+        }
+
+        /// <summary>
+        /// A quote of the vendor for the group, priced per item in item order.
+        /// </summary>
+        private Quote zzQuote(QuoteGroup group, Company vendor, params double[] unitPrices)
+        {
+            var quote = new Quote { QuoteGroupId = group.QuoteGroupId, VendorCompanyId = vendor.CompanyId, VendorContactId = vendor.PrimaryContactId };
+            Db.Quotes.Create(quote);
+            var rows = Db.Quotes.QueryItemData(quote.QuoteId, false).Tables["Details"].Rows.Cast<DataRow>().OrderBy(r => (long)r["ItemId"]).ToList();
+            for (int i = 0; i < rows.Count; i++)
+                Db.Quotes.UpdateItemData(new[] { rows[i] }, "UnitPrice", unitPrices[i]);
+            return quote;
+        }
+
+        private static bool zzListening(int port)
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", port)) return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        public new void Dispose()
+        {
+            mSendGrid.Kill();
+            mSendGrid.WaitForExit();
+            base.Dispose();
+        }
+    }
+}
