@@ -5,7 +5,7 @@
   <xsl:template match="/Quote">
     <html>
       <body>
-        <p>Dear <xsl:value-of select="ToCompany/ContactName"/><xsl:if test="ToCompany/ContactName = ''"><xsl:value-of select="ToCompany/CompanyName"/></xsl:if>,</p>
+        <p>Dear <xsl:value-of select="ToCompany/ContactName"/><xsl:if test="not(ToCompany/ContactName != '')"><xsl:value-of select="ToCompany/CompanyName"/></xsl:if>,</p>
         <p>Please quote the items below for <b><xsl:value-of select="QuoteGroup"/></b><xsl:if test="QuoteDueDateTime != ''"> by <b><xsl:value-of select="QuoteDueDateTime"/></b></xsl:if>.</p>
         <xsl:call-template name="Attachment"/>
         <p>Project: <xsl:for-each select="Project/*[. != '']"><xsl:value-of select="."/><xsl:if test="position() != last()">, </xsl:if></xsl:for-each></p>

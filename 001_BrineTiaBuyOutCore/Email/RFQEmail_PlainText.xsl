@@ -3,7 +3,7 @@
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
   <xsl:output method="text" encoding="utf-8"/>
   <xsl:template match="/Quote">
-    <xsl:text>Dear </xsl:text><xsl:value-of select="ToCompany/ContactName"/><xsl:if test="ToCompany/ContactName = ''"><xsl:value-of select="ToCompany/CompanyName"/></xsl:if>
+    <xsl:text>Dear </xsl:text><xsl:value-of select="ToCompany/ContactName"/><xsl:if test="not(ToCompany/ContactName != '')"><xsl:value-of select="ToCompany/CompanyName"/></xsl:if>
     <xsl:text>,&#10;&#10;Please quote the items below for </xsl:text><xsl:value-of select="QuoteGroup"/>
     <xsl:if test="QuoteDueDateTime != ''"> by <xsl:value-of select="QuoteDueDateTime"/></xsl:if>
     <xsl:text>.&#10;</xsl:text>
