@@ -94,6 +94,15 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         }
 
         /// <summary>
+        /// The pages a print preview has rendered (Mono's preview control keeps them in page_infos).
+        /// </summary>
+        public static int PreviewPages(PrintPreviewDialog preview)
+        {
+            var pages = (Array)typeof(PrintPreviewControl).GetField("page_infos", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview.PrintPreviewControl);
+            return pages == null ? 0 : pages.Length;
+        }
+
+        /// <summary>
         /// Runs the message loop until done() holds, for at most 20 s.
         /// </summary>
         public static void WaitFor(Func<bool> done)

@@ -54,5 +54,194 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
                 ("Open Database", f => { text = UI.MessageText(f); f.Close(); }));
             Assert.Equal("Database NoSuchDatabase on localhost cannot be opened: Missing.", text);
         }
+
+        [Fact]
+        public void QuoteGroupTableSavesAGroupsDescriptionAndDueDateAndShowsOrHidesDetails()
+        {
+            using (var form = new Form { Width = 900, Height = 500 })
+            {
+                var table = new QuoteGroupTable { Dock = DockStyle.Fill };
+                form.Controls.Add(table);
+                form.Show();
+                table.Package = mFx.Package;
+                table.ItemType = EstimateItemTypeEnum.Material;
+                var grid = UI.Find<DataGridView>(table, "quoteGroupGrid");
+                var due = new DateTime(2027, 3, 1, 14, 0, 0);
+                grid.CurrentCell = grid.Rows[0].Cells["Description"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "Concrete and rebar";
+                grid.EndEdit();
+                grid.CurrentCell = grid.Rows[0].Cells["DueDateTime"];
+                grid.BeginEdit(true);
+                ((DateTimePicker)grid.EditingControl).Value = due;
+                grid.EndEdit();
+                QuoteGroup saved = mFx.Db.QuoteGroups.Read(mFx.Group.QuoteGroupId);
+                Assert.Equal("Concrete and rebar", saved.Description);
+                Assert.Equal(due, saved.DueDateTime);
+
+                var split = UI.Find<SplitContainer>(table, "splitContainer1");
+                UI.Find<Button>(table, "cmdHide").PerformClick();
+                Assert.True(split.Panel2Collapsed);
+                Assert.False(UserPreferences.ShowQuoteGroupDetails);
+                UI.Find<Button>(table, "cmdShow").PerformClick();
+                Assert.False(split.Panel2Collapsed);
+                Assert.True(UserPreferences.ShowQuoteGroupDetails);
+            }
+        }
+
+        [Fact]
+        public void StandardPhasesAndItemsAreAddedEditedAndDeletedAndTheTreeFollows()
+        {
+            using (var form = new Form { Width = 400, Height = 500 })
+            {
+                var tree = new StandardPhaseItemTree { Dock = DockStyle.Fill };
+                form.Controls.Add(tree);
+                form.Show();
+                tree.Database = mFx.Db;
+                var nodes = UI.Find<TreeView>(tree, "tvGroups").Nodes;
+                UI.Drive(tree.AddStandardPhase, ("frmStandardPhaseCode", f =>
+                {
+                    UI.Find<TextBox>(f, "txtPhaseCode").Text = "09";
+                    UI.Find<TextBox>(f, "txtDescription").Text = "Finishes";
+                    UI.Click(UI.Find<Button>(f, "cmdOK"));
+                }));
+                Assert.Equal("09 - Finishes", nodes.Cast<TreeNode>().Single().Text);
+
+                nodes[0].TreeView.SelectedNode = nodes[0];
+                UI.Drive(tree.AddStandardItem, ("frmStandardItem", f =>
+                {
+                    UI.Find<TextBox>(f, "txtItemNumber").Text = "P-1";
+                    UI.Find<TextBox>(f, "txtDescription").Text = "Paint";
+                    UI.Find<TextBox>(f, "txtUnitOfMeasure").Text = "GAL";
+                    UI.Click(UI.Find<Button>(f, "cmdOK"));
+                }));
+                Assert.Equal("P-1 - Paint", nodes[0].Nodes.Cast<TreeNode>().Single().Text);
+
+                nodes[0].TreeView.SelectedNode = nodes[0].Nodes[0];
+                UI.Drive(tree.EditItem, ("frmStandardItem", f =>
+                {
+                    UI.Find<TextBox>(f, "txtDescription").Text = "Primer";
+                    UI.Click(UI.Find<Button>(f, "cmdOK"));
+                }));
+                Assert.Equal("P-1 - Primer", nodes[0].Nodes[0].Text);
+                long phaseId = tree.StandardPhaseId.Value;
+                Assert.Equal("Primer", mFx.Db.StandardItems.Query(phaseId).Single().Description);
+
+                Action<Form> yes = f => UI.Click(f.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "Yes"));
+                UI.Drive(tree.DeleteItem, ("Confirm", yes));
+                Assert.Empty(nodes[0].Nodes);
+                nodes[0].TreeView.SelectedNode = nodes[0];
+                UI.Drive(tree.DeleteItem, ("Confirm", yes));
+                Assert.Empty(nodes);
+                Assert.Null(mFx.Db.StandardPhases.SafeRead(phaseId));
+            }
+        }
+
+        [Fact]
+        public void PackageReportsPreviewTheirPagesAndAnotherPackageIsChosenThroughThePicker()
+        {
+            var reports = new BuyoutPackageReport[] { new CommitmentList(mFx.Db), new ItemReport(mFx.Db), new QuoteGroupSummary(mFx.Db), new VendorPhoneList(mFx.Db) };
+            foreach (var report in reports)
+            {
+                int pages = 0;
+                UI.Drive(() => new frmBuyoutPackageReport().ShowDialog(null, report, mFx.Package.BuyOutPackageId),
+                    ("frmBuyoutPackageReport", f => UI.Click(UI.Find<Button>(f, "cmdPreview"))),
+                    ("printPreviewDialog1", f => { UI.WaitFor(() => (pages = UI.PreviewPages((PrintPreviewDialog)f)) > 0); f.Close(); }),
+                    ("frmBuyoutPackageReport", f => f.Close()));
+                Assert.True(pages > 0, report.DocumentTitle);
+            }
+
+            string chosen = null;
+            UI.Drive(() => new frmBuyoutPackageReport().ShowDialog(null, reports[0], mFx.Package.BuyOutPackageId),
+                ("frmBuyoutPackageReport", f => UI.Click(UI.Find<Button>(f, "cmdEllipses"))),
+                ("frmSelectBuyoutPackage", f => PickPackage(f, "River Bridge")),
+                ("frmBuyoutPackageReport", f => { chosen = UI.Find<Control>(f, "txtBuyoutPackage").Text; f.Close(); }));
+            Assert.Equal("River Bridge", chosen);
+        }
+
+        [Fact]
+        public void SendOptionsChooseTheMethodRefuseABadFromAddressAndListAttachments()
+        {
+            using (var form = new Form { Width = 640, Height = 900 })
+            {
+                var send = new SendQuoteOptions();
+                var email = new QuoteEmailOptions { Top = 460 };
+                form.Controls.Add(send);
+                form.Controls.Add(email);
+                form.Show();
+                var options = new SendOptionsModel { Document = new RequestForQuoteDocument(mFx.Db, new List<Quote>()) };
+                send.Options = options;
+                UI.Find<RadioButton>(send, "rbPrint").Checked = true;
+                Assert.Equal(SendMethodEnum.SendViaPrintOrFax, options.Method);
+                Assert.True(UI.Find<GroupBox>(send, "grpPrintOptions").Visible);
+                UI.Find<RadioButton>(send, "rbEmail").Checked = true;
+                Assert.Equal(SendMethodEnum.SendViaEmail, options.Method);
+                UI.Find<CheckBox>(send, "cbSendAsExcel").Checked = true;
+                Assert.Equal(SendMethodEnum.SendViaEmailAsExcel, options.Method);
+
+                UI.Find<TextBox>(send, "txtFromEmail").Text = "buyer at example";
+                bool valid = true;
+                string refusal = null;
+                UI.Drive(() => valid = send.ValidateOptions(), ("From Address", f => { refusal = UI.MessageText(f); f.Close(); }));
+                Assert.False(valid);
+                Assert.Equal("From email address it not valid.", refusal);
+
+                email.Attachments = new List<string> { "/tmp/plans.pdf", "/tmp/specs.xlsx" };
+                Assert.Equal(new[] { "plans.pdf", "specs.xlsx" }, UI.Find<ListView>(email, "lvAttachments").Items.Cast<ListViewItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "/tmp/plans.pdf", "/tmp/specs.xlsx" }, email.Attachments);
+                UI.Find<TextBox>(email, "txtFromEmail").Text = "buyer@example.com";
+                UI.Find<CheckBox>(email, "cbSendAsExcel").Checked = true;
+                Assert.Equal("buyer@example.com", email.FromEmail);
+                Assert.True(email.SendAsExcel);
+            }
+        }
+
+        [Fact]
+        public void QuoteGroupAssignmentSelectorReadsBackTheGroupingFieldsPicked()
+        {
+            using (var form = new Form { Width = 900, Height = 100 })
+            {
+                var selector = new QuoteGroupAssignmentSelector { Dock = DockStyle.Top };
+                form.Controls.Add(selector);
+                form.Show();
+                Choose(UI.Find<ComboBox>(selector, "ddlLevel1"), "Phase Code");
+                Choose(UI.Find<ComboBox>(selector, "ddlLevel2"), "Vendor");
+                Assert.Equal("PhaseCode,Vendor", selector.Values);
+                selector.Values = "BomClass,Wbs3";
+                Assert.Equal("BomClass,Wbs3", selector.Values);
+            }
+        }
+    }
+
+    /// <summary>
+    /// On a database of its own: its plug-in settings stay (they cannot be deleted).
+    /// </summary>
+    public class ExternalUITests : IClassFixture<ClientFixture>
+    {
+        private readonly ClientFixture mFx;
+
+        public ExternalUITests(ClientFixture fx)
+        {
+            mFx = fx;
+            Program.BuyOutApp.CurrentDatabase = fx.Db;
+        }
+
+        [Fact]
+        public void ExternalUILoadsTheUIsOfTheConfiguredPlugIns()
+        {
+            var settings = new DatabaseSettings
+            {
+                EstimatingPlugInTypeID = Program.BuyOutApp.EstimatingPlugIns.First().TypeGUID,
+                EstimatingDatabaseIdentifier = "localhost;Estimates;AddressBook;StandardItems",
+                OperationsPlugInTypeID = Program.BuyOutApp.AccountingPlugIns.Single(p => p.Assembly.EndsWith("NoOperationsSystem.dll")).TypeGUID
+            };
+            mFx.Db.DatabaseSettings.Create(settings);
+            ExternalUI.Estimating = null;
+            ExternalUI.Operations = null;
+            Assert.Equal("SageEstimatingUI", ExternalUI.Estimating.GetType().Assembly.GetName().Name);
+            Assert.Same(mFx.Db.EstimatingSystem, ExternalUI.Estimating.EstimatingSystem);
+            Assert.Equal("NoOperationsSystemUI", ExternalUI.Operations.GetType().Assembly.GetName().Name);
+            Assert.Same(mFx.Db.OperationsSystem, ExternalUI.Operations.OperationsSystem);
+        }
     }
 }

@@ -32,8 +32,9 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
                 List<string> values = new List<string>();
                 foreach (ComboBox comboBox in mDropLists)
                 {
-                    // Pickers with no selection are skipped. Keys are joined in picker order.
-                    if (comboBox.SelectedItem != null)
+                    // Pickers with no selection or on the blank entry are skipped. Keys are joined in
+                    // picker order.
+                    if (comboBox.SelectedIndex > 0)
                         values.Add(((DropListItem)comboBox.SelectedItem).Key);
                 }
                 return string.Join(",",values);
@@ -248,6 +249,8 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
 
         private void QuoteGroupAssignmentSelector_Resize(object sender, EventArgs e)
         {
+            // Autoscaling resizes the control inside InitializeComponent, before the first picker is listed.
+            if (mDropLists.Count == 0) return;
             zzResizeViewPort();
         }
 

@@ -35,7 +35,9 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
 
         ~QuoteGroupTable()
         {
-            zzUnsubscribeEvents();
+            // A control never placed on a form, or taken off it, has no ParentForm to detach from.
+            if (ParentForm != null)
+                zzUnsubscribeEvents();
         }
 
         /// <summary>

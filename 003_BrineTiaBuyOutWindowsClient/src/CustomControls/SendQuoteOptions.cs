@@ -85,6 +85,9 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls {
     //------------------------------------------------------------------------------
     /// <summary>Copy the current values to the UI form.</summary>
     private void zzCopyValuesToUI() {
+      // Filling the list selects the default printer, and its change handler writes that into the
+      // document, so the saved printer is kept first.
+      string printerName = mSendOptions?.Document?.PrinterSettings.PrinterName;
       // initialize printer list
       zzInitPrinterList();
       // The printer list is filled even when no options are set.
@@ -112,7 +115,7 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls {
       txtCcEmail.Text = mSendOptions.CcAddress;
       txtBccEmail.Text = mSendOptions.BccAddress;
       // printer options
-      int pos = ddlPrinter.FindStringExact(mSendOptions.Document.PrinterSettings.PrinterName);
+      int pos = ddlPrinter.FindStringExact(printerName);
       if (pos >= 0) ddlPrinter.SelectedIndex = pos;
     }
 

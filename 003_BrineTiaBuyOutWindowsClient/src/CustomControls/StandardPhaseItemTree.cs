@@ -25,7 +25,9 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
         }
         ~StandardPhaseItemTree()
         {
-            zzUnsubscribeFromEvents();
+            // A control never placed on a form, or taken off it, has no ParentForm to detach from.
+            if (ParentForm != null)
+                zzUnsubscribeFromEvents();
         }
 
         // initialize the tree with new data
