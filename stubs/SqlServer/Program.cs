@@ -50,8 +50,10 @@ namespace StandIn.SqlServer {
         public void CreateDatabase(string name) {
             if (FindDatabase(name) != null) throw new TsqlException(1801, $"Database '{name}' already exists. Choose a different database name.");
             using var c = Connect("postgres");
-            using var cmd = new NpgsqlCommand($"CREATE DATABASE \"{name.Replace("\"", "\"\"")}\" TEMPLATE {Template}", c);
-            cmd.ExecuteNonQuery();
+            using (var cmd = new NpgsqlCommand($"CREATE DATABASE \"{name.Replace("\"", "\"\"")}\" TEMPLATE {Template}", c)) cmd.ExecuteNonQuery();
+            // A database of the same name may have been dropped before: its types had other numbers.
+            using var n = Connect(name);
+            n.ReloadTypes();
         }
 
         public void DropDatabase(string name) {
@@ -88,6 +90,8 @@ namespace StandIn.SqlServer {
                 using var c = Connect(db);
                 using var cmd = new NpgsqlCommand(setup, c);
                 cmd.ExecuteNonQuery();
+                // The types Setup.sql may have added (citext) are known to later connections.
+                c.ReloadTypes();
             }
             NpgsqlConnection.ClearAllPools();
             using (var c = Connect("postgres")) {

@@ -506,7 +506,7 @@ namespace StandIn.SqlServer {
                 else if (pe.SqlState == "23505") msg = $"Violation of PRIMARY KEY or UNIQUE KEY constraint '{pe.ConstraintName}'. Cannot insert duplicate key in object '{pe.SchemaName}.{pe.TableName}'. {pe.Detail}";
                 else if (pe.SqlState == "23503") msg = $"The statement conflicted with the FOREIGN KEY constraint \"{pe.ConstraintName}\". The conflict occurred in database \"{mDatabase}\", table \"{pe.SchemaName}.{pe.TableName}\". {pe.Detail}";
                 else if (pe.SqlState == "23502") msg = $"Cannot insert the value NULL into column '{pe.ColumnName}', table '{mDatabase}.{pe.SchemaName}.{pe.TableName}'; column does not allow nulls.";
-                else if (pe.SqlState == "22001") msg = "String or binary data would be truncated.";
+                else if (pe.SqlState == "22001" || pe.SqlState == "23514" && (pe.ConstraintName ?? "").EndsWith("$len")) { number = 8152; msg = "String or binary data would be truncated."; }
                 else if (pe.SqlState == "22012") msg = "Divide by zero error encountered.";
             } else if (e is NpgsqlException) msg = e.Message;
             else Console.Error.WriteLine("stand-in: " + e);

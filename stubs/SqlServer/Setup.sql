@@ -63,12 +63,13 @@ CREATE OR REPLACE FUNCTION tsql.type_spec(t oid, m int, c text) RETURNS text LAN
     WHEN 'varchar'::regtype THEN 'nvarchar' WHEN 'bpchar'::regtype THEN 'nchar' WHEN 'text'::regtype THEN 'nvarchar(max)'
     WHEN 'timestamp'::regtype THEN CASE WHEN m = 3 THEN 'datetime' ELSE 'datetime2' END WHEN 'date'::regtype THEN 'date'
     WHEN 'time'::regtype THEN 'time' WHEN 'uuid'::regtype THEN 'uniqueidentifier' WHEN 'bytea'::regtype THEN 'varbinary(max)'
-    ELSE format_type(t, m) END)$$;
+    WHEN to_regtype('tsql.citext') THEN 'nvarchar(max)' ELSE format_type(t, m) END)$$;
 CREATE OR REPLACE FUNCTION tsql.type_name(t oid, m int, c text) RETURNS varchar(128) LANGUAGE sql STABLE AS
   $$SELECT split_part(tsql.type_spec(t, m, c), '(', 1)::varchar(128)$$;
 CREATE OR REPLACE FUNCTION tsql.char_length(t oid, m int, c text) RETURNS int LANGUAGE sql STABLE AS $$
   SELECT CASE WHEN tsql.type_spec(t, m, c) LIKE '%(max)' THEN -1 WHEN tsql.type_name(t, m, c) = 'ntext' THEN 1073741823
     WHEN tsql.type_name(t, m, c) IN ('text', 'image') THEN 2147483647
+    WHEN tsql.type_spec(t, m, c) ~ '^n?(var)?(char|binary)\(\d+\)$' THEN substring(tsql.type_spec(t, m, c) from '\((\d+)\)')::int
     WHEN t IN ('varchar'::regtype, 'bpchar'::regtype) AND m > 4 THEN m - 4 END$$;
 CREATE OR REPLACE FUNCTION tsql.type_id(n text) RETURNS int LANGUAGE sql IMMUTABLE AS $$
   SELECT CASE n WHEN 'image' THEN 34 WHEN 'text' THEN 35 WHEN 'uniqueidentifier' THEN 36 WHEN 'date' THEN 40 WHEN 'time' THEN 41
@@ -154,6 +155,7 @@ BEGIN
   END IF;
 END$$;
 CREATE EXTENSION IF NOT EXISTS dblink SCHEMA tsql;
+CREATE EXTENSION IF NOT EXISTS citext SCHEMA tsql;
 
 -- Catalog views.
 DROP SCHEMA IF EXISTS sys CASCADE;
@@ -177,7 +179,7 @@ CREATE VIEW sys.objects AS
     (CASE k.contype WHEN 'p' THEN 'PK' WHEN 'f' THEN 'F ' WHEN 'u' THEN 'UQ' ELSE 'C ' END)::char(2),
     (CASE k.contype WHEN 'p' THEN 'PRIMARY_KEY_CONSTRAINT' WHEN 'f' THEN 'FOREIGN_KEY_CONSTRAINT' WHEN 'u' THEN 'UNIQUE_CONSTRAINT' ELSE 'CHECK_CONSTRAINT' END)::varchar(60),
     0::numeric(1,0)
-  FROM pg_constraint k JOIN sys.schemas s ON s.schema_id = k.connamespace::int WHERE k.contype IN ('p', 'f', 'u', 'c')
+  FROM pg_constraint k JOIN sys.schemas s ON s.schema_id = k.connamespace::int WHERE k.contype IN ('p', 'f', 'u', 'c') AND k.conname NOT LIKE '%$len'
   UNION ALL
   SELECT abs(hashtext(p.schema_name || '.' || p.proc_name)), p.proc_name::varchar(128), s.schema_id, 0, 'P '::char(2), 'SQL_STORED_PROCEDURE'::varchar(60), 0::numeric(1,0)
   FROM tsql_meta.procedures p JOIN sys.schemas s ON s.name = p.schema_name;
