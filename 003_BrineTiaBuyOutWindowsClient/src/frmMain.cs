@@ -84,7 +84,7 @@ namespace BrineTia.BuyOut.WindowsClient
         /// </summary>
         private Form zzShowScreen(string title, Control control, int width, int height)
         {
-            var form = new Form { Text = title, Name = "frm" + control.Name, ClientSize = new Size(width, height), StartPosition = FormStartPosition.CenterParent };
+            var form = new Form { Text = title, Name = "frm" + control.Name, ClientSize = new Size(width, height), StartPosition = FormStartPosition.CenterScreen };
             form.Controls.Add(control);
             form.Show(this);
             return form;
