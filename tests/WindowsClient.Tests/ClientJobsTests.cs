@@ -43,6 +43,7 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
             UI.Drive(() => Program.Main(new[] { "localhost", mFx.Db.Name }),
                 ("frmSelectBuyoutPackage", f => PickPackage(f, "River Bridge")),
                 ("frmMain", f => { shown = UI.Find<Label>(f, "lblPackage").Text; f.Close(); }));
+            Program.BuyOutApp.CurrentDatabase.CloseDatabase();
             Assert.Equal("Buyout Package: River Bridge", shown);
         }
 
@@ -231,7 +232,7 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         {
             var settings = new DatabaseSettings
             {
-                EstimatingPlugInTypeID = Program.BuyOutApp.EstimatingPlugIns.First().TypeGUID,
+                EstimatingPlugInTypeID = Program.BuyOutApp.EstimatingPlugIns.Single(p => p.Assembly.EndsWith("SageEstimating.dll")).TypeGUID,
                 EstimatingDatabaseIdentifier = "localhost;Estimates;AddressBook;StandardItems",
                 OperationsPlugInTypeID = Program.BuyOutApp.AccountingPlugIns.Single(p => p.Assembly.EndsWith("NoOperationsSystem.dll")).TypeGUID
             };
