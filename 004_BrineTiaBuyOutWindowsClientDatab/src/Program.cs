@@ -31,11 +31,12 @@ namespace BrineTia.BuyOut.WindowsClient.DatabaseManager
 
         private static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
+            if (args.RequestingAssembly == null) return null;
             var folderPath = Path.GetDirectoryName(args.RequestingAssembly.Location);
             // Only assemblies loaded from a folder ending in Plugins\WindowsClient are handled;
             // returning null leaves the request unresolved for any other handler or the default
             // failure.
-            if (!folderPath.EndsWith(@"\Plugins\WindowsClient")) return null;
+            if (!folderPath.EndsWith(Path.DirectorySeparatorChar + Path.Combine("Plugins", "WindowsClient"))) return null;
 
             // The first comma-separated part of the full name is the simple assembly name.
             var assemblyName = args.Name.Split(',');
