@@ -91,7 +91,9 @@ namespace BrineTia.BuyOut.Core.Tests
 
         /// <summary>
         /// Prints the document through a PreviewPrintController and reads its pages back with OCR
-        /// (tesseract), after the table rules are whitened and the page scaled up three times.
+        /// (tesseract), after the table rules are whitened, the page scaled up three times and made
+        /// black and white below the light grey of the headings (the smoothed letters of the scaled
+        /// page read wrongly, "Item" as "ltern").
         /// Returns the text of each page.
         /// </summary>
         public static List<string> PreviewText(PrintDocument document)
@@ -111,6 +113,7 @@ namespace BrineTia.BuyOut.Core.Tests
                         g.InterpolationMode = InterpolationMode.HighQualityBicubic;
                         g.DrawImage(plain, 0, 0, big.Width, big.Height);
                     }
+                    zzBlackAndWhite(big);
                     big.Save(png, ImageFormat.Png);
                 }
                 var ocr = Process.Start(new ProcessStartInfo("tesseract", $"\"{png}\" stdout") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
@@ -119,6 +122,22 @@ namespace BrineTia.BuyOut.Core.Tests
                 File.Delete(png);
             }
             return pages;
+        }
+
+        private static void zzBlackAndWhite(Bitmap page)
+        {
+            var area = new Rectangle(0, 0, page.Width, page.Height);
+            var data = page.LockBits(area, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            var bytes = new byte[data.Stride * data.Height];
+            System.Runtime.InteropServices.Marshal.Copy(data.Scan0, bytes, 0, bytes.Length);
+            for (int i = 0; i + 3 < bytes.Length; i += 4)
+            {
+                byte v = bytes[i] + bytes[i + 1] + bytes[i + 2] < 3 * 205 ? (byte)0 : (byte)255;
+                bytes[i] = bytes[i + 1] = bytes[i + 2] = v;
+                bytes[i + 3] = 255;
+            }
+            System.Runtime.InteropServices.Marshal.Copy(bytes, 0, data.Scan0, bytes.Length);
+            page.UnlockBits(data);
         }
 
         /// <summary>
