@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.IO;
@@ -90,32 +89,23 @@ namespace BrineTia.BuyOut.Core.Tests
         }
 
         /// <summary>
-        /// Prints the document through a PreviewPrintController and reads its pages back with OCR
-        /// (tesseract), after the table rules are whitened, the page scaled up three times and made
-        /// black and white below the light grey of the headings (the smoothed letters of the scaled
-        /// page read wrongly, "Item" as "ltern").
-        /// Returns the text of each page.
+        /// Prints the document as a preview, each page drawn three times larger than the preview's
+        /// (whose small letters OCR misreads, "Item" as "ltern"), and reads the pages back with OCR
+        /// (tesseract) once they are black and white without their table rules. Returns the text
+        /// of each page.
         /// </summary>
         public static List<string> PreviewText(PrintDocument document)
         {
-            var controller = new PreviewPrintController();
+            var controller = new zzLargePreview();
             document.PrintController = controller;
             document.Print();
             var pages = new List<string>();
-            foreach (var page in controller.GetPreviewPageInfo())
+            foreach (var page in controller.Pages)
             {
                 string png = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
-                using (var plain = zzWithoutRules(new Bitmap(page.Image)))
-                using (var big = new Bitmap(plain.Width * 3, plain.Height * 3))
-                {
-                    using (var g = Graphics.FromImage(big))
-                    {
-                        g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                        g.DrawImage(plain, 0, 0, big.Width, big.Height);
-                    }
-                    zzBlackAndWhite(big);
-                    big.Save(png, ImageFormat.Png);
-                }
+                zzPlain(page);
+                page.Save(png, ImageFormat.Png);
+                page.Dispose();
                 var ocr = Process.Start(new ProcessStartInfo("tesseract", $"\"{png}\" stdout") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
                 pages.Add(ocr.StandardOutput.ReadToEnd());
                 ocr.WaitForExit();
@@ -124,43 +114,56 @@ namespace BrineTia.BuyOut.Core.Tests
             return pages;
         }
 
-        private static void zzBlackAndWhite(Bitmap page)
+        /// <summary>
+        /// A preview whose pages are three times the size of PreviewPrintController's.
+        /// </summary>
+        private class zzLargePreview : PrintController
         {
-            var area = new Rectangle(0, 0, page.Width, page.Height);
-            var data = page.LockBits(area, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
-            var bytes = new byte[data.Stride * data.Height];
-            System.Runtime.InteropServices.Marshal.Copy(data.Scan0, bytes, 0, bytes.Length);
-            for (int i = 0; i + 3 < bytes.Length; i += 4)
+            public readonly List<Bitmap> Pages = new List<Bitmap>();
+
+            public override bool IsPreview => true;
+
+            public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
             {
-                byte v = bytes[i] + bytes[i + 1] + bytes[i + 2] < 3 * 205 ? (byte)0 : (byte)255;
-                bytes[i] = bytes[i + 1] = bytes[i + 2] = v;
-                bytes[i + 3] = 255;
+                var page = new Bitmap(e.PageSettings.PaperSize.Width * 3, e.PageSettings.PaperSize.Height * 3);
+                Pages.Add(page);
+                var g = Graphics.FromImage(page);
+                g.Clear(Color.White);
+                g.ScaleTransform(3, 3);
+                return g;
             }
-            System.Runtime.InteropServices.Marshal.Copy(bytes, 0, data.Scan0, bytes.Length);
-            page.UnlockBits(data);
+
+            public override void OnEndPage(PrintDocument document, PrintPageEventArgs e)
+            {
+                e.Graphics.Dispose();
+            }
         }
 
         /// <summary>
-        /// Whitens the dark runs longer than a letter (table rules and box edges), which OCR reads
-        /// as noise.
+        /// Makes the page black and white, below the light grey of the headings, and whitens the dark
+        /// runs longer than a letter (table rules and box edges), which OCR reads as noise.
         /// </summary>
-        private static Bitmap zzWithoutRules(Bitmap page)
+        private static void zzPlain(Bitmap page)
         {
             int w = page.Width, h = page.Height;
+            var data = page.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            var bytes = new byte[data.Stride * h];
+            System.Runtime.InteropServices.Marshal.Copy(data.Scan0, bytes, 0, bytes.Length);
             var dark = new bool[w, h];
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
                 {
-                    var c = page.GetPixel(x, y);
-                    dark[x, y] = c.R + c.G + c.B < 600;
+                    int i = y * data.Stride + x * 4;
+                    dark[x, y] = bytes[i] + bytes[i + 1] + bytes[i + 2] < 3 * 205;
                 }
+            var black = (bool[,])dark.Clone();
             for (int y = 0; y < h; y++)
             {
                 int run = 0;
                 for (int x = 0; x <= w; x++)
                 {
                     if (x < w && dark[x, y]) { run++; continue; }
-                    if (run > 30) for (int i = x - run; i < x; i++) page.SetPixel(i, y, Color.White);
+                    if (run > 90) for (int i = x - run; i < x; i++) black[i, y] = false;
                     run = 0;
                 }
             }
@@ -170,11 +173,19 @@ namespace BrineTia.BuyOut.Core.Tests
                 for (int y = 0; y <= h; y++)
                 {
                     if (y < h && dark[x, y]) { run++; continue; }
-                    if (run > 15) for (int i = y - run; i < y; i++) page.SetPixel(x, i, Color.White);
+                    if (run > 45) for (int i = y - run; i < y; i++) black[x, i] = false;
                     run = 0;
                 }
             }
-            return page;
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                {
+                    int i = y * data.Stride + x * 4;
+                    bytes[i] = bytes[i + 1] = bytes[i + 2] = black[x, y] ? (byte)0 : (byte)255;
+                    bytes[i + 3] = 255;
+                }
+            System.Runtime.InteropServices.Marshal.Copy(bytes, 0, data.Scan0, bytes.Length);
+            page.UnlockBits(data);
         }
 
         /// <summary>
