@@ -44,35 +44,36 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             Assert.Contains("<Prefix>PO</Prefix>", saved);
             Assert.Contains("<DigitsInIdSequence>3</DigitsInIdSequence>", saved);
 
-            // A second instance, as the Core creates it, logs in through the plug-in's login form.
-            OperationsPlugInBase ops = Db.OperationsPlugIn.CreateInstance();
-            ops.DatabaseIdentifier = "localhost;" + mFixture.Company;
-            OperationsPlugInBaseUI ui = mFixture.LoadUI(ops);
+            // The client started on the database logs in through the plug-in's login form.
             var prompts = new List<string>();
-            ops.Authenticating += (s, e) =>
+            ExternalUI.Operations = null;
+            try
             {
-                string user = ops.UserName, password = ops.Password;
-                e.Cancel = ui.PromptForCredentials(null, ref user, ref password) != DialogResult.OK;
-                ops.UserName = user;
-                ops.Password = password;
-            };
-            bool cancel = false;
-            UI.Drive(() => ops.OpenDatabase(ref cancel), f =>
+                UI.Drive(() => Program.Main(new[] { "localhost", Db.Name }), f =>
+                {
+                    prompts.Add(UI.Find<Label>(f, "lblCompany").Text);
+                    UI.Find<TextBox>(f, "txtUserName").Text = mFixture.Login;
+                    UI.Find<TextBox>(f, "txtPassword").Text = "wrong";
+                    UI.Find<Button>(f, "cmdOK").PerformClick();
+                }, f =>
+                {
+                    prompts.Add(UI.Find<TextBox>(f, "txtUserName").Text);
+                    UI.Find<TextBox>(f, "txtPassword").Text = Sage100Fixture.Password;
+                    UI.Find<Button>(f, "cmdOK").PerformClick();
+                }, f => f.Close(), f => f.Close());
+                Assert.Equal(new[] { "Company " + mFixture.Company + " on localhost", mFixture.Login }, prompts);
+                Assert.Equal("Riverside Office Building", mFixture.App.CurrentDatabase.OperationsSystem.QueryJobName("1024"));
+            }
+            finally
             {
-                prompts.Add(UI.Find<Label>(f, "lblCompany").Text);
-                UI.Find<TextBox>(f, "txtUserName").Text = mFixture.Login;
-                UI.Find<TextBox>(f, "txtPassword").Text = "wrong";
-                UI.Find<Button>(f, "cmdOK").PerformClick();
-            }, f =>
-            {
-                prompts.Add(UI.Find<TextBox>(f, "txtUserName").Text);
-                UI.Find<TextBox>(f, "txtPassword").Text = Sage100Fixture.Password;
-                UI.Find<Button>(f, "cmdOK").PerformClick();
-            });
-            Assert.Equal(new[] { "Company " + mFixture.Company + " on localhost", mFixture.Login }, prompts);
-            Assert.False(cancel);
-            Assert.Equal("Riverside Office Building", ops.QueryJobName("1024"));
-            ops.CloseDatabase();
+                if (mFixture.App.CurrentDatabase != Db)
+                {
+                    mFixture.App.CurrentDatabase.OperationsSystem.CloseDatabase();
+                    mFixture.App.CurrentDatabase.CloseDatabase();
+                }
+                mFixture.App.CurrentDatabase = Db;
+                ExternalUI.Operations = null;
+            }
         }
 
         [Fact]

@@ -37,12 +37,17 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             string script = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sage100Company.sql"))
                 .Replace("[Sage100Demo]", "[" + Company + "]").Replace("[sage100]", "[" + Login + "]");
             zzRun("master", Regex.Split(script, @"^GO\s*$", RegexOptions.Multiline));
+            // The estimating system the client opens first: the Sage Estimating stand-in, loaded afresh.
+            using (SqlConnection master = SQLHelper.OpenConnection("localhost", "master"))
+                foreach (string name in new[] { "SageEstimates", "SageAddressBook", "SageStandardItems" })
+                    if (SQLHelper.DatabaseExists(master, name)) SQLHelper.ExecuteNonQuerySQL(master, "DROP DATABASE [" + name + "]");
+            zzRun("master", Regex.Split(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SageEstimating.sql")), @"^GO\s*$", RegexOptions.Multiline));
 
             Db = new Database(App, "localhost", "S100Test_" + Guid.NewGuid().ToString("N").Substring(0, 10), true);
             Db.CreateDatabase();
             DatabaseSettings settings = Db.DatabaseSettings.SafeRead() ?? new DatabaseSettings();
             settings.EstimatingPlugInTypeID = App.EstimatingPlugIns.First().TypeGUID;
-            settings.EstimatingDatabaseIdentifier = "localhost;Estimates;AddressBook;StandardItems";
+            settings.EstimatingDatabaseIdentifier = "localhost;SageEstimates;SageAddressBook;SageStandardItems";
             settings.OperationsPlugInTypeID = Sage100ContractorTypeID;
             settings.OperationsDatabaseIdentifier = "localhost;" + Company;
             Db.DatabaseSettings.CreateOrUpdate(settings);

@@ -14,18 +14,23 @@ namespace BrineTia.BuyOut.PlugIns.Tests
         {
             int done = 0;
             Form handled = null;
+            Exception failed = null;
             using (var timer = new Timer { Interval = 150 })
             {
                 timer.Tick += (s, e) =>
                 {
                     Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
-                    if (top == null || top == handled || done == steps.Length) return;
+                    if (failed != null && top != null) top.Close();
+                    if (top == null || top == handled || done == steps.Length || failed != null) return;
                     handled = top;
-                    steps[done++](top);
+                    // A step that fails closes the forms, so that the test fails rather than waits.
+                    try { steps[done++](top); }
+                    catch (Exception x) { failed = x; top.Close(); }
                 };
                 timer.Start();
                 show();
             }
+            if (failed != null) throw new InvalidOperationException("Step " + done + " failed on its form.", failed);
             if (done != steps.Length) throw new InvalidOperationException(done + " of " + steps.Length + " forms came up.");
         }
 
