@@ -9,6 +9,7 @@ using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.PlugIns;
 using BrineTia.BuyOut.PlugIns.WindowsClient;
 using BrineTia.BuyOut.WindowsClient;
+using BrineTia.Common.WindowsClient.Tests;
 using Xunit;
 
 namespace BrineTia.BuyOut.PlugIns.Tests
