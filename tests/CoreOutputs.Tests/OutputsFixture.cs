@@ -7,11 +7,9 @@ using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using BrineTia.BuyOut.Core.Models;
+using BrineTia.Common.WindowsClient.Tests;
 
 namespace BrineTia.BuyOut.Core.Tests
 {
@@ -23,8 +21,7 @@ namespace BrineTia.BuyOut.Core.Tests
     /// </summary>
     public class OutputsFixture : CoreFixture, IDisposable
     {
-        private readonly Process mSendGrid;
-        public string Outbox { get; } = Path.Combine(Path.GetTempPath(), "outputs-outbox-" + Guid.NewGuid().ToString("N"));
+        private readonly SendGridFixture mSendGrid = new SendGridFixture();
         public BuyOutPackage Package;
         public QuoteGroup Concrete, Grout;
         public Company Acme, Best;
@@ -67,17 +64,6 @@ namespace BrineTia.BuyOut.Core.Tests
             committed.IsCommitted = true;
             Db.Quotes.UpdateCommitment(committed);
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "stubs", "SendGrid", "sendgrid_server.py")))
-                root = root.Parent;
-            mSendGrid = Process.Start(new ProcessStartInfo("python3", $"stubs/SendGrid/sendgrid_server.py {port} \"{Outbox}\"") { WorkingDirectory = root.FullName, UseShellExecute = false });
-            Environment.SetEnvironmentVariable(BrineTia.Common.Email.HostSetting, "http://127.0.0.1:" + port);
-            for (int i = 0; i < 100 && !zzListening(port); i++)
-                Thread.Sleep(100);
         }
 
         /// <summary>
@@ -193,7 +179,7 @@ namespace BrineTia.BuyOut.Core.Tests
         /// </summary>
         public List<string> Messages()
         {
-            return Directory.Exists(Outbox) ? Directory.GetFiles(Outbox, "*.eml").OrderBy(f => f).Select(File.ReadAllText).ToList() : new List<string>();
+            return mSendGrid.Messages();
         }
 
         private Company zzCompany(string name, string email, string contactName, string contactEmail)
@@ -226,22 +212,9 @@ namespace BrineTia.BuyOut.Core.Tests
             return quote;
         }
 
-        private static bool zzListening(int port)
-        {
-            try
-            {
-                using (new TcpClient("127.0.0.1", port)) return true;
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-        }
-
         public new void Dispose()
         {
-            mSendGrid.Kill();
-            mSendGrid.WaitForExit();
+            mSendGrid.Dispose();
             base.Dispose();
         }
     }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using BrineTia.Common;
 
 namespace BrineTia.Common.WindowsClient.Tests
@@ -29,7 +30,9 @@ namespace BrineTia.Common.WindowsClient.Tests
             listener.Stop();
             mServer = Process.Start(new ProcessStartInfo("python3", $"stubs/SendGrid/sendgrid_server.py {port} \"{Outbox}\"") { WorkingDirectory = dir.FullName, UseShellExecute = false });
             Environment.SetEnvironmentVariable(Email.HostSetting, "http://127.0.0.1:" + port);
-            UI.WaitFor(() => { try { using (new TcpClient("127.0.0.1", port)) return true; } catch (SocketException) { return false; } });
+            var until = DateTime.Now.AddSeconds(30);
+            while (!zzListening(port) && DateTime.Now < until)
+                Thread.Sleep(20);
         }
 
         /// <summary>
@@ -38,6 +41,18 @@ namespace BrineTia.Common.WindowsClient.Tests
         public List<string> Messages()
         {
             return Directory.Exists(Outbox) ? Directory.GetFiles(Outbox, "*.eml").OrderBy(f => f).Select(File.ReadAllText).ToList() : new List<string>();
+        }
+
+        private static bool zzListening(int port)
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", port)) return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
         }
 
         public void Dispose()
