@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Xml;
+using BrineTia.Common;
 using Microsoft.Win32;
 using Xunit;
 
@@ -24,6 +25,9 @@ namespace BrineTia.Licensing.Tests
             public void Stop() => OnStop();
         }
 
+        private const string Licence = "<License><ClientId>C1</ClientId><RegistrationName>Acme</RegistrationName><LicenseType>Permanent</LicenseType>"
+            + "<Expiration>2099-12-31</Expiration><Modules><Module><ModuleId>BuyOut</ModuleId><SeatLimit>999</SeatLimit></Module></Modules></License>";
+        private static readonly string sLicenceFile;
         private readonly ServiceUnderTest mServer = new ServiceUnderTest();
         private readonly int mPort;
         private bool mStopped;
@@ -38,6 +42,7 @@ namespace BrineTia.Licensing.Tests
                 key.SetValue("EntitlementUrl", "http://127.0.0.1:48990/Online/Entitlement");
                 key.SetValue("DataFolder", Path.Combine(root, "data"));
             }
+            sLicenceFile = Path.Combine(Directory.CreateDirectory(Path.Combine(root, "data")).FullName, "License.xml");
         }
 
         public ServerTests()
@@ -55,6 +60,7 @@ namespace BrineTia.Licensing.Tests
         {
             if (!mStopped)
                 mServer.Stop();
+            File.Delete(sLicenceFile);
         }
 
         private XmlElement zzAsk(string request)
@@ -101,6 +107,25 @@ namespace BrineTia.Licensing.Tests
             Assert.Equal("AcquireUse", reply.Name);
             Assert.Equal("False", reply.GetAttribute("status"));
             Assert.Equal("No license.  Please run Buyout License Administrator.", reply["Message"].InnerText);
+        }
+
+        [Fact]
+        public void AHandWrittenLicenceFileIsInvalid()
+        {
+            File.WriteAllText(sLicenceFile, Licence);
+            XmlElement reply = zzAsk("<AcquireUse WorkstationId=\"WS1\" UserName=\"bob\"><ModuleId>BuyOut</ModuleId><SessionId>s1</SessionId></AcquireUse>");
+            Assert.Equal("False", reply.GetAttribute("status"));
+            Assert.Equal("License is not valid.  Please contact technical support.", reply["Message"].InnerText);
+        }
+
+        [Fact]
+        public void ALicenceSavedFromASignedReplyStillLoads()
+        {
+            var response = new XmlDocument();
+            response.LoadXml(Licence);
+            response.DocumentElement.SetAttribute("id", Encryption.GetSha1HashCode(Encryption.EncryptString(response.DocumentElement.InnerXml, "<ENCRYPTION_KEY>")));
+            new License(response).Save();
+            Assert.Equal("Permanent", zzAsk("<Query/>")["LicenseType"].InnerText);
         }
 
         [Fact]

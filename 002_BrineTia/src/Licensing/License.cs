@@ -11,8 +11,8 @@ namespace BrineTia.Licensing
     /// The licence held by this licence server, as granted by the entitlement server. It is kept in
     /// License.xml in the folder named by HKLM\Software\BrineTia\License DataFolder, by default
     /// BrineTia\License under the common application data folder. With nothing stored the licence
-    /// type is None; a stored file that cannot be read gives Invalid.
-    /// The XML, stored and sent to clients, is the entitlement server's reply without its id:
+    /// type is None; a stored file that cannot be read, or whose id is not the checksum of its content, gives Invalid.
+    /// The file is the entitlement server's reply with its id, plus a LastUpdate attribute; the XML sent to clients is:
     /// &lt;License&gt;&lt;ClientId/&gt;&lt;RegistrationName/&gt;&lt;LicenseType/&gt;&lt;Expiration/&gt;&lt;LastUpdate/&gt;
     /// &lt;Modules&gt;&lt;Module&gt;&lt;ModuleId/&gt;&lt;SeatLimit/&gt;&lt;/Module&gt;...&lt;/Modules&gt;&lt;/License&gt;
     /// </summary>
@@ -33,6 +33,7 @@ namespace BrineTia.Licensing
         public DateTime Expiration { get; set; }
         public DateTime LastUpdate { get; set; }
         public SimpleCollection<LicenseModule> Modules { get; } = new SimpleCollection<LicenseModule>();
+        private XmlDocument mResponse;
 
         public License()
         {
@@ -45,6 +46,7 @@ namespace BrineTia.Licensing
         {
             zzRead(response.DocumentElement);
             LastUpdate = DateTime.Now;
+            mResponse = response;
         }
 
         public void Load()
@@ -57,6 +59,9 @@ namespace BrineTia.Licensing
                 XmlDocument doc = new XmlDocument();
                 doc.Load(fileName);
                 zzRead(doc.DocumentElement);
+                LastUpdate = zzDate(XMLHelper.GetAttribute(doc.DocumentElement, "LastUpdate", ""));
+                if (Encryption.GetSha1HashCode(Encryption.EncryptString(doc.DocumentElement.InnerXml, "<ENCRYPTION_KEY>")) != XMLHelper.GetAttribute(doc.DocumentElement, "id", ""))
+                    LicenseType = LicenseTypeEnum.Invalid;
             }
             catch (Exception exc)
             {
@@ -71,7 +76,8 @@ namespace BrineTia.Licensing
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(fileName));
-                ToXml().Save(fileName);
+                mResponse.DocumentElement.SetAttribute("LastUpdate", XmlConvert.ToString(LastUpdate, "yyyy-MM-ddTHH:mm:ss"));
+                mResponse.Save(fileName);
             }
             catch (Exception exc)
             {
