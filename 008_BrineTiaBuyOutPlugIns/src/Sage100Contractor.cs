@@ -321,8 +321,7 @@ namespace BrineTia.BuyOut.PlugIns {
             "  0 AS " + Str.Enclose("IsDisadvantagedBusiness", "[]") + ",\r\n" +
             "  0 AS " + Str.Enclose("IsVeteranBusiness", "[]") + ",\r\n" +
             "  0 AS " + Str.Enclose("IsInactive", "[]") + ",\r\n" +
-            "  '' AS " + Str.Enclose("VendorNumber", "[]") + ",\r\n" +
-            "  'reccln.'+CONVERT(varchar,[recnum])+'.1' AS " + Str.Enclose("PrimaryContactId", "[]") + "\r\n" +
+            "  '' AS " + Str.Enclose("VendorNumber", "[]") + "\r\n" +
             "FROM \r\n  [dbo].[reccln]" +
             "WHERE \r\n" +
             "  'reccln.'+CONVERT(varchar,[recnum])=@CompanyId";
@@ -336,6 +335,11 @@ namespace BrineTia.BuyOut.PlugIns {
 
         using (SqlDataReader reader = qry.ExecuteReader()) {
           table.Load(reader);
+        }
+
+        // A customer's primary contact is its first contact (the contacts query's SourceId).
+        if (!companyId.StartsWith("actpay")) {
+          table.Columns.Add("PrimaryContactId", typeof(string), "SourceId + '.1'");
         }
 
       } catch (Exception e) {

@@ -106,6 +106,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             Company customer = Db.BuyOutPackages.ImportCompany(SourceTypeEnum.Operations, "reccln.501");
             Assert.Equal(new[] { "Alex Chen", "Jordan Lee", "Pat Kim" }, customer.Contacts.Select(c => c.Name).OrderBy(n => n));
             Assert.Equal(2, customer.Addresses.Count);
+            Assert.Equal("reccln.501.1", Db.OperationsSystem.QueryCompany("reccln.501").Tables["Company"].Rows[0]["PrimaryContactId"]);
         }
 
         [Fact]
