@@ -30,7 +30,7 @@ namespace BrineTia.BuyOut.PlugIns
         /// <summary>
         /// Characters a commitment Id cannot hold, since it names the commitment's output file.
         /// </summary>
-        private static readonly char[] InvalidIdChars = "\\/:*?\"<>|".ToCharArray();
+        private static readonly char[] mInvalidIdChars = "\\/:*?\"<>|".ToCharArray();
 
         public NoOperationsSystem() {}
 
@@ -204,7 +204,7 @@ namespace BrineTia.BuyOut.PlugIns
 
         public override void ValidateCommitmentId(string commitmentId, CommitmentTypeEnum commitmentType)
         {
-            if ((commitmentId ?? "").IndexOfAny(InvalidIdChars) >= 0)
+            if ((commitmentId ?? "").IndexOfAny(mInvalidIdChars) >= 0)
                 throw new DataValidationException("A commitment Id cannot hold any of the characters \\ / : * ? \" < > |.", "CommitmentNumber");
         }
 

@@ -25,7 +25,7 @@ namespace BrineTia.BuyOut.Core.Controllers
         /// <summary>
         /// The tables a view may name, with how each joins the estimate items.
         /// </summary>
-        private static readonly Dictionary<string, string> sJoins = new Dictionary<string, string>
+        private static readonly Dictionary<string, string> mJoins = new Dictionary<string, string>
         {
             { "EstimatePhase", "[EstimatePhase].[PhaseId]=[EstimateItem].[PhaseId]" },
             { "QuoteGroup",    "[QuoteGroup].[QuoteGroupId]=[EstimateItem].[QuoteGroupId]" },
@@ -36,7 +36,7 @@ namespace BrineTia.BuyOut.Core.Controllers
         /// <summary>
         /// The SQL of the single-value comparisons; any other compares for equality.
         /// </summary>
-        private static readonly Dictionary<FilterComparisonTypeEnum, String> sOperators = new Dictionary<FilterComparisonTypeEnum, String>
+        private static readonly Dictionary<FilterComparisonTypeEnum, String> mOperators = new Dictionary<FilterComparisonTypeEnum, String>
         {
             { FilterComparisonTypeEnum.NotEqualTo,     "<>" },
             { FilterComparisonTypeEnum.GreaterThan,    ">" },
@@ -50,7 +50,7 @@ namespace BrineTia.BuyOut.Core.Controllers
         /// <summary>
         /// Columns added up when identical items are combined into one row.
         /// </summary>
-        private static readonly string[] sSummedColumns = { "EstimateItem.Units", "EstimateItem.Amount" };
+        private static readonly string[] mSummedColumns = { "EstimateItem.Units", "EstimateItem.Amount" };
 
         // ========================================================================================
         public ItemViewController(Database db) : base(db) { }
@@ -102,7 +102,7 @@ namespace BrineTia.BuyOut.Core.Controllers
                 foreach (ItemViewMember column in columns)
                 {
                     String expr = zzColumnExpr(column);
-                    if (combineItems && sSummedColumns.Contains(column.Key)) expr = "SUM(" + expr + ")";
+                    if (combineItems && mSummedColumns.Contains(column.Key)) expr = "SUM(" + expr + ")";
                     select.Add(expr + " AS " + zzAlias(column).Enclose("[]"));
                 }
                 select.Add(keyExpr + " AS [_ROWKEY]");
@@ -183,7 +183,7 @@ namespace BrineTia.BuyOut.Core.Controllers
 
         private IEnumerable<ItemViewMember> zzGroupedColumns(List<ItemViewMember> columns)
         {
-            return columns.Where(c => !sSummedColumns.Contains(c.Key));
+            return columns.Where(c => !mSummedColumns.Contains(c.Key));
         }
 
         private String zzRowKeyExpr(List<ItemViewMember> columns, Boolean combineItems)
@@ -222,8 +222,8 @@ namespace BrineTia.BuyOut.Core.Controllers
             foreach (String table in view.GetTablesUsed(new FilterTables()))
             {
                 if (table == "EstimateItem" || table == "Estimate") continue;
-                if (!sJoins.ContainsKey(table)) throw new DataValidationException("The item view cannot use the table " + table + ".");
-                sql += " LEFT OUTER JOIN " + mDatabase.TableSQL(table, table) + " ON " + sJoins[table];
+                if (!mJoins.ContainsKey(table)) throw new DataValidationException("The item view cannot use the table " + table + ".");
+                sql += " LEFT OUTER JOIN " + mDatabase.TableSQL(table, table) + " ON " + mJoins[table];
             }
 
             cmd.Parameters.Add("@BuyOutPackageId", SqlDbType.BigInt).Value = buyOutPackageId;
@@ -277,7 +277,7 @@ namespace BrineTia.BuyOut.Core.Controllers
                     return "(" + column + (not ? " NOT IN (" : " IN (") + String.Join(",", names) + "))";
                 default:
                     String op;
-                    if (!sOperators.TryGetValue(term.Operator, out op)) op = "=";
+                    if (!mOperators.TryGetValue(term.Operator, out op)) op = "=";
                     return "(" + column + op + zzAddParameter(cmd, term.Value) + ")";
             }
         }

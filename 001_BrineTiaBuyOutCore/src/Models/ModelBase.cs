@@ -11,7 +11,7 @@ namespace BrineTia.BuyOut.Core.Models {
 	public class ModelBase {
 
 		// Property lookup by column name, built once per model type.
-		private static readonly Dictionary<Type, Dictionary<string, PropertyInfo>> sProperties = new Dictionary<Type, Dictionary<string, PropertyInfo>>();
+		private static readonly Dictionary<Type, Dictionary<string, PropertyInfo>> mProperties = new Dictionary<Type, Dictionary<string, PropertyInfo>>();
 
 		public event EventHandler Created;
 		public event EventHandler Updated;
@@ -129,15 +129,15 @@ namespace BrineTia.BuyOut.Core.Models {
 
 		private PropertyInfo zzFindProperty(string name) {
 			Dictionary<string, PropertyInfo> props;
-			lock (sProperties) {
-				if (!sProperties.TryGetValue(GetType(), out props)) {
+			lock (mProperties) {
+				if (!mProperties.TryGetValue(GetType(), out props)) {
 					props = new Dictionary<string, PropertyInfo>(StringComparer.OrdinalIgnoreCase);
 					foreach (PropertyInfo p in GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)) {
 						// The most derived declaration wins over one it hides.
 						if (p.GetIndexParameters().Length == 0 && (!props.ContainsKey(p.Name) || p.DeclaringType.IsSubclassOf(props[p.Name].DeclaringType)))
 							props[p.Name] = p;
 					}
-					sProperties.Add(GetType(), props);
+					mProperties.Add(GetType(), props);
 				}
 			}
 			PropertyInfo prop;
