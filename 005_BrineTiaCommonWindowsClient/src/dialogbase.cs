@@ -50,12 +50,12 @@ namespace BrineTia.Common.WindowsClient
 		}
 
 		/// <summary>
-		/// A derived class overrides this to keep the dialog open on OK while its input is not
-		/// valid.
+		/// Because this returns false, OK cannot close a dialog unless a derived class overrides
+		/// this.
 		/// </summary>
 		protected virtual bool zzIsValid()
 		{
-			return true;
+			return false;
 		}
 
 		private void DialogBase_Load(object sender, EventArgs e)
