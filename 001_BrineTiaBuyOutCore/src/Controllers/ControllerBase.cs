@@ -1431,6 +1431,8 @@ namespace BrineTia.BuyOut.Core.Controllers
 
         public virtual List<T> FullQuery()
         {
+            // The orderBy argument is not passed on to the find command, so results come back in
+            // whatever order the server chooses.
             return FullQuery(new Filter[0], "");
         }
 
@@ -1445,7 +1447,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             {
                 var retVal = new List<T>();
 
-                var command = zzGetFindCmd(filters, "", orderBy, true);
+                var command = zzGetFindCmd(filters, "", "", true);
                 command.Transaction = mDatabase.CurrentTransaction;
 
                 foreach (var filter in filters)
@@ -1493,7 +1495,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             {
                 var retVal = new List<T>();
 
-                var command = zzGetFindCmd(filters, "", orderBy, false);
+                var command = zzGetFindCmd(filters, "", "", false);
                 command.Transaction = mDatabase.CurrentTransaction;
 
                 foreach (var filter in filters)
