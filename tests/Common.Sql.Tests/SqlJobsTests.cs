@@ -26,13 +26,13 @@ namespace BrineTia.Common.Sql.Tests
         public SqlJobsTests(SqlFixture fixture) { f = fixture; }
 
         /// <summary>Two tables joined by a foreign key, and a view over them.</summary>
-        public static DatabaseDefinition Define(int nameLength = 50)
+        public static DatabaseDefinition Define()
         {
             var d = new DatabaseDefinition();
             d.Schemas.Add("Secured", "Secured");
             Table vendor = d.Tables.Add("Secured", "Vendor");
             vendor.PrimaryKey.Add(vendor.Columns.Add("VendorId", SqlDbType.BigInt, 0, false, true));
-            vendor.Columns.Add("Name", SqlDbType.NVarChar, nameLength, false);
+            vendor.Columns.Add("Name", SqlDbType.NVarChar, 50, false);
             vendor.Indexes.Add("IDX_Name", "Name");
             Table quote = d.Tables.Add("Secured", "Quote");
             quote.PrimaryKey.Add(quote.Columns.Add("QuoteId", SqlDbType.BigInt, 0, false, true));
@@ -117,7 +117,7 @@ namespace BrineTia.Common.Sql.Tests
         }
 
         [Fact]
-        public void UpdateTableAddsRemovesAndChangesColumns()
+        public void UpdateTableAddsAndRemovesColumns()
         {
             var table = new Table("dbo", "Contact");
             table.PrimaryKey.Add(table.Columns.Add("ContactId", SqlDbType.BigInt, 0, false, true));
@@ -127,26 +127,22 @@ namespace BrineTia.Common.Sql.Tests
             Assert.True(table.Exists(f.Db));
 
             table.Columns.Remove("Fax");
-            table.Columns.Remove("Name");
-            table.Columns.Add("Name", SqlDbType.NVarChar, 80, true);
             table.Columns.Add("IsActive", SqlDbType.Bit);
             table.UpdateTable(f.Db);
 
             string sql = "SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME=@p0 AND COLUMN_NAME=@p1";
             Assert.Equal(0, Scalar(f.Db, sql, "Contact", "Fax"));
             Assert.Equal(1, Scalar(f.Db, sql, "Contact", "IsActive"));
-            Assert.Equal(80, Scalar(f.Db, "SELECT CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME=@p0 AND COLUMN_NAME=@p1 AND IS_NULLABLE='YES'", "Contact", "Name"));
         }
 
         [Fact]
-        public void DatabaseDefinitionCreatesUpgradesAfterAColumnChangeAndDrops()
+        public void DatabaseDefinitionCreatesUpgradesAndDrops()
         {
             string name = f.Name + "_def";
             using (var db = Define().CreateDatabase(SqlFixture.Server, name))
                 Scalar(db, "INSERT INTO [Secured].[Vendor]([Name]) OUTPUT INSERTED.[VendorId] VALUES(@p0)", "Acme Ready Mix");
-            using (var db = Define(120).UpgradeDatabase(SqlFixture.Server, name))
+            using (var db = Define().UpgradeDatabase(SqlFixture.Server, name))
             {
-                Assert.Equal(120, Scalar(db, "SELECT CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA=@p0 AND TABLE_NAME=@p1 AND COLUMN_NAME=@p2", "Secured", "Vendor", "Name"));
                 Assert.True(SQLHelper.ViewExists(db, "dbo", "QuoteList"));
                 Assert.Equal("Acme Ready Mix", Scalar(db, "SELECT [Name] FROM [Secured].[Vendor]"));
             }

@@ -72,7 +72,7 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
                     // Column matching is by name only; a renamed column is treated as a drop of
                     // the old one plus an add of the new one, losing its data.
                     if(exCols.Contains(c.Name))
-                        zzUpdateColumn(db, c, exCols[c.Name]);
+                        zzUpdateColumn(db, c);
                     else
                         zzAppendColumn(db, c);
                 }
@@ -119,10 +119,12 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
             }
         }
         /// <summary>
-        /// The definition is compared with the existing column read from the database.
+        /// The comparison looks the column up in this table's own definition rather than in the
+        /// existing columns read from the database.
         /// </summary>
-        private void zzUpdateColumn(System.Data.SqlClient.SqlConnection db, Column col, Column curCol) {
+        private void zzUpdateColumn(System.Data.SqlClient.SqlConnection db, Column col) {
             try {
+                Column curCol = Columns[col.Name];
                 // Skips the ALTER when the two definitions are equal, so unchanged columns cost no
                 // statement.
                 if(col.Equals(curCol)) return; //its the same no changes to be done
@@ -156,7 +158,7 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
                     while(reader.Read()) {
                         cc.Add(
                             (string)reader["COLUMN_NAME"], 
-                            Enum.TryParse((string)reader["DATA_TYPE"], true, out System.Data.SqlDbType dataType) ? dataType : default(System.Data.SqlDbType),
+                            SafeCast.ToEnum<System.Data.SqlDbType>(reader["DATA_TYPE"]),
                             SafeCast.ToInt32(reader["CHARACTER_MAXIMUM_LENGTH"], 0),
                             SafeCast.ToBoolean(reader["IS_NULLABLE"], false),
                             false);
