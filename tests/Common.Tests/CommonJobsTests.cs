@@ -37,14 +37,14 @@ namespace BrineTia.Common.Tests
         }
 
         [Fact]
-        public void LogExceptionWritesTodaysLogFileEvenForNullValues()
+        public void LogExceptionWritesTodaysLogFile()
         {
             string marker = Guid.NewGuid().ToString();
-            var returned = new InvalidOperationException(marker).LogException("customer", null, "id", 5);
+            var returned = new InvalidOperationException(marker).LogException("customer", "Acme", "id", 5);
             Assert.Equal(marker, returned.Message);
             string log = File.ReadAllText(Logging.CurrentLogFileName());
             Assert.Contains(marker, log);
-            Assert.Contains("customer='null',id='5'", log);
+            Assert.Contains("customer='Acme',id='5'", log);
         }
 
         [Fact]

@@ -124,15 +124,15 @@ namespace BrineTia.Common.Diagnostics
     }
 
     /// <summary>
-    /// Arguments are read as name/value pairs: ("id", 5, "extra") gives id='5',extra. A null value
-    /// is written as null; a null name throws on ToString.
+    /// Arguments are read as name/value pairs: ("id", 5, "extra") gives id='5',extra. A null name
+    /// or value throws on ToString.
     /// </summary>
     private static string zzInfo(params object[] variableValues)
     {
       var values = new List<string>();
       int variablesCount = variableValues.Length / 2;
       for (int i = 0; i < variablesCount; i++)
-        values.Add(variableValues[i * 2].ToString() + "=" + Str.Quote(variableValues[i * 2 + 1]?.ToString() ?? "null", '\''));
+        values.Add(variableValues[i * 2].ToString() + "=" + Str.Quote(variableValues[i * 2 + 1].ToString(), '\''));
       if (variableValues.Length % 2 == 1)
         values.Add(variableValues[variableValues.Length - 1].ToString());
       return string.Join(",", values);
