@@ -31,7 +31,6 @@ namespace BrineTia.BuyOut.WindowsClient.DatabaseManager
 
         private static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
-            if (args.RequestingAssembly == null) return null;
             var folderPath = Path.GetDirectoryName(args.RequestingAssembly.Location);
             // Only assemblies loaded from a folder ending in Plugins\WindowsClient are handled;
             // returning null leaves the request unresolved for any other handler or the default

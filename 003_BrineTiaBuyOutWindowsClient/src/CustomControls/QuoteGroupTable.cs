@@ -35,9 +35,7 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
 
         ~QuoteGroupTable()
         {
-            // A control never placed on a form, or taken off it, has no ParentForm to detach from.
-            if (ParentForm != null)
-                zzUnsubscribeEvents();
+            zzUnsubscribeEvents();
         }
 
         /// <summary>

@@ -25,9 +25,7 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
         }
         ~StandardPhaseItemTree()
         {
-            // A control never placed on a form, or taken off it, has no ParentForm to detach from.
-            if (ParentForm != null)
-                zzUnsubscribeFromEvents();
+            zzUnsubscribeFromEvents();
         }
 
         // initialize the tree with new data

@@ -28,14 +28,7 @@ public partial class ServerComboBox : UserControl
 
     public void RefreshList(bool showProgress = true)
     {
-        if (showProgress)
-        {
-            cmdRefreshServers.Enabled = false;
-            progressBar.Visible = true;
-        }
-        if (bgwServerList.IsBusy) return;
-
-        bgwServerList.RunWorkerAsync(false);
+        bgwServerList.RunWorkerAsync(showProgress);
     }
 
     public string Text
