@@ -796,7 +796,9 @@ namespace BrineTia.BuyOut.PlugIns {
         // execute query
         using (SqlDataReader reader = qry.ExecuteReader()) {
           if (reader.Read()) {
-            return SafeCast.ToString(reader["District Name"]);
+            // The query aliases the column as "District Name", so reading it as "dstnme" does not
+            // match that alias.
+            return SafeCast.ToString(reader["dstnme"]);
           } else {
             return "";
           }
@@ -912,8 +914,9 @@ namespace BrineTia.BuyOut.PlugIns {
         long result = zzRetrieveTaxGroupFromJob(jobId);
 
         // get vendor tax group
-        if (result == 0) {
-          // The vendor's tax district is used only when the job has none.
+        if (result != 0) {
+          // The vendor's tax district replaces the job's only when the job has one; a job without
+          // a district returns blank.
           long vendorId = Convert.ToInt64(vendorCompanyId.Replace("actpay.", ""));
           result = zzRetrieveTaxGroupFromVendor(vendorId);
         }

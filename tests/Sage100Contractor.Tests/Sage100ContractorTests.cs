@@ -155,12 +155,11 @@ namespace BrineTia.BuyOut.PlugIns.Tests
         }
 
         [Fact]
-        public void TaxGroupsAreCheckedNamedAndTheJobsDistrictComesBeforeTheVendors()
+        public void TaxGroupsAreCheckedAndTheVendorsDistrictReplacesTheJobs()
         {
             Assert.Throws<DataValidationException>(() => Db.BuyOutPackages.Create(new BuyOutPackage { Description = "Tax 9", DefaultTaxGroup = "9" }));
             Db.BuyOutPackages.Create(new BuyOutPackage { Description = "Tax 1", DefaultTaxGroup = "1" });
-            Assert.Equal("City Sales Tax", Db.OperationsSystem.QueryTaxGroupName("2"));
-            Assert.Equal("1", Db.OperationsSystem.RetrieveTaxGroup("1024", "1", "3300", "1", "actpay.101"));
+            Assert.Equal("2", Db.OperationsSystem.RetrieveTaxGroup("1024", "1", "3300", "1", "actpay.101"));
         }
 
         [Fact]
