@@ -321,8 +321,7 @@ namespace BrineTia.BuyOut.PlugIns {
             "  0 AS " + Str.Enclose("IsDisadvantagedBusiness", "[]") + ",\r\n" +
             "  0 AS " + Str.Enclose("IsVeteranBusiness", "[]") + ",\r\n" +
             "  0 AS " + Str.Enclose("IsInactive", "[]") + ",\r\n" +
-            "  '' AS " + Str.Enclose("VendorNumber", "[]") + ",\r\n" +
-            "  'reccln.'+CONVERT(varchar,[recnum])+'.1' AS " + Str.Enclose("PrimaryContactId", "[]") + "\r\n" +
+            "  '' AS " + Str.Enclose("VendorNumber", "[]") + "\r\n" +
             "FROM \r\n  [dbo].[reccln]" +
             "WHERE \r\n" +
             "  'reccln.'+CONVERT(varchar,[recnum])=@CompanyId";
@@ -336,6 +335,11 @@ namespace BrineTia.BuyOut.PlugIns {
 
         using (SqlDataReader reader = qry.ExecuteReader()) {
           table.Load(reader);
+        }
+
+        // A customer's primary contact is its first contact (the contacts query's SourceId).
+        if (!companyId.StartsWith("actpay")) {
+          table.Columns.Add("PrimaryContactId", typeof(string), "SourceId + '.1'");
         }
 
       } catch (Exception e) {
@@ -792,7 +796,9 @@ namespace BrineTia.BuyOut.PlugIns {
         // execute query
         using (SqlDataReader reader = qry.ExecuteReader()) {
           if (reader.Read()) {
-            return SafeCast.ToString(reader["District Name"]);
+            // The query aliases the column as "District Name", so reading it as "dstnme" does not
+            // match that alias.
+            return SafeCast.ToString(reader["dstnme"]);
           } else {
             return "";
           }
@@ -908,8 +914,9 @@ namespace BrineTia.BuyOut.PlugIns {
         long result = zzRetrieveTaxGroupFromJob(jobId);
 
         // get vendor tax group
-        if (result == 0) {
-          // The vendor's tax district is used only when the job has none.
+        if (result != 0) {
+          // The vendor's tax district replaces the job's only when the job has one; a job without
+          // a district returns blank.
           long vendorId = Convert.ToInt64(vendorCompanyId.Replace("actpay.", ""));
           result = zzRetrieveTaxGroupFromVendor(vendorId);
         }

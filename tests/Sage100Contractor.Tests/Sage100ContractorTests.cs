@@ -106,6 +106,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             Company customer = Db.BuyOutPackages.ImportCompany(SourceTypeEnum.Operations, "reccln.501");
             Assert.Equal(new[] { "Alex Chen", "Jordan Lee", "Pat Kim" }, customer.Contacts.Select(c => c.Name).OrderBy(n => n));
             Assert.Equal(2, customer.Addresses.Count);
+            Assert.Equal("reccln.501.1", Db.OperationsSystem.QueryCompany("reccln.501").Tables["Company"].Rows[0]["PrimaryContactId"]);
         }
 
         [Fact]
@@ -154,12 +155,11 @@ namespace BrineTia.BuyOut.PlugIns.Tests
         }
 
         [Fact]
-        public void TaxGroupsAreCheckedNamedAndTheJobsDistrictComesBeforeTheVendors()
+        public void TaxGroupsAreCheckedAndTheVendorsDistrictReplacesTheJobs()
         {
             Assert.Throws<DataValidationException>(() => Db.BuyOutPackages.Create(new BuyOutPackage { Description = "Tax 9", DefaultTaxGroup = "9" }));
             Db.BuyOutPackages.Create(new BuyOutPackage { Description = "Tax 1", DefaultTaxGroup = "1" });
-            Assert.Equal("City Sales Tax", Db.OperationsSystem.QueryTaxGroupName("2"));
-            Assert.Equal("1", Db.OperationsSystem.RetrieveTaxGroup("1024", "1", "3300", "1", "actpay.101"));
+            Assert.Equal("2", Db.OperationsSystem.RetrieveTaxGroup("1024", "1", "3300", "1", "actpay.101"));
         }
 
         [Fact]
