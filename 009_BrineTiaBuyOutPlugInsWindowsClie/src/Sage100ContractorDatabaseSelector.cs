@@ -47,7 +47,8 @@ namespace BrineTia.BuyOut.PlugIns.WindowsClient
 
 		public override string DatabaseName
 		{
-			get { return txtServer.Text + ";" + ddlCompany.Text; }
+			// "" until both are chosen, so the settings' check asks for the operations database.
+			get { return txtServer.Text == "" || ddlCompany.Text == "" ? "" : txtServer.Text + ";" + ddlCompany.Text; }
 			set { Initialize(value); }
 		}
 

@@ -84,9 +84,10 @@ namespace BrineTia.BuyOut.PlugIns.WindowsClient
 		{
 			get
 			{
-				// Always four pieces with empty ones kept, e.g. "SRV;Est;;Items", so positions
-				// survive the parse.
+				// Four pieces, e.g. "SRV;Est;Book;Items"; "" until every piece is chosen, so the
+				// settings' check asks for the estimating database.
 				string[] vDatabaseNames = { txtServer.Text, ddlEstimates.Text, ddlAddressBook.Text, ddlStdItems.Text };
+				if (vDatabaseNames.Contains("")) return "";
 				return string.Join(";", vDatabaseNames);
 			}
 			set

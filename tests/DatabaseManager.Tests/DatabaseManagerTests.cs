@@ -101,7 +101,7 @@ namespace BrineTia.BuyOut.DatabaseManager.Tests
         public void ChoosesThePlugInsAndTheEstimatingDatabaseAndSaves()
         {
             string name = NewDatabase();
-            string refused = null;
+            string[] refused = new string[3];
             try
             {
                 using (var form = Open())
@@ -111,14 +111,20 @@ namespace BrineTia.BuyOut.DatabaseManager.Tests
                     var operations = Find<ComboBox>(form, "ddlOperations");
                     estimating.SelectedItem = estimating.Items.Cast<object>().Single(p => p.ToString() == "Sage Estimating");
                     var selector = (DatabaseSelectorBase)Find<Panel>(form, "pnlEstimatingDatabase").Controls[0];
+                    selector.DatabaseName = "localhost;Estimates;;StandardItems";
+                    Run(form, "cmdSave_Click", f => { refused[0] = Text(f); f.Close(); });
                     selector.DatabaseName = "localhost;Estimates;AddressBook;StandardItems";
-                    Run(form, "cmdSave_Click", f => { refused = Text(f); f.Close(); });
+                    Run(form, "cmdSave_Click", f => { refused[1] = Text(f); f.Close(); });
 
+                    operations.SelectedItem = operations.Items.Cast<object>().Single(p => p.ToString() == "Sage 100 Contractor");
+                    Run(form, "cmdSave_Click", f => { refused[2] = Text(f); f.Close(); });
                     operations.SelectedItem = operations.Items.Cast<object>().Single(p => p.ToString() == "No Operations System");
                     Run(form, "cmdSave_Click", f => f.Close());
                 }
 
-                Assert.Contains("Please select the type of operations system.", refused);
+                Assert.Contains("Please select the estimating database.", refused[0]);
+                Assert.Contains("Please select the type of operations system.", refused[1]);
+                Assert.Contains("Please select the operations database.", refused[2]);
                 var saved = new Database(new BuyOutApplication(), ServerName, name).DatabaseSettings.Read();
                 Assert.Equal("localhost;Estimates;AddressBook;StandardItems", saved.EstimatingDatabaseIdentifier);
                 Assert.Equal("B0C21D3F-515A-4D27-9461-D2C03D2D0B98", saved.OperationsPlugInTypeID);
