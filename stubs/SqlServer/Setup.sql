@@ -156,6 +156,8 @@ BEGIN
 END$$;
 CREATE EXTENSION IF NOT EXISTS dblink SCHEMA tsql;
 CREATE EXTENSION IF NOT EXISTS citext SCHEMA tsql;
+-- Names of databases, logins and users compare without regard to case, as under SQL Server's default collation.
+CREATE OR REPLACE FUNCTION tsql.suser_sname(sid tsql.citext) RETURNS tsql.citext LANGUAGE sql IMMUTABLE AS 'SELECT sid';
 
 -- Catalog views.
 DROP SCHEMA IF EXISTS sys CASCADE;
@@ -163,7 +165,7 @@ DROP SCHEMA IF EXISTS "INFORMATION_SCHEMA" CASCADE;
 CREATE SCHEMA sys;
 CREATE SCHEMA "INFORMATION_SCHEMA";
 CREATE VIEW sys.databases AS
-  SELECT d.datname::varchar(128) AS name, d.oid::int AS database_id, 0::numeric(1,0) AS is_read_only, 'ONLINE'::varchar(60) AS state_desc
+  SELECT d.datname::tsql.citext AS name, d.oid::int AS database_id, 0::numeric(1,0) AS is_read_only, 'ONLINE'::varchar(60) AS state_desc
   FROM pg_database d WHERE NOT d.datistemplate AND d.datname NOT IN ('postgres', 'tsql_template');
 CREATE VIEW sys.extended_properties AS SELECT * FROM tsql.db_extended_properties(current_database());
 CREATE VIEW sys.schemas AS
@@ -218,7 +220,7 @@ CREATE VIEW sys.foreign_key_columns AS
   FROM pg_constraint k CROSS JOIN LATERAL unnest(k.conkey, k.confkey) WITH ORDINALITY AS u(a, b, n)
   JOIN sys.schemas s ON s.schema_id = k.connamespace::int WHERE k.contype = 'f';
 CREATE VIEW sys.server_principals AS
-  SELECT r.rolname::varchar(128) AS name, r.oid::int AS principal_id, r.rolname::varchar(128) AS sid,
+  SELECT r.rolname::tsql.citext AS name, r.oid::int AS principal_id, r.rolname::varchar(128) AS sid,
     (CASE WHEN r.rolcanlogin THEN 'S' ELSE 'U' END)::char(1) AS type,
     (CASE WHEN r.rolcanlogin THEN 'SQL_LOGIN' ELSE 'WINDOWS_LOGIN' END)::varchar(60) AS type_desc, 0::numeric(1,0) AS is_disabled
   FROM pg_roles r WHERE r.rolname NOT LIKE 'pg\_%';
@@ -226,16 +228,16 @@ CREATE VIEW sys.syslogins AS
   SELECT sid, name, name AS loginname, 'master'::varchar(128) AS dbname, (type = 'U')::int AS isntname FROM sys.server_principals;
 CREATE VIEW sys.sql_logins AS SELECT name, principal_id, sid, type, type_desc, is_disabled FROM sys.server_principals WHERE type = 'S';
 CREATE VIEW sys.database_principals AS
-  SELECT v.name::varchar(128) AS name, v.id AS principal_id, v.t::char(1) AS type,
+  SELECT v.name::tsql.citext AS name, v.id AS principal_id, v.t::char(1) AS type,
     (CASE v.t WHEN 'R' THEN 'DATABASE_ROLE' ELSE 'SQL_USER' END)::varchar(60) AS type_desc, NULL::varchar(128) AS default_schema_name,
-    v.sid::varchar(128) AS sid, (v.id >= 16384)::int::numeric(1,0) AS is_fixed_role
+    v.sid::tsql.citext AS sid, (v.id >= 16384)::int::numeric(1,0) AS is_fixed_role
   FROM (VALUES ('public', 0, 'R', NULL), ('dbo', 1, 'S', NULL), ('guest', 2, 'S', NULL), ('INFORMATION_SCHEMA', 3, 'S', NULL), ('sys', 4, 'S', NULL),
     ('db_owner', 16384, 'R', NULL), ('db_accessadmin', 16385, 'R', NULL), ('db_securityadmin', 16386, 'R', NULL), ('db_ddladmin', 16387, 'R', NULL),
     ('db_backupoperator', 16389, 'R', NULL), ('db_datareader', 16390, 'R', NULL), ('db_datawriter', 16391, 'R', NULL),
     ('db_denydatareader', 16392, 'R', NULL), ('db_denydatawriter', 16393, 'R', NULL)) v(name, id, t, sid)
   UNION ALL
-  SELECT u.name::varchar(128), u.principal_id, (CASE WHEN l.rolcanlogin THEN 'S' ELSE 'U' END)::char(1),
-    (CASE WHEN l.rolcanlogin THEN 'SQL_USER' ELSE 'WINDOWS_USER' END)::varchar(60), u.default_schema::varchar(128), u.login::varchar(128), 0::numeric(1,0)
+  SELECT u.name::tsql.citext, u.principal_id, (CASE WHEN l.rolcanlogin THEN 'S' ELSE 'U' END)::char(1),
+    (CASE WHEN l.rolcanlogin THEN 'SQL_USER' ELSE 'WINDOWS_USER' END)::varchar(60), u.default_schema::varchar(128), u.login::tsql.citext, 0::numeric(1,0)
   FROM tsql_meta.users u LEFT JOIN pg_roles l ON l.rolname = u.login;
 CREATE VIEW sys.database_role_members AS
   SELECT r.principal_id AS role_principal_id, m.principal_id AS member_principal_id

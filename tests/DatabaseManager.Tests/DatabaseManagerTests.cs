@@ -37,12 +37,12 @@ namespace BrineTia.BuyOut.DatabaseManager.Tests
                     Run(form, "cmdCreate_Click",
                         f => { Find<TextBox>(f, "txtName").Text = " "; Find<Button>(f, "cmdOK").PerformClick(); },
                         f => { alerts[0] = Text(f); f.Close(); },
-                        f => { Find<TextBox>(f, "txtName").Text = existing; Find<Button>(f, "cmdOK").PerformClick(); },
+                        f => { Find<TextBox>(f, "txtName").Text = existing.ToUpper(); Find<Button>(f, "cmdOK").PerformClick(); },
                         f => { alerts[1] = Text(f); f.Close(); },
                         f => { Find<TextBox>(f, "txtName").Text = name; Find<Button>(f, "cmdOK").PerformClick(); });
 
                     Assert.Contains("Please enter a name for the new database.", alerts[0]);
-                    Assert.Contains("A database named " + existing + " already exists on localhost.", alerts[1]);
+                    Assert.Contains("A database named " + existing.ToUpper() + " already exists on localhost.", alerts[1]);
                     Assert.Equal(new[] { name, "Good", Database.CurrentVersion }, Row(form, name));
                     Assert.Equal(DatabaseStatusEnum.Good, new Database(null, ServerName, name).Status);
                 }
@@ -83,6 +83,9 @@ namespace BrineTia.BuyOut.DatabaseManager.Tests
                     Find<TextBox>(form, "txtUser").Text = @"BUYOUT\clerk";
                     Run(form, "cmdAddUser_Click");
                     Assert.Contains(@"BUYOUT\clerk", users.Items.Cast<string>());
+                    Find<TextBox>(form, "txtUser").Text = @"BUYOUT\CLERK";
+                    Run(form, "cmdAddUser_Click");
+                    Assert.Equal(new[] { @"BUYOUT\clerk" }, users.Items.Cast<string>().Where(u => u.ToLower() == @"buyout\clerk"));
 
                     users.SelectedItem = @"BUYOUT\clerk";
                     Run(form, "cmdRemoveUser_Click");
