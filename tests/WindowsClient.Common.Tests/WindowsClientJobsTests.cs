@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BrineTia.Common.Diagnostics;
 using BrineTia.Common.Filters;
@@ -126,6 +127,8 @@ namespace BrineTia.Common.WindowsClient.Tests
                 grid.DataSource = table;
                 form.Show();
 
+                zzEdit(grid, 2, c => { });
+                Assert.Equal(DBNull.Value, table.Rows[0]["Sent"]);
                 zzEdit(grid, 0, c => c.Text = "1234.5");
                 zzEdit(grid, 1, c => ((DateTimePicker)c).Value = new DateTime(2026, 3, 4));
                 zzEdit(grid, 2, c => ((DateTimePicker)c).Value = new DateTime(2026, 3, 4, 15, 30, 0));
@@ -133,6 +136,8 @@ namespace BrineTia.Common.WindowsClient.Tests
 
                 Assert.Equal(new object[] { 1234.5, new DateTime(2026, 3, 4), new DateTime(2026, 3, 4, 15, 30, 0), "Acme Supply" }, table.Rows[0].ItemArray);
                 Assert.Equal("1,234.50", grid[0, 0].FormattedValue);
+                zzEdit(grid, 1, c => c.GetType().GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { new KeyEventArgs(Keys.Delete) }));
+                Assert.Equal(DBNull.Value, table.Rows[0]["Due"]);
             }
         }
 

@@ -79,6 +79,11 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
                 QuoteGroup saved = mFx.Db.QuoteGroups.Read(mFx.Group.QuoteGroupId);
                 Assert.Equal("Concrete and rebar", saved.Description);
                 Assert.Equal(due, saved.DueDateTime);
+                grid.CurrentCell = grid.Rows[0].Cells["DueDateTime"];
+                grid.BeginEdit(true);
+                grid.EditingControl.GetType().GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grid.EditingControl, new object[] { new KeyEventArgs(Keys.Delete) });
+                grid.EndEdit();
+                Assert.Null(mFx.Db.QuoteGroups.Read(mFx.Group.QuoteGroupId).DueDateTime);
 
                 var split = UI.Find<SplitContainer>(table, "splitContainer1");
                 UI.Find<Button>(table, "cmdHide").PerformClick();

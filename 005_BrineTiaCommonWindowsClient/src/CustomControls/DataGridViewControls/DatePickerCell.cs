@@ -73,5 +73,18 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
         {
             get { return null; }
         }
+
+        /// <summary>
+        /// The editor hands back "" for no date, so an empty cell stays empty and a cleared one
+        /// becomes empty: DBNull, except in a bound object's DateTime? property, which takes null
+        /// (a DataTable row would turn null into 01/01/0001).
+        /// </summary>
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
+        {
+            if (!"".Equals(formattedValue))
+                return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+            object item = OwningRow?.DataBoundItem;
+            return item == null || item is System.Data.DataRowView ? DBNull.Value : null;
+        }
     }
 }
