@@ -84,7 +84,7 @@ case "${1:-}" in
         _svc_start_postgres && _svc_start_signin && _svc_start_sqlserver || return 1
         # Stand-in printer (stubs/Printer): the CUPS queue BuyOutPrinter, the default printer.
         source "$_svc_root/stubs/Printer/printer.sh" && _prn_start || return 1
-        # --- SendGrid stand-in: start (its helper adds its lines here) ---
+        # --- SendGrid stand-in: start ---
         # SendGrid mail send stand-in (stubs/SendGrid), 127.0.0.1:48993; accepted messages go to
         # $BUYOUT_SERVICES_DIR/sendgrid-outbox as .eml files. BRINETIA_SENDGRID_HOST points Email at it.
         _svc_stop_pid sendgrid
@@ -93,7 +93,7 @@ case "${1:-}" in
         export BRINETIA_SENDGRID_HOST="http://127.0.0.1:48993"
         for _i in $(seq 1 50); do (exec 3<>/dev/tcp/127.0.0.1/48993) 2>/dev/null && break; sleep 0.1; done
         # --- SendGrid stand-in: end ---
-        # --- licence-server stand-in: start (its helper adds its lines here) ---
+        # --- licence-server stand-in: start ---
         # Entitlement server stand-in for the licence service (stubs/LicenseServer), 127.0.0.1:48990.
         _svc_stop_pid licenceserver
         python3 "$_svc_root/stubs/LicenseServer/entitlement_server.py" 48990 >"$BUYOUT_SERVICES_DIR/licenceserver.log" 2>&1 &
@@ -102,11 +102,11 @@ case "${1:-}" in
         # --- licence-server stand-in: end ---
         ;;
     stop)
-        # --- SendGrid stand-in: stop (its helper adds its lines here) ---
+        # --- SendGrid stand-in: stop ---
         _svc_stop_pid sendgrid
         unset BRINETIA_SENDGRID_HOST
         # --- SendGrid stand-in: end ---
-        # --- licence-server stand-in: stop (its helper adds its lines here) ---
+        # --- licence-server stand-in: stop ---
         _svc_stop_pid licenceserver
         # --- licence-server stand-in: end ---
         _svc_stop_pid sqlserver
