@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds every BuyOut assembly (BuyOut.sln) and runs all test assemblies under Mono.
-# Closes with the line "N passed, N failed"; exits non-zero when the build or a test fails.
+# Closes with the line "N passed, N failed, N skipped"; exits non-zero when the build or a test fails.
 set -uo pipefail
 cd "$(dirname "$0")/.."
 dotnet build BuyOut.sln -nologo -v q -clp:ErrorsOnly || exit 1
