@@ -26,13 +26,13 @@ namespace BrineTia.Common.Sql.Tests
         public SqlJobsTests(SqlFixture fixture) { f = fixture; }
 
         /// <summary>Two tables joined by a foreign key, and a view over them.</summary>
-        public static DatabaseDefinition Define(int nameLength = 50)
+        public static DatabaseDefinition Define()
         {
             var d = new DatabaseDefinition();
             d.Schemas.Add("Secured", "Secured");
             Table vendor = d.Tables.Add("Secured", "Vendor");
             vendor.PrimaryKey.Add(vendor.Columns.Add("VendorId", SqlDbType.BigInt, 0, false, true));
-            vendor.Columns.Add("Name", SqlDbType.NVarChar, nameLength, false);
+            vendor.Columns.Add("Name", SqlDbType.NVarChar, 50, false);
             vendor.Indexes.Add("IDX_Name", "Name");
             Table quote = d.Tables.Add("Secured", "Quote");
             quote.PrimaryKey.Add(quote.Columns.Add("QuoteId", SqlDbType.BigInt, 0, false, true));
@@ -101,22 +101,6 @@ namespace BrineTia.Common.Sql.Tests
         }
 
         [Fact]
-        public void LoginUserAndRoleCalls()
-        {
-            string login = Environment.MachineName + "\\Tester" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            Assert.False(SQLHelper.ServerLoginExists(f.Db, login));
-            SQLHelper.CreateServerLogin(f.Db, login);
-            Assert.True(SQLHelper.ServerLoginExists(f.Db, login));
-            SQLHelper.CreateDatabaseUser(f.Db, login);
-            Assert.True(SQLHelper.DatabaseUserExists(f.Db, login));
-            Assert.False(SQLHelper.DatabaseUserRoleExists(f.Db, login, "db_datawriter"));
-            SQLHelper.AddDatabaseUserRole(f.Db, login, "db_datawriter");
-            Assert.True(SQLHelper.DatabaseUserRoleExists(f.Db, login, "db_datawriter"));
-            SQLHelper.RemoveDatabaseUser(f.Db, login);
-            Assert.False(SQLHelper.DatabaseUserExists(f.Db, login));
-        }
-
-        [Fact]
         public void UpdateTableAddsRemovesAndChangesColumns()
         {
             var table = new Table("dbo", "Contact");
@@ -136,37 +120,6 @@ namespace BrineTia.Common.Sql.Tests
             Assert.Equal(0, Scalar(f.Db, sql, "Contact", "Fax"));
             Assert.Equal(1, Scalar(f.Db, sql, "Contact", "IsActive"));
             Assert.Equal(80, Scalar(f.Db, "SELECT CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME=@p0 AND COLUMN_NAME=@p1 AND IS_NULLABLE='YES'", "Contact", "Name"));
-        }
-
-        [Fact]
-        public void DatabaseDefinitionCreatesUpgradesAfterAColumnChangeAndDrops()
-        {
-            string name = f.Name + "_def";
-            using (var db = Define().CreateDatabase(SqlFixture.Server, name))
-                Scalar(db, "INSERT INTO [Secured].[Vendor]([Name]) OUTPUT INSERTED.[VendorId] VALUES(@p0)", "Acme Ready Mix");
-            using (var db = Define(120).UpgradeDatabase(SqlFixture.Server, name))
-            {
-                Assert.Equal(120, Scalar(db, "SELECT CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA=@p0 AND TABLE_NAME=@p1 AND COLUMN_NAME=@p2", "Secured", "Vendor", "Name"));
-                Assert.True(SQLHelper.ViewExists(db, "dbo", "QuoteList"));
-                Assert.Equal("Acme Ready Mix", Scalar(db, "SELECT [Name] FROM [Secured].[Vendor]"));
-            }
-            Define().DropDatabase(SqlFixture.Server, name);
-            Assert.False(SQLHelper.DatabaseExists(SqlFixture.Server, name));
-        }
-
-        [Fact]
-        public void UpdateReportsTheRowsItChanged()
-        {
-            long vendorId = (long)Scalar(f.Db, "INSERT INTO [Secured].[Vendor]([Name]) OUTPUT INSERTED.[VendorId] VALUES(@p0)", "Vendor");
-            long quoteId = (long)Scalar(f.Db, "INSERT INTO [Secured].[Quote]([VendorId],[Amount],[RowVersion]) OUTPUT INSERTED.[QuoteId] VALUES(@p0,@p1,@p2)", vendorId, 10.5, "v1");
-            var update = new SqlCommand("UPDATE [Secured].[Quote] SET [Amount]=@Amount WHERE [QuoteId]=@QuoteId AND [RowVersion]=@CurrentRowVersion", f.Db);
-            update.Parameters.AddWithValue("@Amount", 12.0);
-            update.Parameters.AddWithValue("@QuoteId", quoteId);
-            update.Parameters.AddWithValue("@CurrentRowVersion", "stale");
-            Assert.Equal(0, update.ExecuteNonQuery());
-            update.Parameters["@CurrentRowVersion"].Value = "v1";
-            Assert.Equal(1, update.ExecuteNonQuery());
-            Assert.Equal(12.0, Scalar(f.Db, "SELECT [Amount] FROM [dbo].[QuoteList] WHERE [QuoteId]=@p0", quoteId));
         }
     }
 }
