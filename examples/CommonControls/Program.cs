@@ -11,8 +11,8 @@ namespace BrineTia.Examples.CommonControls
 {
     /// <summary>
     /// One form with the controls of BrineTia.Common.WindowsClient: the server and database pickers,
-    /// the filter builder over two tables, a grid with the custom columns, and the problem-report and
-    /// enhancement-request dialogs.
+    /// the wait icon, the filter builder over two tables, a grid with the custom columns, and the
+    /// problem-report and enhancement-request dialogs.
     /// </summary>
     public class frmCommonControls : FormBase
     {
@@ -56,6 +56,7 @@ namespace BrineTia.Examples.CommonControls
             top.Controls.Add(ddlDatabase);
             zzButton(top, "Report a Problem...", 640, () => Communication.SendProblemReport(this));
             zzButton(top, "Suggest an Enhancement...", 800, () => Communication.SendEnhancementRequest(this));
+            top.Controls.Add(new WaitIcon { Name = "ctlWait", Location = new Point(1040, 4), Size = new Size(32, 32) });
             ddlServer.Text = "localhost";
             ddlServer.TextChanged += (s, e) => ddlDatabase.RefreshListAync(ddlServer.Text, ddlDatabase.Text, null);
 
