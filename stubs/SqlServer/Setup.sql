@@ -116,7 +116,7 @@ END$$;
 -- Database users and role members (bookkeeping: every session runs as the cluster's owner).
 CREATE OR REPLACE FUNCTION tsql.create_user(u text, l text, s text) RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
-  IF EXISTS (SELECT 1 FROM tsql_meta.users WHERE name = u) OR u IN ('public', 'dbo', 'guest', 'sys', 'INFORMATION_SCHEMA') OR u LIKE 'db\_%' THEN
+  IF EXISTS (SELECT 1 FROM tsql_meta.users WHERE lower(name) = lower(u)) OR u IN ('public', 'dbo', 'guest', 'sys', 'INFORMATION_SCHEMA') OR u LIKE 'db\_%' THEN
     RAISE EXCEPTION 'User, group, or role ''%'' already exists in the current database.', u USING ERRCODE = 'P5023';
   END IF;
   IF l IS NOT NULL AND NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = l) THEN
@@ -126,11 +126,11 @@ BEGIN
 END$$;
 CREATE OR REPLACE FUNCTION tsql.drop_user(u text) RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
-  IF NOT EXISTS (SELECT 1 FROM tsql_meta.users WHERE name = u) THEN
+  IF NOT EXISTS (SELECT 1 FROM tsql_meta.users WHERE lower(name) = lower(u)) THEN
     RAISE EXCEPTION 'Cannot drop the user ''%'', because it does not exist or you do not have permission.', u USING ERRCODE = 'P5151';
   END IF;
-  DELETE FROM tsql_meta.role_members WHERE member_name = u OR role_name = u;
-  DELETE FROM tsql_meta.users WHERE name = u;
+  DELETE FROM tsql_meta.role_members WHERE lower(member_name) = lower(u) OR lower(role_name) = lower(u);
+  DELETE FROM tsql_meta.users WHERE lower(name) = lower(u);
 END$$;
 
 -- Stored procedures: their T-SQL is kept and run by the stand-in when they are called.
