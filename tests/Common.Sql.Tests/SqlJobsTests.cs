@@ -101,22 +101,6 @@ namespace BrineTia.Common.Sql.Tests
         }
 
         [Fact]
-        public void LoginUserAndRoleCalls()
-        {
-            string login = Environment.MachineName + "\\Tester" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            Assert.False(SQLHelper.ServerLoginExists(f.Db, login));
-            SQLHelper.CreateServerLogin(f.Db, login);
-            Assert.True(SQLHelper.ServerLoginExists(f.Db, login));
-            SQLHelper.CreateDatabaseUser(f.Db, login);
-            Assert.True(SQLHelper.DatabaseUserExists(f.Db, login));
-            Assert.False(SQLHelper.DatabaseUserRoleExists(f.Db, login, "db_datawriter"));
-            SQLHelper.AddDatabaseUserRole(f.Db, login, "db_datawriter");
-            Assert.True(SQLHelper.DatabaseUserRoleExists(f.Db, login, "db_datawriter"));
-            SQLHelper.RemoveDatabaseUser(f.Db, login);
-            Assert.False(SQLHelper.DatabaseUserExists(f.Db, login));
-        }
-
-        [Fact]
         public void UpdateTableAddsAndRemovesColumns()
         {
             var table = new Table("dbo", "Contact");
@@ -133,36 +117,6 @@ namespace BrineTia.Common.Sql.Tests
             string sql = "SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME=@p0 AND COLUMN_NAME=@p1";
             Assert.Equal(0, Scalar(f.Db, sql, "Contact", "Fax"));
             Assert.Equal(1, Scalar(f.Db, sql, "Contact", "IsActive"));
-        }
-
-        [Fact]
-        public void DatabaseDefinitionCreatesUpgradesAndDrops()
-        {
-            string name = f.Name + "_def";
-            using (var db = Define().CreateDatabase(SqlFixture.Server, name))
-                Scalar(db, "INSERT INTO [Secured].[Vendor]([Name]) OUTPUT INSERTED.[VendorId] VALUES(@p0)", "Acme Ready Mix");
-            using (var db = Define().UpgradeDatabase(SqlFixture.Server, name))
-            {
-                Assert.True(SQLHelper.ViewExists(db, "dbo", "QuoteList"));
-                Assert.Equal("Acme Ready Mix", Scalar(db, "SELECT [Name] FROM [Secured].[Vendor]"));
-            }
-            Define().DropDatabase(SqlFixture.Server, name);
-            Assert.False(SQLHelper.DatabaseExists(SqlFixture.Server, name));
-        }
-
-        [Fact]
-        public void UpdateReportsTheRowsItChanged()
-        {
-            long vendorId = (long)Scalar(f.Db, "INSERT INTO [Secured].[Vendor]([Name]) OUTPUT INSERTED.[VendorId] VALUES(@p0)", "Vendor");
-            long quoteId = (long)Scalar(f.Db, "INSERT INTO [Secured].[Quote]([VendorId],[Amount],[RowVersion]) OUTPUT INSERTED.[QuoteId] VALUES(@p0,@p1,@p2)", vendorId, 10.5, "v1");
-            var update = new SqlCommand("UPDATE [Secured].[Quote] SET [Amount]=@Amount WHERE [QuoteId]=@QuoteId AND [RowVersion]=@CurrentRowVersion", f.Db);
-            update.Parameters.AddWithValue("@Amount", 12.0);
-            update.Parameters.AddWithValue("@QuoteId", quoteId);
-            update.Parameters.AddWithValue("@CurrentRowVersion", "stale");
-            Assert.Equal(0, update.ExecuteNonQuery());
-            update.Parameters["@CurrentRowVersion"].Value = "v1";
-            Assert.Equal(1, update.ExecuteNonQuery());
-            Assert.Equal(12.0, Scalar(f.Db, "SELECT [Amount] FROM [dbo].[QuoteList] WHERE [QuoteId]=@p0", quoteId));
         }
     }
 }

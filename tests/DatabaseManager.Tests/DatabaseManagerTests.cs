@@ -37,12 +37,12 @@ namespace BrineTia.BuyOut.DatabaseManager.Tests
                     Run(form, "cmdCreate_Click",
                         f => { Find<TextBox>(f, "txtName").Text = " "; Find<Button>(f, "cmdOK").PerformClick(); },
                         f => { alerts[0] = Text(f); f.Close(); },
-                        f => { Find<TextBox>(f, "txtName").Text = existing; Find<Button>(f, "cmdOK").PerformClick(); },
+                        f => { Find<TextBox>(f, "txtName").Text = existing.ToUpper(); Find<Button>(f, "cmdOK").PerformClick(); },
                         f => { alerts[1] = Text(f); f.Close(); },
                         f => { Find<TextBox>(f, "txtName").Text = name; Find<Button>(f, "cmdOK").PerformClick(); });
 
                     Assert.Contains("Please enter a name for the new database.", alerts[0]);
-                    Assert.Contains("A database named " + existing + " already exists on localhost.", alerts[1]);
+                    Assert.Contains("A database named " + existing.ToUpper() + " already exists on localhost.", alerts[1]);
                     Assert.Equal(new[] { name, "Good", Database.CurrentVersion }, Row(form, name));
                     Assert.Equal(DatabaseStatusEnum.Good, new Database(null, ServerName, name).Status);
                 }
@@ -83,6 +83,9 @@ namespace BrineTia.BuyOut.DatabaseManager.Tests
                     Find<TextBox>(form, "txtUser").Text = @"BUYOUT\clerk";
                     Run(form, "cmdAddUser_Click");
                     Assert.Contains(@"BUYOUT\clerk", users.Items.Cast<string>());
+                    Find<TextBox>(form, "txtUser").Text = @"BUYOUT\CLERK";
+                    Run(form, "cmdAddUser_Click");
+                    Assert.Equal(new[] { @"BUYOUT\clerk" }, users.Items.Cast<string>().Where(u => u.ToLower() == @"buyout\clerk"));
 
                     users.SelectedItem = @"BUYOUT\clerk";
                     Run(form, "cmdRemoveUser_Click");
@@ -101,7 +104,7 @@ namespace BrineTia.BuyOut.DatabaseManager.Tests
         public void ChoosesThePlugInsAndTheEstimatingDatabaseAndSaves()
         {
             string name = NewDatabase();
-            string refused = null;
+            string[] refused = new string[3];
             try
             {
                 using (var form = Open())
@@ -111,14 +114,20 @@ namespace BrineTia.BuyOut.DatabaseManager.Tests
                     var operations = Find<ComboBox>(form, "ddlOperations");
                     estimating.SelectedItem = estimating.Items.Cast<object>().Single(p => p.ToString() == "Sage Estimating");
                     var selector = (DatabaseSelectorBase)Find<Panel>(form, "pnlEstimatingDatabase").Controls[0];
+                    selector.DatabaseName = "localhost;Estimates;;StandardItems";
+                    Run(form, "cmdSave_Click", f => { refused[0] = Text(f); f.Close(); });
                     selector.DatabaseName = "localhost;Estimates;AddressBook;StandardItems";
-                    Run(form, "cmdSave_Click", f => { refused = Text(f); f.Close(); });
+                    Run(form, "cmdSave_Click", f => { refused[1] = Text(f); f.Close(); });
 
+                    operations.SelectedItem = operations.Items.Cast<object>().Single(p => p.ToString() == "Sage 100 Contractor");
+                    Run(form, "cmdSave_Click", f => { refused[2] = Text(f); f.Close(); });
                     operations.SelectedItem = operations.Items.Cast<object>().Single(p => p.ToString() == "No Operations System");
                     Run(form, "cmdSave_Click", f => f.Close());
                 }
 
-                Assert.Contains("Please select the type of operations system.", refused);
+                Assert.Contains("Please select the estimating database.", refused[0]);
+                Assert.Contains("Please select the type of operations system.", refused[1]);
+                Assert.Contains("Please select the operations database.", refused[2]);
                 var saved = new Database(new BuyOutApplication(), ServerName, name).DatabaseSettings.Read();
                 Assert.Equal("localhost;Estimates;AddressBook;StandardItems", saved.EstimatingDatabaseIdentifier);
                 Assert.Equal("B0C21D3F-515A-4D27-9461-D2C03D2D0B98", saved.OperationsPlugInTypeID);
