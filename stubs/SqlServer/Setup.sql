@@ -30,7 +30,10 @@ CREATE OR REPLACE FUNCTION tsql.len(s text) RETURNS int LANGUAGE sql IMMUTABLE A
 CREATE OR REPLACE FUNCTION tsql.charindex(f text, s text, st int DEFAULT 1) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT CASE WHEN position(f IN substr(s, st)) = 0 THEN 0 ELSE position(f IN substr(s, st)) + st - 1 END';
 CREATE OR REPLACE FUNCTION tsql.round(x float8, n int) RETURNS float8 LANGUAGE sql IMMUTABLE AS 'SELECT round(x::numeric, n)::float8';
 CREATE OR REPLACE FUNCTION tsql.round(x float8, n int, t int) RETURNS float8 LANGUAGE sql IMMUTABLE AS 'SELECT CASE WHEN t = 0 THEN round(x::numeric, n) ELSE trunc(x::numeric, n) END::float8';
-CREATE OR REPLACE FUNCTION tsql.format(x numeric, f text) RETURNS varchar(4000) LANGUAGE sql IMMUTABLE AS $$SELECT round(x, CASE WHEN position('.' IN f) > 0 THEN length(f) - position('.' IN f) ELSE 0 END)::text$$;
+-- FORMAT(x, '00.0'): the decimals the format has, the integer part padded with zeros to the format's count of 0s before the point.
+CREATE OR REPLACE FUNCTION tsql.format(x numeric, f text) RETURNS varchar(4000) LANGUAGE sql IMMUTABLE AS $$
+  SELECT CASE WHEN x < 0 THEN '-' ELSE '' END || lpad(i, greatest(length(i), length(split_part(f, '.', 1)) - length(replace(split_part(f, '.', 1), '0', ''))), '0') || substr(s, length(i) + 1)
+  FROM (SELECT s, split_part(s, '.', 1) AS i FROM (SELECT round(abs(x), CASE WHEN position('.' IN f) > 0 THEN length(f) - position('.' IN f) ELSE 0 END)::text AS s) r) q$$;
 CREATE OR REPLACE FUNCTION tsql.format(x float8, f text) RETURNS varchar(4000) LANGUAGE sql IMMUTABLE AS 'SELECT tsql.format(x::numeric, f)';
 CREATE OR REPLACE FUNCTION tsql.hashbytes(alg text, v text) RETURNS bytea LANGUAGE sql IMMUTABLE AS $$
   SELECT CASE upper(alg) WHEN 'SHA2_512' THEN sha512(convert_to(v, 'UTF8')) WHEN 'SHA2_256' THEN sha256(convert_to(v, 'UTF8'))
