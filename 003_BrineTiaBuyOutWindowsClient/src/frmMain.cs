@@ -23,17 +23,17 @@ namespace BrineTia.BuyOut.WindowsClient
         {
             Name = "frmMain";
             Text = "BuyOut - " + Db.Name;
-            ClientSize = new Size(300, 400);
+            ClientSize = new Size(300, 440);
             var buttons = new FlowLayoutPanel { Name = "pnlButtons", Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new Padding(10) };
             lblPackage = new Label { Name = "lblPackage", Dock = DockStyle.Top, Height = 30, Padding = new Padding(10, 8, 10, 0) };
             Controls.Add(buttons);
             Controls.Add(lblPackage);
 
             zzAddButton(buttons, "cmdSelectPackage", "Buyout Package...", false, zzSelectPackage);
+            zzAddButton(buttons, "cmdImportEstimate", "Import Estimate...", true, () => new frmImportEstimate().ShowDialog(this, mPackage));
             zzAddButton(buttons, "cmdQuoteGroups", "Quote Groups", true, zzShowQuoteGroups);
             zzAddButton(buttons, "cmdSendOptions", "Send Options", true, zzShowSendOptions);
-            zzAddButton(buttons, "cmdQuoteGroupAssignment", "Quote Group Assignment", true, () =>
-                zzShowScreen("Quote Group Assignment", new QuoteGroupAssignmentSelector { Name = "quoteGroupAssignmentSelector", Dock = DockStyle.Top }, 600, 80));
+            zzAddButton(buttons, "cmdQuoteGroupAssignment", "Quote Group Assignment", true, () => new frmQuoteGroupAssignment().ShowDialog(this));
             zzAddButton(buttons, "cmdStandardPhases", "Standard Phases and Items", false, zzShowStandardPhases);
             zzAddButton(buttons, "cmdCommitmentList", "Commitment List", true, () => zzShowReport(new CommitmentList(Db)));
             zzAddButton(buttons, "cmdItemReport", "Item Report", true, () => zzShowReport(new ItemReport(Db)));
