@@ -44,7 +44,7 @@ namespace BrineTia.BuyOut.WindowsClient
             lstItemTypes = EntryFields.Add(this, "lstItemTypes", "Item Types", new CheckedListBox { CheckOnClick = true }, 4);
             lstItemTypes.Height = cmdOK.Top - lstItemTypes.Top - 10;
             txtJobNumber.Width -= 40;
-            cmdSelectJob.SetBounds(txtJobNumber.Right + 5, txtJobNumber.Top, 35, txtJobNumber.Height);
+            cmdSelectJob.SetBounds(txtJobNumber.Right + 5, txtJobNumber.Top - 2, 35, 24);
             Controls.Add(cmdSelectJob);
             foreach (EstimateItemTypeEnum type in ItemTypes)
                 lstItemTypes.Items.Add(type);
