@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using BrineTia.BuyOut.Core.Controllers;
 using BrineTia.BuyOut.Core.Data;
 using BrineTia.BuyOut.Core.Models;
+using BrineTia.BuyOut.Core.PlugIns;
 using BrineTia.BuyOut.Core.Reporting;
 using BrineTia.BuyOut.WindowsClient.CustomControls;
 using BrineTia.Common.WindowsClient;
+using BrineTia.Common.WindowsClient.CustomControls;
 
 namespace BrineTia.BuyOut.WindowsClient
 {
@@ -31,7 +34,7 @@ namespace BrineTia.BuyOut.WindowsClient
 
             zzAddButton(buttons, "cmdSelectPackage", "Buyout Package...", false, zzSelectPackage);
             zzAddButton(buttons, "cmdQuoteGroups", "Quote Groups", true, zzShowQuoteGroups);
-            zzAddButton(buttons, "cmdSendOptions", "Send Options", true, zzShowSendOptions);
+            zzAddButton(buttons, "cmdSendOptions", "Send Options", true, () => zzShowSendOptions(Db.Quotes.FullQuery(mPackage.BuyOutPackageId, new Core.Controllers.Filter[0])));
             zzAddButton(buttons, "cmdQuoteGroupAssignment", "Quote Group Assignment", true, () =>
                 zzShowScreen("Quote Group Assignment", new QuoteGroupAssignmentSelector { Name = "quoteGroupAssignmentSelector", Dock = DockStyle.Top }, 600, 80));
             zzAddButton(buttons, "cmdStandardPhases", "Standard Phases and Items", false, zzShowStandardPhases);
@@ -102,6 +105,131 @@ namespace BrineTia.BuyOut.WindowsClient
             foreach (EstimateItemTypeEnum type in Enum.GetValues(typeof(EstimateItemTypeEnum)))
                 itemType.Items.Add(type);
             itemType.SelectedItem = EstimateItemTypeEnum.Material;
+            table.NewQuoteGroupClicked += (s, e) => zzTry(form, "New Quote Group", () => zzNewQuoteGroup(table));
+            table.DeleteQuoteGroupClicked += (s, e) => zzTry(form, "Delete Quote Group", () => zzDeleteQuoteGroup(form, table.QuoteGroup));
+            table.SendRequestsForQuotesClicked += (s, e) => zzTry(form, "Send Requests For Quotes", () => zzSendRequestsForQuotes(Db.Quotes.FullQuery(table.QuoteGroup.QuoteGroupId)));
+            zzShowQuotes(form, table);
+        }
+
+        /// <summary>
+        /// Runs an action of the Quote Groups window: the Core's refusal shows with its message,
+        /// anything else as unexpected.
+        /// </summary>
+        private static void zzTry(Form form, string caption, Action action)
+        {
+            try { action(); }
+            catch (DataValidationException ex) { Messaging.Alert(form, ex.Message, caption); }
+            catch (Exception ex) { ex.HandleUnexpected(form); }
+        }
+
+        /// <summary>
+        /// A group of the table's package and item type, under a name no group of the package has
+        /// yet; it appears through the table's QuoteGroups_Created.
+        /// </summary>
+        private void zzNewQuoteGroup(QuoteGroupTable table)
+        {
+            string name = "New Quote Group";
+            for (int i = 2; Db.QuoteGroups.Find(table.Package.BuyOutPackageId, name) != null; i++)
+                name = "New Quote Group " + i;
+            Db.QuoteGroups.Create(new QuoteGroup { BuyOutPackageId = table.Package.BuyOutPackageId, ItemType = table.ItemType, Description = name });
+        }
+
+        private void zzDeleteQuoteGroup(Form form, QuoteGroup group)
+        {
+            // The Core asks through ConfirmingAction; No is the default button.
+            EventHandler<ConfirmModelActionArgs<QuoteGroup>> confirm = (s, e) => e.Confirmed =
+                MessageBox.Show(form, e.UserPrompt, "Confirm", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes;
+            Db.QuoteGroups.ConfirmingAction += confirm;
+            try { Db.QuoteGroups.Delete(group); }
+            finally { Db.QuoteGroups.ConfirmingAction -= confirm; }
+        }
+
+        // Replaced by the send window for requests for quote.
+        private void zzSendRequestsForQuotes(List<Quote> quotes)
+        {
+            zzShowSendOptions(quotes);
+        }
+
+        /// <summary>
+        /// Below the table: the current group's quotes (vendor, status, amount), the chosen one in a
+        /// property grid whose edits are saved, and the buttons that add a vendor, price the chosen
+        /// quote as a lump sum and make it the group's selected quote.
+        /// </summary>
+        private void zzShowQuotes(Form form, QuoteGroupTable table)
+        {
+            var pane = new Panel { Name = "pnlQuotes", Dock = DockStyle.Bottom, Height = 240 };
+            var quotes = new ListView { Name = "lvQuotes", Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HideSelection = false, MultiSelect = false };
+            var properties = new PropertyGrid { Name = "quotePropertyGrid", Dock = DockStyle.Right, Width = 340, ToolbarVisible = false };
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40 };
+            pane.Controls.AddRange(new Control[] { quotes, properties, buttons });
+            quotes.Columns.Add("Vendor", 280);
+            quotes.Columns.Add("Status", 100);
+            quotes.Columns.Add("Amount", 120, HorizontalAlignment.Right);
+            form.Controls.Add(pane);
+            form.ClientSize = new Size(form.ClientSize.Width, form.ClientSize.Height + pane.Height);
+
+            Func<Quote> chosen = () => quotes.SelectedItems.Count == 0 ? null : (Quote)quotes.SelectedItems[0].Tag;
+            Action show = () =>
+            {
+                long chosenId = chosen() == null ? 0 : chosen().QuoteId;
+                quotes.Items.Clear();
+                if (table.QuoteGroup == null)
+                    return;
+                foreach (Quote quote in Db.Quotes.FullQuery(table.QuoteGroup.QuoteGroupId))
+                {
+                    ListViewItem item = quotes.Items.Add(quote.VendorName);
+                    item.SubItems.Add(quote.Status.ToString());
+                    item.SubItems.Add(quote.BidAmount.ToString("N2"));
+                    item.Tag = quote;
+                    item.Selected = quote.QuoteId == chosenId;
+                }
+            };
+            table.QuoteGroupChanged += (s, e) => show();
+            quotes.SelectedIndexChanged += (s, e) => properties.SelectedObject = chosen() == null ? null : new QuoteUIWrapper(chosen());
+            properties.PropertyValueChanged += (s, e) => { zzTry(form, "Quote", () => Db.Quotes.Update(chosen())); show(); };
+            zzAddButton(buttons, "cmdAddVendor", "Add Vendor...", false, () => { zzTry(form, "Add Vendor", () => zzAddVendor(form, table.QuoteGroup)); show(); });
+            zzAddButton(buttons, "cmdLumpSumPrice", "Lump Sum Price...", false, () => { zzTry(form, "Lump Sum Price", () => zzLumpSumPrice(form, chosen())); show(); });
+            zzAddButton(buttons, "cmdSelectQuote", "Select Quote", false, () => { zzTry(form, "Select Quote", () => zzSelectQuote(table.QuoteGroup, chosen())); show(); });
+            foreach (Button button in buttons.Controls)
+                button.Width = 130;
+            show();
+        }
+
+        /// <summary>
+        /// Imports the vendor picked in the operations system's vendor list, or in the estimating
+        /// system's address book when the operations system lists none, and gives it a quote in the group.
+        /// </summary>
+        private void zzAddVendor(Form form, QuoteGroup group)
+        {
+            if (group == null)
+                return;
+            string id = "";
+            Company company = null;
+            SourceTypeEnum source = Db.OperationsSystem.QueryVendors().Rows.Count == 0 ? SourceTypeEnum.Estimating : SourceTypeEnum.Operations;
+            if (ExternalUI.SelectCompany(form, source, true, ref id, ref company, CompanyQueryTypeEnum.Vendor) == DialogResult.OK)
+                Db.Quotes.Create(new Quote { QuoteGroupId = group.QuoteGroupId, VendorCompanyId = company.CompanyId });
+        }
+
+        private void zzLumpSumPrice(Form form, Quote quote)
+        {
+            if (quote == null)
+                return;
+            var dialog = new DialogBase { Name = "frmLumpSumPrice", Text = "Lump Sum Price - " + quote.VendorName, ClientSize = new Size(426, 120) };
+            NumericTextBox price = EntryFields.Add(dialog, "txtPrice", "Price", new NumericTextBox(), 0);
+            if (dialog.ShowDialog(form) == DialogResult.OK)
+                Db.Quotes.SetLumpSumQuotePrice(quote, price.Value);
+        }
+
+        /// <summary>
+        /// The Core refuses a quote without complete pricing; the table's own group stays as it was.
+        /// </summary>
+        private void zzSelectQuote(QuoteGroup group, Quote quote)
+        {
+            if (group == null || quote == null)
+                return;
+            group = group.Clone();
+            group.SelectedQuoteId = quote.QuoteId;
+            Db.QuoteGroups.Update(group);
         }
 
         private void zzShowStandardPhases()
@@ -120,7 +248,7 @@ namespace BrineTia.BuyOut.WindowsClient
             tree.Database = Db;
         }
 
-        private void zzShowSendOptions()
+        private void zzShowSendOptions(List<Quote> quotes)
         {
             var tabs = new TabControl { Name = "tabSendOptions", Dock = DockStyle.Fill };
             var send = new SendQuoteOptions { Name = "sendQuoteOptions", Dock = DockStyle.Fill };
@@ -133,7 +261,7 @@ namespace BrineTia.BuyOut.WindowsClient
             Form form = zzShowScreen("Send Options - " + mPackage.Description, tabs, 640, 560);
             form.Controls.Add(ok);
             ok.Click += (s, e) => { if (send.ValidateOptions()) form.Close(); };
-            send.Options = new SendOptionsModel { Document = new RequestForQuoteDocument(Db, Db.Quotes.FullQuery(mPackage.BuyOutPackageId, new Core.Controllers.Filter[0])) };
+            send.Options = new SendOptionsModel { Document = new RequestForQuoteDocument(Db, quotes) };
         }
 
         private void zzShowReport(BuyoutPackageReport report)

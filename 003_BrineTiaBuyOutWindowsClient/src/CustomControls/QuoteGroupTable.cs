@@ -209,6 +209,25 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
             }
         }
 
+        /// <summary>
+        /// Listeners read QuoteGroup for the group whose vendors are to be asked for quotes.
+        /// </summary>
+        public event EventHandler SendRequestsForQuotesClicked;
+
+        private void zzOnSendRequestsForQuotesClicked()
+        {
+            EventHandler e = SendRequestsForQuotesClicked;
+            try
+            {
+                if (e != null)
+                    e(this, new EventArgs());
+            }
+            catch (Exception ex)
+            {
+                Logging.LogEventException(ex, "SendRequestsForQuotesClicked", e);
+            }
+        }
+
         #endregion
 
         #region Data Members
@@ -328,7 +347,7 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
                 // Must be off before DataSource is assigned, or the grid adds a column per public
                 // property beside the ones from zzInitColumns.
                 this.quoteGroupGrid.AutoGenerateColumns = false;
-                this.quoteGroupGrid.AutoSize = true;
+                this.quoteGroupGrid.AutoSize = false;
                 this.quoteGroupGrid.DataSource = bindingSource;
                 this.quoteGroupGrid.Refresh();
                 // Refreshed after binding so the pane and listeners see the new current row.
@@ -434,7 +453,7 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
             // Assumes the grid row index equals the position in the binding source, which holds
             // while rows are not sorted or filtered.
             contextMenu.Tag = bindingSource[info.RowIndex];
-            contextMenu.Show(e.X, e.Y);
+            contextMenu.Show(quoteGroupGrid, e.X, e.Y);
         }
 
         private void cmNewQuoteGroup_Click(object sender, EventArgs e)
@@ -444,6 +463,8 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
 
         private void cmDeleteQuoteGroup_Click(object sender, EventArgs e)
         {
+            // A right-click on the current cell starts its edit under Mono; it ends before its row goes.
+            quoteGroupGrid.EndEdit();
             zzOnDeleteQuoteGroupClicked();
         }
 
@@ -455,6 +476,7 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
 
         private void cmSendRFQs_Click(object sender, EventArgs e)
         {
+            zzOnSendRequestsForQuotesClicked();
         }
 
         #endregion

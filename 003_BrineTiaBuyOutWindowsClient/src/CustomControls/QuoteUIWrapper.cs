@@ -87,7 +87,8 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
 
         #region Status
 
-        [DisplayName("Status")]
+        // Not named as its category: Mono's PropertyGrid drops a category holding a row of its own name.
+        [DisplayName("Quote Status")]
         [Description("Current status of the vendor/subcontractor quote.")]
         [Category("Status")]
         [ReadOnly(true)]
