@@ -135,8 +135,9 @@ namespace BrineTia.BuyOut.Core.Controllers
             }
         }
 		/// <summary>
-		/// Quotes are deleted with the true flag and items are unassigned rather than deleted. The
-		/// estimate items remain and only lose their group.
+		/// Quotes are deleted without a prompt of their own (the group's confirmation covered them)
+		/// and items are unassigned rather than deleted. The estimate items remain and only lose
+		/// their group.
 		/// </summary>
 		protected override void DeleteChildren(QuoteGroup model)
 		{
@@ -144,7 +145,7 @@ namespace BrineTia.BuyOut.Core.Controllers
 			{
 				List<Quote> quotes = mDatabase.Quotes.Query(model.QuoteGroupId);
 				foreach (Quote quote in quotes)
-					mDatabase.Quotes.Delete(quote, true);
+					mDatabase.Quotes.Delete(quote, false);
 				List<EstimateItem> items = mDatabase.EstimateItems.Query(model.QuoteGroupId);
 				foreach (EstimateItem item in items)
 				{
