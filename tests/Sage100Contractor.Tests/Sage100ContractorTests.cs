@@ -101,6 +101,37 @@ namespace BrineTia.BuyOut.PlugIns.Tests
         }
 
         [Fact]
+        public void TheQuoteGroupsWindowAddsAVendorPickedInSagesVendorList()
+        {
+            var package = new BuyOutPackage { Description = "Vendors " + Guid.NewGuid().ToString("N").Substring(0, 6) };
+            Db.BuyOutPackages.Create(package);
+            var group = new QuoteGroup { BuyOutPackageId = package.BuyOutPackageId, Description = "Concrete", ItemType = EstimateItemTypeEnum.Material };
+            Db.QuoteGroups.Create(group);
+            string row = null;
+            ExternalUI.Operations = null;
+            try
+            {
+                UI.Drive(() => Application.Run(new frmMain()), f =>
+                {
+                    var packages = UI.Find<ListBox>(f, "lstPackages");
+                    packages.SelectedItem = packages.Items.Cast<object>().Single(i => i.ToString() == package.Description);
+                    UI.Find<Button>(f, "cmdOK").PerformClick();
+                }, f => UI.Find<Button>(f, "cmdQuoteGroups").PerformClick(),
+                    f => UI.Find<Button>(f, "cmdAddVendor").PerformClick(),
+                    f => zzPickRow(f, "actpay.101"), f =>
+                {
+                    ListViewItem quote = UI.Find<ListView>(f, "lvQuotes").Items.Cast<ListViewItem>().Single();
+                    row = string.Join("|", quote.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+                    f.Close();
+                    Application.OpenForms["frmMain"].Close();
+                });
+            }
+            finally { ExternalUI.Operations = null; }
+            Assert.Equal("Northside Concrete Supply|New|0.00", row);
+            Assert.Equal("101", Db.Companies.Read(Db.Quotes.Query(group.QuoteGroupId).Single().VendorCompanyId).VendorNumber);
+        }
+
+        [Fact]
         public void ACustomerImportsWithItsThreeContacts()
         {
             Company customer = Db.BuyOutPackages.ImportCompany(SourceTypeEnum.Operations, "reccln.501");
