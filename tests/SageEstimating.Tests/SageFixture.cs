@@ -49,7 +49,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
         /// Runs the stand-in's script batch by batch, as its README says, after dropping the
         /// databases of an earlier run.
         /// </summary>
-        static void LoadStandIn()
+        public static void LoadStandIn()
         {
             string script = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SageEstimating.sql"));
             using (var db = SQLHelper.OpenConnection("localhost", "master"))

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using BrineTia.BuyOut.Core.Controllers;
 using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.Reporting;
 using BrineTia.BuyOut.WindowsClient.CustomControls;
-using BrineTia.Common.SQLServer;
 using Xunit;
 
 namespace BrineTia.BuyOut.WindowsClient.Tests
@@ -26,17 +22,11 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
 
         public QuoteGroupFixture()
         {
-            using (SqlConnection master = SQLHelper.OpenConnection("localhost", "master"))
-            {
-                foreach (string name in new[] { "SageEstimates", "SageAddressBook", "SageStandardItems" })
-                    if (SQLHelper.DatabaseExists(master, name)) SQLHelper.ExecuteNonQuerySQL(master, "DROP DATABASE [" + name + "]");
-                foreach (string batch in Regex.Split(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SageEstimating.sql")), @"^GO\s*$", RegexOptions.Multiline))
-                    if (batch.Trim() != "") new SqlCommand(batch, master).ExecuteNonQuery();
-            }
+            BuyOut.PlugIns.Tests.SageFixture.LoadStandIn();
             Db.DatabaseSettings.Create(new DatabaseSettings
             {
                 EstimatingPlugInTypeID = Program.BuyOutApp.EstimatingPlugIns.Single(p => p.Assembly.EndsWith("SageEstimating.dll")).TypeGUID,
-                EstimatingDatabaseIdentifier = "localhost;SageEstimates;SageAddressBook;SageStandardItems",
+                EstimatingDatabaseIdentifier = BuyOut.PlugIns.Tests.SageFixture.Identifier,
                 OperationsPlugInTypeID = Program.BuyOutApp.AccountingPlugIns.Single(p => p.Assembly.EndsWith("NoOperationsSystem.dll")).TypeGUID
             });
             EstimateItem item = Db.EstimateItems.Query(new Filter[0], "ItemId").Single();
