@@ -228,6 +228,8 @@ namespace BrineTia.BuyOut.WindowsClient
                 mDoc.PrinterSettings.PrinterName = ddlPrinter.Text;
                 // The dialog closes itself when the print job ends.
                 mDoc.EndPrint += MDoc_EndPrint;
+                // A preview before, in this dialog, leaves Mono's preview controller on the document.
+                mDoc.PrintController = new System.Drawing.Printing.StandardPrintController();
                 mDoc.Print();
 			}
 			catch (Exception exc)

@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Printing;
+using System.Linq;
 using System.Windows.Forms;
+using BrineTia.BuyOut.Core.Controllers;
 using BrineTia.BuyOut.Core.Data;
+using BrineTia.BuyOut.Core.Email;
 using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.Reporting;
 using BrineTia.BuyOut.WindowsClient.CustomControls;
@@ -18,6 +22,7 @@ namespace BrineTia.BuyOut.WindowsClient
         private BuyOutPackage mPackage;
         private Label lblPackage;
         private readonly List<Button> mPackageButtons = new List<Button>();
+        private SendOptionsModel mSendOptions;
 
         public frmMain()
         {
@@ -31,7 +36,10 @@ namespace BrineTia.BuyOut.WindowsClient
 
             zzAddButton(buttons, "cmdSelectPackage", "Buyout Package...", false, zzSelectPackage);
             zzAddButton(buttons, "cmdQuoteGroups", "Quote Groups", true, zzShowQuoteGroups);
-            zzAddButton(buttons, "cmdSendOptions", "Send Options", true, zzShowSendOptions);
+            zzAddButton(buttons, "cmdSendRequests", "Send Requests For Quotes", true, () =>
+                zzSendRequestsForQuotes(Db.QuoteGroups.Query(mPackage.BuyOutPackageId).SelectMany(g => Db.Quotes.FullQuery(g.QuoteGroupId)).ToList()));
+            zzAddButton(buttons, "cmdCreateCommitments", "Create Commitments", true, zzCreateCommitments);
+            zzAddButton(buttons, "cmdSendPurchaseOrders", "Send Purchase Orders", true, zzSendPurchaseOrders);
             zzAddButton(buttons, "cmdQuoteGroupAssignment", "Quote Group Assignment", true, () =>
                 zzShowScreen("Quote Group Assignment", new QuoteGroupAssignmentSelector { Name = "quoteGroupAssignmentSelector", Dock = DockStyle.Top }, 600, 80));
             zzAddButton(buttons, "cmdStandardPhases", "Standard Phases and Items", false, zzShowStandardPhases);
@@ -120,20 +128,83 @@ namespace BrineTia.BuyOut.WindowsClient
             tree.Database = Db;
         }
 
-        private void zzShowSendOptions()
+        /// <summary>
+        /// Opens the send window for requests for quote on the quotes (the package's or a group's).
+        /// </summary>
+        private void zzSendRequestsForQuotes(List<Quote> quotes)
         {
-            var tabs = new TabControl { Name = "tabSendOptions", Dock = DockStyle.Fill };
-            var send = new SendQuoteOptions { Name = "sendQuoteOptions", Dock = DockStyle.Fill };
-            var email = new QuoteEmailOptions { Name = "quoteEmailOptions", Dock = DockStyle.Fill };
-            tabs.TabPages.Add("Send");
-            tabs.TabPages.Add("E-mail");
-            tabs.TabPages[0].Controls.Add(send);
-            tabs.TabPages[1].Controls.Add(email);
-            var ok = new Button { Name = "cmdOK", Text = "OK", Dock = DockStyle.Bottom, Height = 30 };
-            Form form = zzShowScreen("Send Options - " + mPackage.Description, tabs, 640, 560);
-            form.Controls.Add(ok);
-            ok.Click += (s, e) => { if (send.ValidateOptions()) form.Close(); };
-            send.Options = new SendOptionsModel { Document = new RequestForQuoteDocument(Db, Db.Quotes.FullQuery(mPackage.BuyOutPackageId, new Core.Controllers.Filter[0])) };
+            zzShowSend("Send Requests For Quotes", Db.Quotes.RequestForQuoteDocument(quotes), quotes, options => new RequestForQuoteEmail(Db, options));
+        }
+
+        /// <summary>
+        /// Opens the send window for purchase orders on the package's committed purchase-order quotes.
+        /// </summary>
+        private void zzSendPurchaseOrders()
+        {
+            List<Quote> quotes = Db.Quotes.FullQuery(mPackage.BuyOutPackageId, new Filter[0]).Where(q => q.IsCommitted && q.ItemTypeId != EstimateItemTypeEnum.Subcontract).ToList();
+            zzShowSend("Send Purchase Orders", new PurchaseOrderDocument(Db, quotes), quotes, options => new PurchaseOrderEmail(Db, options));
+        }
+
+        /// <summary>
+        /// Commits the chosen quotes of the package's groups not yet committed and previews the recap of
+        /// the messages the operations system returned.
+        /// </summary>
+        private void zzCreateCommitments()
+        {
+            List<string> messages;
+            Db.Quotes.CreateCommitments(Db.Quotes.FullQuery(mPackage.BuyOutPackageId, new Filter[0]).Where(q => !q.IsCommitted).ToList(), out messages);
+            new PrintPreviewDialog { Name = "dlgPreview", Document = new CreateCommitmentsRecap(mPackage.Description, messages) }.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// The send window: Send prints the document or e-mails the quotes through the e-mail class
+        /// made by email, as the method chosen says; Preview shows the document. The options typed
+        /// are kept for the next send.
+        /// </summary>
+        private void zzShowSend(string title, PrintDocument document, List<Quote> quotes, Func<SendOptionsModel, QuoteEmailBase> email)
+        {
+            if (mSendOptions == null)
+                mSendOptions = new SendOptionsModel { FromAddress = Db.BuyOutPackages.GetFromEmailAddress(mPackage) };
+            else
+                document.PrinterSettings.PrinterName = mSendOptions.Document.PrinterSettings.PrinterName;
+            mSendOptions.Document = document;
+            mSendOptions.Quotes = quotes.ToDictionary(q => q.QuoteId);
+            var send = new SendQuoteOptions { Name = "sendQuoteOptions", Dock = DockStyle.Fill, Options = mSendOptions };
+            var progress = new Label { Name = "lblProgress", Dock = DockStyle.Bottom, Height = 20 };
+            var ok = new Button { Name = "cmdOK", Text = "Send", Dock = DockStyle.Bottom, Height = 30 };
+            var form = new Form { Text = title + " - " + mPackage.Description, Name = "frmSend", ClientSize = new Size(640, 560), StartPosition = FormStartPosition.CenterScreen };
+            form.Controls.AddRange(new Control[] { send, ok, progress });
+            send.PreviewClicked += (s, e) => new PrintPreviewDialog { Name = "dlgPreview", Document = document }.ShowDialog(form);
+            ok.Click += async (s, e) =>
+            {
+                try
+                {
+                    if (!send.ValidateOptions()) return;
+                    if (mSendOptions.Method == SendMethodEnum.SendViaPrintOrFax)
+                    {
+                        // Mono's preview leaves its own controller on the document.
+                        document.PrintController = new StandardPrintController();
+                        document.Print();
+                    }
+                    else
+                    {
+                        QuoteEmailBase sender = email(mSendOptions);
+                        List<string> messages;
+                        if (!sender.HasValidateEmailAddresses(out messages))
+                        {
+                            Messaging.Alert(form, string.Join(Environment.NewLine, messages), title);
+                            return;
+                        }
+                        ok.Enabled = false;
+                        sender.ProgressChanged += (o, quote) => progress.Text = quote.VendorName + ": " + quote.EmailStatus;
+                        await sender.SendEmailsAsync();
+                        Messaging.Alert(form, string.Join(Environment.NewLine, quotes.Select(q => q.VendorName + ": " + q.EmailStatus)), title);
+                    }
+                    form.Close();
+                }
+                catch (Exception ex) { ex.HandleUnexpected(form); }
+            };
+            form.ShowDialog(this);
         }
 
         private void zzShowReport(BuyoutPackageReport report)

@@ -50,7 +50,6 @@ namespace BrineTia.BuyOut.Examples
             List<Quote> chosen = db.Quotes.FullQuery(package.BuyOutPackageId, new Filter[0]);
             if (chosen.Count > 0)
                 Preview(new PurchaseOrderDocument(db, chosen), folder, "PurchaseOrder");
-            Preview(new CreateCommitmentsRecap(package.Description, quotes.Select(q => $"{q.QuoteGroupDescription}: {q.VendorName}, {q.Status} {q.CommitmentNumber}").ToList()), folder, "CreateCommitmentsRecap");
 
             foreach (Quote quote in quotes)
             {

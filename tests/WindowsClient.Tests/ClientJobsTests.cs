@@ -161,14 +161,12 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         }
 
         [Fact]
-        public void SendOptionsChooseTheMethodRefuseABadFromAddressAndListAttachments()
+        public void SendOptionsChooseTheMethodAndRefuseABadFromAddress()
         {
             using (var form = new Form { Width = 640, Height = 900 })
             {
                 var send = new SendQuoteOptions();
-                var email = new QuoteEmailOptions { Top = 460 };
                 form.Controls.Add(send);
-                form.Controls.Add(email);
                 form.Show();
                 var options = new SendOptionsModel { Document = new RequestForQuoteDocument(mFx.Db, new List<Quote>()) };
                 send.Options = options;
@@ -186,14 +184,6 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
                 UI.Drive(() => valid = send.ValidateOptions(), ("From Address", f => { refusal = UI.MessageText(f); f.Close(); }));
                 Assert.False(valid);
                 Assert.Equal("From email address it not valid.", refusal);
-
-                email.Attachments = new List<string> { "/tmp/plans.pdf", "/tmp/specs.xlsx" };
-                Assert.Equal(new[] { "plans.pdf", "specs.xlsx" }, UI.Find<ListView>(email, "lvAttachments").Items.Cast<ListViewItem>().Select(i => i.Text));
-                Assert.Equal(new[] { "/tmp/plans.pdf", "/tmp/specs.xlsx" }, email.Attachments);
-                UI.Find<TextBox>(email, "txtFromEmail").Text = "buyer@example.com";
-                UI.Find<CheckBox>(email, "cbSendAsExcel").Checked = true;
-                Assert.Equal("buyer@example.com", email.FromEmail);
-                Assert.True(email.SendAsExcel);
             }
         }
 

@@ -114,6 +114,9 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls {
       txtFromEmail.Text = mSendOptions.FromAddress;
       txtCcEmail.Text = mSendOptions.CcAddress;
       txtBccEmail.Text = mSendOptions.BccAddress;
+      // attachments kept in the options from an earlier send
+      lvAttachments.Items.Clear();
+      foreach (string fileName in mSendOptions.Attachments.ToArray()) zzAddFile(fileName);
       // printer options
       int pos = ddlPrinter.FindStringExact(printerName);
       if (pos >= 0) ddlPrinter.SelectedIndex = pos;
