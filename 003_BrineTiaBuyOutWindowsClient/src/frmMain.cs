@@ -28,7 +28,7 @@ namespace BrineTia.BuyOut.WindowsClient
         {
             Name = "frmMain";
             Text = "BuyOut - " + Db.Name;
-            ClientSize = new Size(300, 400);
+            ClientSize = new Size(300, 460);
             var buttons = new FlowLayoutPanel { Name = "pnlButtons", Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new Padding(10) };
             lblPackage = new Label { Name = "lblPackage", Dock = DockStyle.Top, Height = 30, Padding = new Padding(10, 8, 10, 0) };
             Controls.Add(buttons);
@@ -153,7 +153,7 @@ namespace BrineTia.BuyOut.WindowsClient
         {
             List<string> messages;
             Db.Quotes.CreateCommitments(Db.Quotes.FullQuery(mPackage.BuyOutPackageId, new Filter[0]).Where(q => !q.IsCommitted).ToList(), out messages);
-            new PrintPreviewDialog { Name = "dlgPreview", Document = new CreateCommitmentsRecap(mPackage.Description, messages) }.ShowDialog(this);
+            new PrintPreviewDialog { Name = "dlgPreview", Size = new Size(900, 700), Document = new CreateCommitmentsRecap(mPackage.Description, messages) }.ShowDialog(this);
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace BrineTia.BuyOut.WindowsClient
             var ok = new Button { Name = "cmdOK", Text = "Send", Dock = DockStyle.Bottom, Height = 30 };
             var form = new Form { Text = title + " - " + mPackage.Description, Name = "frmSend", ClientSize = new Size(640, 560), StartPosition = FormStartPosition.CenterScreen };
             form.Controls.AddRange(new Control[] { send, ok, progress });
-            send.PreviewClicked += (s, e) => new PrintPreviewDialog { Name = "dlgPreview", Document = document }.ShowDialog(form);
+            send.PreviewClicked += (s, e) => new PrintPreviewDialog { Name = "dlgPreview", Size = new Size(900, 700), Document = document }.ShowDialog(form);
             ok.Click += async (s, e) =>
             {
                 try
