@@ -175,7 +175,7 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         {
             List<Quote> quotes = null;
             InQuoteGroups(("frmquoteGroupTable", f => MenuItem(f, "Concrete supply", "cmSendRFQs")),
-                ("frmtabSendOptions", f =>
+                ("frmSend", f =>
                 {
                     quotes = ((QuoteDocumentBase)UI.Find<SendQuoteOptions>(f, "sendQuoteOptions").Options.Document).Quotes;
                     f.Close();
