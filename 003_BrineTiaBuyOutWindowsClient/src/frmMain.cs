@@ -12,7 +12,6 @@ using BrineTia.BuyOut.Core.PlugIns;
 using BrineTia.BuyOut.Core.Reporting;
 using BrineTia.BuyOut.WindowsClient.CustomControls;
 using BrineTia.Common.WindowsClient;
-using BrineTia.Common.WindowsClient.CustomControls;
 
 namespace BrineTia.BuyOut.WindowsClient
 {
@@ -215,10 +214,9 @@ namespace BrineTia.BuyOut.WindowsClient
         {
             if (quote == null)
                 return;
-            var dialog = new DialogBase { Name = "frmLumpSumPrice", Text = "Lump Sum Price - " + quote.VendorName, ClientSize = new Size(426, 120) };
-            NumericTextBox price = EntryFields.Add(dialog, "txtPrice", "Price", new NumericTextBox(), 0);
+            var dialog = new frmLumpSumPrice(quote.VendorName);
             if (dialog.ShowDialog(form) == DialogResult.OK)
-                Db.Quotes.SetLumpSumQuotePrice(quote, price.Value);
+                Db.Quotes.SetLumpSumQuotePrice(quote, dialog.txtPrice.Value);
         }
 
         /// <summary>

@@ -174,7 +174,8 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         public void SendRequestsForQuotesOpensTheSendWindowWithTheGroupsQuotes()
         {
             List<Quote> quotes = null;
-            InQuoteGroups(("frmquoteGroupTable", f => MenuItem(f, "Concrete supply", "cmSendRFQs")),
+            // Posted: the send window is modal, and a step must not hold up the driver's timer.
+            InQuoteGroups(("frmquoteGroupTable", f => f.BeginInvoke(new Action(() => MenuItem(f, "Concrete supply", "cmSendRFQs")))),
                 ("frmSend", f =>
                 {
                     quotes = ((QuoteDocumentBase)UI.Find<SendQuoteOptions>(f, "sendQuoteOptions").Options.Document).Quotes;
