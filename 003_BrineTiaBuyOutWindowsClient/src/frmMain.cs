@@ -272,7 +272,7 @@ namespace BrineTia.BuyOut.WindowsClient
         {
             List<string> messages;
             Db.Quotes.CreateCommitments(Db.Quotes.FullQuery(mPackage.BuyOutPackageId, new Filter[0]).Where(q => !q.IsCommitted).ToList(), out messages);
-            new PrintPreviewDialog { Name = "dlgPreview", Size = new Size(900, 700), Document = new CreateCommitmentsRecap(mPackage.Description, messages) }.ShowDialog(this);
+            zzPreview(this, new CreateCommitmentsRecap(mPackage.Description, messages));
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace BrineTia.BuyOut.WindowsClient
             var ok = new Button { Name = "cmdOK", Text = "Send", Dock = DockStyle.Bottom, Height = 30 };
             var form = new Form { Text = title + " - " + mPackage.Description, Name = "frmSend", ClientSize = new Size(640, 560), StartPosition = FormStartPosition.CenterScreen };
             form.Controls.AddRange(new Control[] { send, ok, progress });
-            send.PreviewClicked += (s, e) => new PrintPreviewDialog { Name = "dlgPreview", Size = new Size(900, 700), Document = document }.ShowDialog(form);
+            send.PreviewClicked += (s, e) => zzPreview(form, document);
             ok.Click += async (s, e) =>
             {
                 try
@@ -324,6 +324,14 @@ namespace BrineTia.BuyOut.WindowsClient
                 catch (Exception ex) { ex.HandleUnexpected(form); }
             };
             form.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// Shows a document in a print preview large enough for its page and Close button.
+        /// </summary>
+        private static void zzPreview(IWin32Window owner, PrintDocument document)
+        {
+            new PrintPreviewDialog { Name = "dlgPreview", Size = new Size(900, 700), Document = document }.ShowDialog(owner);
         }
 
         private void zzShowReport(BuyoutPackageReport report)
