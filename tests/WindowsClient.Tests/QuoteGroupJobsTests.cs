@@ -222,6 +222,46 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         }
 
         [Fact]
+        public void ALumpSumPriceIsSpreadByEstimateOverALineWithUnitsAndALumpSumLine()
+        {
+            EstimateItem concrete = mFx.Db.EstimateItems.Query(new Filter[0], "ItemId").First();
+            var group = new QuoteGroup { BuyOutPackageId = mFx.Package.BuyOutPackageId, Description = "Site work", ItemType = EstimateItemTypeEnum.Subcontract };
+            mFx.Db.QuoteGroups.Create(group);
+            var vendor = new Company { Name = "Grade Right Excavating" };
+            mFx.Db.Companies.Create(vendor);
+            var quote = new Quote { QuoteGroupId = group.QuoteGroupId, VendorCompanyId = vendor.CompanyId };
+            mFx.Db.Quotes.Create(quote);
+            var lines = new List<QuoteItem>();
+            foreach (var (number, units, unit, price, lumpSum) in new[] { ("E-1", 4.0, "EA", 150.0, false), ("E-2", 1.0, "LS", 400.0, true) })
+            {
+                var item = new EstimateItem
+                {
+                    EstimateId = concrete.EstimateId, PhaseId = concrete.PhaseId, QuoteGroupId = group.QuoteGroupId, ItemNumber = number, Description = number,
+                    ItemType = EstimateItemTypeEnum.Subcontract, Units = units, UnitOfMeasure = unit, UnitPrice = price, Amount = units * price, IsLumpSum = lumpSum
+                };
+                mFx.Db.EstimateItems.Create(item);
+                // As a quote of the estimate's own vendor starts: the estimate's units, prices and lump sum.
+                var line = new QuoteItem { QuoteId = quote.QuoteId, ItemId = item.ItemId, Units = units, UnitOfMeasure = unit, UnitPrice = price, Amount = units * price, IsLumpSum = lumpSum };
+                mFx.Db.QuoteItems.Create(line);
+                lines.Add(line);
+            }
+            string row = null;
+            InQuoteGroups(("frmquoteGroupTable", f =>
+                {
+                    UI.Find<ComboBox>(f, "ddlItemType").SelectedItem = EstimateItemTypeEnum.Subcontract;
+                    Choose(f, "Grade Right Excavating");
+                    UI.Click(UI.Find<Button>(f, "cmdLumpSumPrice"));
+                }),
+                ("frmLumpSumPrice", f => { UI.Find<Control>(f, "txtPrice").Text = "1300"; UI.Click(UI.Find<Button>(f, "cmdOK")); }),
+                ("frmquoteGroupTable", f => { row = Row(f, "Grade Right Excavating"); Close(f); }));
+            QuoteItem withUnits = mFx.Db.QuoteItems.Read(lines[0].QuoteItemId), lumpSumLine = mFx.Db.QuoteItems.Read(lines[1].QuoteItemId);
+            Assert.Equal("Grade Right Excavating|New|1,300.00", row);
+            Assert.Equal((4.0, 195.0, 780.0), (withUnits.Units.Value, withUnits.UnitPrice.Value, withUnits.Amount.Value));
+            Assert.Equal((1.0, 520.0, 520.0), (lumpSumLine.Units.Value, lumpSumLine.UnitPrice.Value, lumpSumLine.Amount.Value));
+            Assert.Equal(1300.0, mFx.Db.Quotes.FullRead(quote.QuoteId).BidAmount);
+        }
+
+        [Fact]
         public void AQuotesDateEditedInThePropertyGridIsSaved()
         {
             InQuoteGroups(("frmquoteGroupTable", f =>

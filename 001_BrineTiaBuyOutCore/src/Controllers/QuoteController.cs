@@ -453,10 +453,12 @@ namespace BrineTia.BuyOut.Core.Controllers
                 // The parts are joined with "\r" so that neighbouring values cannot run together
                 // and make two different items produce the same key.
                 string key = string.Join("\r", item.EstimatePhaseCode, item.EstimateItemNumber, item.EstimateDescription, item.EstimateUnitOfMeasure);
-                if (!combinedItems.ContainsKey(key)) combinedItems.Add(key, new QuoteItem());
+                if (!combinedItems.ContainsKey(key)) combinedItems.Add(key, new QuoteItem() { Units = 0 });
                 QuoteItem combinedItem = combinedItems[key];
                 combinedItem.DetailItems.Add(item);
                 combinedItem.EstimateAmount += item.EstimateAmount;
+                // A line without units of its own has the estimate's, as in the view.
+                item.Units = item.Units ?? item.EstimateUnits;
                 // Units is nullable, so this lifted addition gives null once either side is null.
                 // A group with one unit-less item then has null Units, and its price is treated as
                 // a single amount.

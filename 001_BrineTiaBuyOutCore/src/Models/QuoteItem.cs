@@ -24,7 +24,7 @@ namespace BrineTia.BuyOut.Core.Models {
 			}
 			set {
 				mUnits = value;
-				zzCalcAmount();
+				zzCalcAmount(false);
 			}
 		}
 		private double? mUnits = null;
@@ -35,7 +35,7 @@ namespace BrineTia.BuyOut.Core.Models {
 			}
 			set {
 				mUnitPrice = value;
-				zzCalcAmount();
+				zzCalcAmount(true);
 			}
 		}
 		private double? mUnitPrice = null;
@@ -67,13 +67,14 @@ namespace BrineTia.BuyOut.Core.Models {
 		}
 
 		/// <summary>
-		/// A line that is not lump sum is worth its units (the estimate's while it has none) times
-		/// its unit price. A lump-sum line keeps the amount it is given. Reads set Amount after
-		/// Units and UnitPrice, so the stored amount is what a read gives.
+		/// A line is worth its units (the estimate's while it has none) times its unit price. A new
+		/// unit price always sets the amount; new units set it only on a line not lump sum, as a
+		/// lump-sum line keeps the amount it is given. Reads set Amount after Units and UnitPrice,
+		/// so the stored amount is what a read gives.
 		/// </summary>
-		private void zzCalcAmount() {
+		private void zzCalcAmount(bool unitPriceChanged) {
 			double? units = mUnits ?? EstimateUnits;
-			if (!IsLumpSum && mUnitPrice.HasValue && units.HasValue)
+			if ((unitPriceChanged || !IsLumpSum) && mUnitPrice.HasValue && units.HasValue)
 				Amount = units * mUnitPrice;
 		}
 
