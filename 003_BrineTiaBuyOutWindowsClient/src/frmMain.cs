@@ -36,6 +36,7 @@ namespace BrineTia.BuyOut.WindowsClient
             Controls.Add(lblPackage);
 
             zzAddButton(buttons, "cmdSelectPackage", "Buyout Package...", false, zzSelectPackage);
+            zzAddButton(buttons, "cmdPackageOptions", "Buyout Package Options...", true, () => new frmBuyoutPackageOptions().ShowDialog(this, mPackage));
             zzAddButton(buttons, "cmdImportEstimate", "Import Estimate...", true, () => new frmImportEstimate().ShowDialog(this, mPackage));
             zzAddButton(buttons, "cmdQuoteGroups", "Quote Groups", true, zzShowQuoteGroups);
             zzAddButton(buttons, "cmdSendRequests", "Send Requests For Quotes", true, () =>

@@ -176,7 +176,8 @@ INSERT INTO [dbo].[Address] ([AddressId], [Address], [City], [State], [PostalCod
     (11, N'400 Quarry Road' + CHAR(13) + CHAR(10) + N'Gate 2', N'Fresno', N'CA', N'93725', N'USA'),
     (12, N'PO Box 118', N'Fresno', N'CA', N'93707', N'USA'),
     (21, N'75 Industrial Way', N'Clovis', N'CA', N'93612', N'USA'),
-    (31, N'9 Old Mill Lane', N'Madera', N'CA', N'93637', N'USA')
+    (31, N'9 Old Mill Lane', N'Madera', N'CA', N'93637', N'USA'),
+    (41, N'1200 Tulare Street', N'Fresno', N'CA', N'93721', N'USA')
 INSERT INTO [dbo].[Company] ([CompanyId], [Name], [SortAs], [RegionId], [Location], [PrimaryPhone], [PrimaryFax], [EmailAddress],
     [WebAddress], [ShippingAddressId], [RemittanceAddressId], [IsSmallBusinessEnterprise], [Note]) VALUES
     ('5B2F1C7E-3D4A-4E21-9C8B-6A1D2E3F4A51', N'Valley Ready Mix', N'VALLEY READY MIX', 1, N'Fresno', N'559-555-0140', N'559-555-0141',
@@ -186,6 +187,9 @@ INSERT INTO [dbo].[Company] ([CompanyId], [Name], [SortAs], [RegionId], [Primary
      N'bids@summitpumping.example', 21, 1)
 INSERT INTO [dbo].[Company] ([CompanyId], [Name], [StreetAddressId], [IsInactive]) VALUES
     ('0C3D5E7F-1A2B-4C6D-8E9F-A1B2C3D4E5F6', N'Old Mill Lumber', 31, 1)
+-- The builder's own company, the package's "Your Company".
+INSERT INTO [dbo].[Company] ([CompanyId], [Name], [SortAs], [PrimaryPhone], [EmailAddress], [StreetAddressId]) VALUES
+    ('B7C8D9E0-F1A2-4B3C-9D4E-5F6A7B8C9D01', N'Riverbend Builders', N'RIVERBEND BUILDERS', N'559-555-0100', N'office@riverbendbuilders.example', 41)
 INSERT INTO [dbo].[Person] ([PersonId], [CompanyId], [PersonAddressId], [Name], [SortAs], [JobTitle], [BusinessPhone], [MobilePhone],
     [EmailAddress], [IsPrimaryEstimatingContact]) VALUES
     ('D1E2F3A4-B5C6-4D7E-8F90-1A2B3C4D5E01', '5B2F1C7E-3D4A-4E21-9C8B-6A1D2E3F4A51', 11, N'Dana Ortiz', N'ORTIZ, DANA', N'Sales Manager',
@@ -193,7 +197,9 @@ INSERT INTO [dbo].[Person] ([PersonId], [CompanyId], [PersonAddressId], [Name], 
     ('D1E2F3A4-B5C6-4D7E-8F90-1A2B3C4D5E02', '5B2F1C7E-3D4A-4E21-9C8B-6A1D2E3F4A51', NULL, N'Lee Chen', N'CHEN, LEE', N'Dispatcher',
      N'559-555-0143', NULL, N'dispatch@valleyreadymix.example', 0),
     ('D1E2F3A4-B5C6-4D7E-8F90-1A2B3C4D5E03', 'A9E4D2C1-7B6F-4F38-8E5D-1C2B3A4D5E62', 21, N'Sam Patel', N'PATEL, SAM', N'Estimator',
-     N'559-555-0191', NULL, N'sam@summitpumping.example', 1)
+     N'559-555-0191', NULL, N'sam@summitpumping.example', 1),
+    ('D1E2F3A4-B5C6-4D7E-8F90-1A2B3C4D5E04', 'B7C8D9E0-F1A2-4B3C-9D4E-5F6A7B8C9D01', NULL, N'Jordan Blake', N'BLAKE, JORDAN', N'Project Manager',
+     N'559-555-0101', NULL, N'jordan@riverbendbuilders.example', 1)
 INSERT INTO [dbo].[CompanyTrade] ([CompanyId], [TradeId]) VALUES ('A9E4D2C1-7B6F-4F38-8E5D-1C2B3A4D5E62', 3)
 GO
 

@@ -101,6 +101,22 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         }
 
         [Fact]
+        public void BuyoutPackageOptionsSaveYourCompanyAndContactChosenInTheAddressBook()
+        {
+            BuyOutPackage package = NewPackage("Options");
+            FromMain("Options", "cmdPackageOptions",
+                ("frmBuyoutPackageOptions", f => UI.Click(UI.Find<Button>(f, "cmdSelectCompany"))),
+                ("frmSelectCompany", f =>
+                {
+                    var grid = UI.Find<DataGridView>(f, "dgvCompanies");
+                    grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["Name"].Value == "Riverbend Builders").Cells["Name"];
+                    UI.Click(UI.Find<Button>(f, "cmdOK"));
+                }),
+                ("frmBuyoutPackageOptions", f => UI.Click(UI.Find<Button>(f, "cmdOK"))));
+            Assert.Equal("Jordan Blake <jordan@riverbendbuilders.example>", mFx.Db.BuyOutPackages.GetFromEmailAddress(mFx.Db.BuyOutPackages.Read(package.BuyOutPackageId)));
+        }
+
+        [Fact]
         public void QuoteGroupAssignmentIsLoadedFromAndSavedToTheGeneralSettings()
         {
             NewPackage("Assignment");
