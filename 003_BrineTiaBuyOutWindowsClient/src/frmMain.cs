@@ -29,7 +29,7 @@ namespace BrineTia.BuyOut.WindowsClient
         {
             Name = "frmMain";
             Text = "BuyOut - " + Db.Name;
-            ClientSize = new Size(300, 500);
+            ClientSize = new Size(300, 540);
             var buttons = new FlowLayoutPanel { Name = "pnlButtons", Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new Padding(10) };
             lblPackage = new Label { Name = "lblPackage", Dock = DockStyle.Top, Height = 30, Padding = new Padding(10, 8, 10, 0) };
             Controls.Add(buttons);
