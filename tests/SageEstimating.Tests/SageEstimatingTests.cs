@@ -166,7 +166,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             Company company = null;
             Assert.Equal(DialogResult.OK, ExternalUI.SelectCompany(null, SourceTypeEnum.Estimating, true, ref companyId, ref company, CompanyQueryTypeEnum.Vendor));
             timer.Dispose();
-            Assert.Equal(new[] { "Summit Concrete Pumping", "Valley Ready Mix" }, listed);
+            Assert.Equal(new[] { "Riverbend Builders", "Summit Concrete Pumping", "Valley Ready Mix" }, listed);
             Assert.Equal(SummitPumping, companyId);
 
             Company stored = mFixture.Db.Companies.Find(SourceTypeEnum.Estimating, SummitPumping);
