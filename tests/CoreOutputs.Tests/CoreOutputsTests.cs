@@ -38,6 +38,7 @@ namespace BrineTia.BuyOut.Core.Tests
             Assert.All(pages, p => Assert.Contains("Total", p));
             Assert.Contains("Acme Supply", pages[0]);
             Assert.Contains("Best Materials", pages[1]);
+            Assert.All(pages, p => Assert.Contains("Page 1", p));
             Assert.All(quotes, q => Assert.Null(Db.Quotes.Read(q.QuoteId).DateSent));
 
             var document = Db.Quotes.RequestForQuoteDocument(quotes);

@@ -73,10 +73,11 @@ namespace BrineTia.BuyOut.Core.Reporting
 				// This is assumed true until the last quote's total line has printed.
 				e.HasMorePages = true;
 				mPageNumber++;
+				// The quote loads before the page header prints the page number.
+				zzQuote();
 				RectangleF r = zzPrintPageHeader(new PointF(MarginLeft, MarginTop), e, mDocumentTitle);
 
-				// zzPrintPageHeader calls zzQuote through derived overrides or header content,
-				// which sets mPageNumber to 1 when a new quote loads. Page numbering therefore
+				// zzQuote sets mPageNumber to 1 when a new quote loads. Page numbering therefore
 				// restarts for each quote, and the document header prints only on a quote's first
 				// page.
 				if (mPageNumber == 1)
