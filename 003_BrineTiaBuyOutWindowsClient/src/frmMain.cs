@@ -77,6 +77,13 @@ namespace BrineTia.BuyOut.WindowsClient
             long id = mPackage == null ? 0 : mPackage.BuyOutPackageId;
             if (new frmSelectBuyoutPackage().ShowDialog(this, ref id, false) != DialogResult.OK)
                 return;
+            // The options kept for the session start another package's sends from its own From
+            // address, without the last package's attachments.
+            if (mSendOptions != null && id != mPackage.BuyOutPackageId)
+            {
+                mSendOptions.FromAddress = Db.BuyOutPackages.GetFromEmailAddress(Db.BuyOutPackages.Read(id));
+                mSendOptions.Attachments.Clear();
+            }
             mPackage = Db.BuyOutPackages.Read(id);
             zzShowPackage();
         }

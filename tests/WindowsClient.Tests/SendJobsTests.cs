@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.Reporting;
+using BrineTia.BuyOut.WindowsClient.CustomControls;
 using BrineTia.Common.WindowsClient.Tests;
 using Xunit;
 
@@ -120,12 +121,17 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         {
             var all = new List<(string, Action<Form>)>
             {
-                ("frmSelectBuyoutPackage", f => { UI.Find<ListBox>(f, "lstPackages").SelectedItem = UI.Find<ListBox>(f, "lstPackages").Items.Cast<object>().Single(i => i.ToString() == package); UI.Click(UI.Find<Button>(f, "cmdOK")); }),
+                ("frmSelectBuyoutPackage", Choose(package)),
                 ("frmMain", f => UI.Click(UI.Find<Button>(f, button)))
             };
             all.AddRange(steps);
             all.Add(("frmMain", f => f.Close()));
             UI.Drive(() => new frmMain().ShowDialog(), all.ToArray());
+        }
+
+        private static Action<Form> Choose(string package)
+        {
+            return f => { UI.Find<ListBox>(f, "lstPackages").SelectedItem = UI.Find<ListBox>(f, "lstPackages").Items.Cast<object>().Single(i => i.ToString() == package); UI.Click(UI.Find<Button>(f, "cmdOK")); };
         }
 
         /// <summary>
@@ -184,6 +190,28 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
             Assert.All(sent, m => Assert.Contains("RequestForQuote.xlsx", m));
             Assert.Contains(sent, m => m.Contains("To: Acme Supply <ann@acme.test>"));
             Assert.Equal("Pat Buyer <pat@brine.test>", keptFrom);
+        }
+
+        [Fact]
+        public void AnotherPackagesSendWindowStartsFromItsFromAddressWithoutTheAttachmentsAndKeepsTheCc()
+        {
+            string from = null, cc = null;
+            int attachments = -1;
+            FromMain("Main Street Clinic", "cmdSendRequests",
+                ("frmSend", f =>
+                {
+                    UI.Find<TextBox>(f, "txtFromEmail").Text = "Pat Buyer <pat@brine.test>";
+                    UI.Find<TextBox>(f, "txtCcEmail").Text = "office@brine.test";
+                    UI.Find<SendQuoteOptions>(f, "sendQuoteOptions").Options.AddAttachment(typeof(SendJobsTests).Assembly.Location);
+                    f.Close();
+                }),
+                ("frmMain", f => UI.Click(UI.Find<Button>(f, "cmdSelectPackage"))),
+                ("frmSelectBuyoutPackage", Choose("River Bridge")),
+                ("frmMain", f => UI.Click(UI.Find<Button>(f, "cmdSendPurchaseOrders"))),
+                ("frmSend", f => { from = UI.Find<TextBox>(f, "txtFromEmail").Text; cc = UI.Find<TextBox>(f, "txtCcEmail").Text; attachments = UI.Find<ListView>(f, "lvAttachments").Items.Count; f.Close(); }));
+            Assert.Equal("Brine Builders <pat@brine.test>", from);
+            Assert.Equal("office@brine.test", cc);
+            Assert.Equal(0, attachments);
         }
 
         [Fact]
