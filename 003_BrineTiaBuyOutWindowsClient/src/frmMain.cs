@@ -180,6 +180,8 @@ namespace BrineTia.BuyOut.WindowsClient
             {
                 long chosenId = chosen() == null ? 0 : chosen().QuoteId;
                 quotes.Items.Clear();
+                // Clearing the list raises no SelectedIndexChanged; the chosen quote, if still listed, is selected again below.
+                properties.SelectedObject = null;
                 if (table.QuoteGroup == null)
                     return;
                 foreach (Quote quote in Db.Quotes.FullQuery(table.QuoteGroup.QuoteGroupId))

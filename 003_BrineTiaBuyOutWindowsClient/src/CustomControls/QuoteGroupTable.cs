@@ -314,6 +314,10 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
                 if (listModel.QuoteGroupId == model.QuoteGroupId)
                 {
                     bindingSource.Remove(listModel);
+                    // The pane and listeners follow the row now current, or none.
+                    mCurrentRow = quoteGroupGrid.CurrentRow == null ? -1 : quoteGroupGrid.CurrentRow.Index;
+                    zzRefreshPropertyGrid();
+                    zzOnQuoteGroupChanged();
                     return;
                 }
             }
