@@ -116,7 +116,8 @@ namespace BrineTia.BuyOut.WindowsClient
             table.Package = mPackage;
             itemType.SelectedIndexChanged += (s, e) => table.ItemType = (EstimateItemTypeEnum)itemType.SelectedItem;
             foreach (EstimateItemTypeEnum type in Enum.GetValues(typeof(EstimateItemTypeEnum)))
-                itemType.Items.Add(type);
+                if (type != EstimateItemTypeEnum.Undefined)
+                    itemType.Items.Add(type);
             itemType.SelectedItem = EstimateItemTypeEnum.Material;
             table.NewQuoteGroupClicked += (s, e) => zzTry(form, "New Quote Group", () => zzNewQuoteGroup(table));
             table.DeleteQuoteGroupClicked += (s, e) => zzTry(form, "Delete Quote Group", () => zzDeleteQuoteGroup(form, table.QuoteGroup));
