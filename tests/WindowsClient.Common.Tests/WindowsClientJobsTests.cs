@@ -141,6 +141,45 @@ namespace BrineTia.Common.WindowsClient.Tests
             }
         }
 
+        [Fact]
+        public void TheDayShownPickedInAnEmptyDateCellIsStoredAlsoAfterDelete()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Due", typeof(DateTime));
+            table.Rows.Add(DBNull.Value);
+            using (var form = new Form())
+            {
+                var grid = new DoubleBufferedDataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false };
+                form.Controls.Add(grid);
+                grid.AddDateColumn("Due", "Due", new DataGridViewCellStyle(), new DataGridViewCellStyle(), false);
+                grid.DataSource = table;
+                form.Show();
+
+                zzEdit(grid, 0, zzPickShownDay);
+                Assert.Equal(DateTime.Today, table.Rows[0]["Due"]);
+                zzEdit(grid, 0, c =>
+                {
+                    c.GetType().GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { new KeyEventArgs(Keys.Delete) });
+                    zzPickShownDay(c);
+                });
+                Assert.Equal(DateTime.Today, table.Rows[0]["Due"]);
+            }
+        }
+
+        /// <summary>
+        /// Opens the picker's calendar and picks the day it shows, as a click on that day does (Mono's
+        /// calendar then raises DateSelected, which closes it).
+        /// </summary>
+        private static void zzPickShownDay(Control picker)
+        {
+            var calendar = (MonthCalendar)typeof(DateTimePicker).GetField("month_calendar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(picker);
+            typeof(DateTimePicker).GetMethod("DropDownMonthCalendar", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picker, null);
+            Application.DoEvents();
+            var day = new DateRangeEventArgs(calendar.SelectionStart, calendar.SelectionStart);
+            typeof(MonthCalendar).GetMethod("OnDateSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(calendar, new object[] { day });
+            Application.DoEvents();
+        }
+
         private static void zzEdit(DataGridView grid, int column, Action<Control> type)
         {
             grid.CurrentCell = grid[column, 0];

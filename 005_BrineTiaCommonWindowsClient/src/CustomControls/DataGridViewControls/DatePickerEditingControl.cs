@@ -15,10 +15,13 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
         private bool mValueChanged = false;
         private bool mSettingValue = false;
         private DateTime? mValue = null;
+        private bool mDroppedDown = false;
 
         public DatePickerEditingControl()
         {
             this.Format = DateTimePickerFormat.Short;
+            // Mono raises DropDown without OnDropDown, and never CloseUp.
+            this.DropDown += (s, e) => mDroppedDown = true;
         }
 
         /// <summary>
@@ -73,6 +76,21 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
                 return;
             mValue = zzPicked();
             zzChanged();
+        }
+
+        /// <summary>
+        /// The picker has the focus back when its calendar closes. A pick of the date already shown
+        /// raises no ValueChanged, so an empty cell takes the date shown then.
+        /// </summary>
+        protected override void OnGotFocus(EventArgs e)
+        {
+            base.OnGotFocus(e);
+            if (mDroppedDown && !mValue.HasValue)
+            {
+                mValue = zzPicked();
+                zzChanged();
+            }
+            mDroppedDown = false;
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
