@@ -336,7 +336,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             try
             {
                 // Execute the command.
-                long keyVal = Convert.ToInt64(cmd.ExecuteScalar());
+                long keyVal = Convert.ToInt32(cmd.ExecuteScalar());
                 if (keyVal == 0)
                     throw new DataEntityInsertFailed();
                 // Need to check each model to make sure it is in sync with the database,

@@ -14,10 +14,10 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
             InitializeComponent();
         }
 
-        public string FromEmail { get => txtFromEmail.Text; set => txtFromEmail.Text = value; }
-        public string CcEmail { get => txtCcEmail.Text; set => txtCcEmail.Text = value; }
-        public string BccEmail { get => txtBccEmail.Text; set => txtBccEmail.Text = value; }
-        public bool SendAsExcel { get => cbSendAsExcel.Checked; set => cbSendAsExcel.Checked = value; }
+        public string FromEmail { get; set; } = "";
+        public string CcEmail { get; set; } = "";
+        public string BccEmail { get; set; } = "";
+        public bool SendAsExcel { get; set; } = false;
 
         /// <summary>
         /// The getter builds a new list each call, so changing the returned list does not change
