@@ -38,10 +38,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
                 .Replace("[Sage100Demo]", "[" + Company + "]").Replace("[sage100]", "[" + Login + "]");
             zzRun("master", Regex.Split(script, @"^GO\s*$", RegexOptions.Multiline));
             // The estimating system the client opens first: the Sage Estimating stand-in, loaded afresh.
-            using (SqlConnection master = SQLHelper.OpenConnection("localhost", "master"))
-                foreach (string name in new[] { "SageEstimates", "SageAddressBook", "SageStandardItems" })
-                    if (SQLHelper.DatabaseExists(master, name)) SQLHelper.ExecuteNonQuerySQL(master, "DROP DATABASE [" + name + "]");
-            zzRun("master", Regex.Split(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SageEstimating.sql")), @"^GO\s*$", RegexOptions.Multiline));
+            SageFixture.LoadStandIn();
 
             Db = new Database(App, "localhost", "S100Test_" + Guid.NewGuid().ToString("N").Substring(0, 10), true);
             Db.CreateDatabase();

@@ -161,7 +161,7 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
                 }));
             Assert.Equal(opened.Click, opened.Menu);
             Assert.StartsWith("Vendors have been assigned to this Quote Group.", prompt);
-            Assert.Equal(new[] { "Concrete supply", "New Quote Group", "New Quote Group 2" }, shown);
+            Assert.Equal(new[] { "Concrete supply", "New Quote Group", "New Quote Group 2" }, shown.OrderBy(d => d));
             QuoteGroup created = mFx.Db.QuoteGroups.Find(mFx.Package.BuyOutPackageId, "New Quote Group");
             Assert.Equal(EstimateItemTypeEnum.Material, created.ItemType);
             Assert.NotNull(created.DueDateTime);

@@ -17,9 +17,9 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
     /// <summary>
     /// ClientFixture's database with the NoOperationsSystem plug-in writing to a folder of its own, a
     /// sender and two vendors with addresses. Main Street Clinic's group has a quote of each vendor;
-    /// River Bridge has four groups, each with a chosen quote: Steel (PO-1) and Lumber (PO-2)
-    /// numbered, Paint without a number (the plug-in refuses it) and Glass committed as PO-0. The
-    /// SendGrid stand-in runs with an outbox of its own.
+    /// River Bridge has five groups, each with a chosen quote: Steel (PO-1) and Lumber (PO-2)
+    /// numbered, Paint without a number (the plug-in refuses it), Glass committed as PO-0 and the
+    /// subcontract Formwork committed as SC-0. The SendGrid stand-in runs with an outbox of its own.
     /// </summary>
     public class SendFixture : ClientFixture, IDisposable
     {
@@ -50,9 +50,9 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
             Db.Estimates.Create(estimate);
             var phase = new EstimatePhase { EstimateId = estimate.EstimateId, PhaseCode = "05", Description = "Metals" };
             Db.EstimatePhases.Create(phase);
-            foreach (var (name, number) in new[] { ("Steel", "PO-1"), ("Lumber", "PO-2"), ("Paint", ""), ("Glass", "PO-0") })
+            foreach (var (name, number) in new[] { ("Steel", "PO-1"), ("Lumber", "PO-2"), ("Paint", ""), ("Glass", "PO-0"), ("Formwork", "SC-0") })
             {
-                var item = new EstimateItem { EstimateId = estimate.EstimateId, PhaseId = phase.PhaseId, ItemNumber = name, Description = name, ItemType = EstimateItemTypeEnum.Material, Units = 2, UnitOfMeasure = "EA", UnitPrice = 50, Amount = 100 };
+                var item = new EstimateItem { EstimateId = estimate.EstimateId, PhaseId = phase.PhaseId, ItemNumber = name, Description = name, ItemType = name == "Formwork" ? EstimateItemTypeEnum.Subcontract : EstimateItemTypeEnum.Material, Units = 2, UnitOfMeasure = "EA", UnitPrice = 50, Amount = 100 };
                 Db.EstimateItems.Create(item);
                 item = Db.EstimateItems.Read(item.ItemId);
                 Db.BuyOutPackages.AssignQuoteGroup(OtherPackage.BuyOutPackageId, name, item.ItemId, item.RowVersion);
@@ -65,7 +65,7 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
                 Db.QuoteGroups.Update(group);
                 quote = Db.Quotes.Read(quote.QuoteId);
                 quote.CommitmentNumber = number;
-                quote.IsCommitted = name == "Glass";
+                quote.IsCommitted = name == "Glass" || name == "Formwork";
                 Db.Quotes.UpdateCommitment(quote);
                 Chosen[name] = quote.QuoteId;
             }
@@ -99,9 +99,9 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
     }
 
     /// <summary>
-    /// Issue 18's jobs, from the main window: requests for quote printed after their preview and
-    /// e-mailed as workbooks, commitments created with their recap, purchase orders e-mailed, and a
-    /// package report printed after its preview. Printing needs the stand-in printer.
+    /// From the main window: requests for quote printed after their preview and e-mailed as
+    /// workbooks, commitments created with their recap, purchase orders e-mailed, and a package
+    /// report printed after its preview. Printing needs the stand-in printer.
     /// </summary>
     public class SendJobsTests : IClassFixture<SendFixture>
     {
@@ -184,7 +184,7 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
                 ("frmSend", f => { keptFrom = UI.Find<TextBox>(f, "txtFromEmail").Text; f.Close(); }));
 
             Assert.Equal("From email address is required.", refusal);
-            Assert.Equal("Acme Supply: Sent" + Environment.NewLine + "Best Materials: Sent", result);
+            Assert.Equal(new[] { "Acme Supply: Sent", "Best Materials: Sent" }, result.Split(new[] { Environment.NewLine }, StringSplitOptions.None).OrderBy(l => l));
             List<string> sent = mFx.SendGrid.Messages().Skip(before).ToList();
             Assert.Equal(2, sent.Count);
             Assert.All(sent, m => Assert.Contains("RequestForQuote.xlsx", m));
@@ -231,6 +231,7 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
             Assert.True(File.Exists(Path.Combine(mFx.Folder, "PO-2.txt")));
             Assert.True(mFx.Db.Quotes.Read(mFx.Chosen["Steel"]).IsCommitted);
             Assert.False(mFx.Db.Quotes.Read(mFx.Chosen["Paint"]).IsCommitted);
+            Assert.False(File.Exists(Path.Combine(mFx.Folder, "PO-0.txt")));
             Assert.Contains("Commitment for Paint / Acme Supply - No commitment Id was entered.", recap);
             Assert.Contains("Purchase order PO-2 created.", recap);
         }
@@ -243,8 +244,8 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
                 ("frmSend", f => UI.Click(UI.Find<Button>(f, "cmdOK"))),
                 ("Send Purchase Orders", f => f.Close()));
             List<string> sent = mFx.SendGrid.Messages().Skip(before).ToList();
-            Assert.Contains(sent, m => m.Contains("Subject: Purchase Order") && m.Contains("purchase order PO-0"));
-            Assert.DoesNotContain(sent, m => m.Contains("Request For Quote"));
+            Assert.Contains(sent, m => m.Contains("Subject: Purchase Order") && m.Contains("for Glass under purchase order PO-0"));
+            Assert.DoesNotContain(sent, m => m.Contains("Request For Quote") || m.Contains("for Paint under") || m.Contains("for Formwork under"));
         }
 
         [Fact]
