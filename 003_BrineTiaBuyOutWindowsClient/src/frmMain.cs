@@ -78,6 +78,13 @@ namespace BrineTia.BuyOut.WindowsClient
             long id = mPackage == null ? 0 : mPackage.BuyOutPackageId;
             if (new frmSelectBuyoutPackage().ShowDialog(this, ref id, false) != DialogResult.OK)
                 return;
+            // The options kept for the session start another package's sends from its own From
+            // address, without the last package's attachments.
+            if (mSendOptions != null && id != mPackage.BuyOutPackageId)
+            {
+                mSendOptions.FromAddress = Db.BuyOutPackages.GetFromEmailAddress(Db.BuyOutPackages.Read(id));
+                mSendOptions.Attachments.Clear();
+            }
             mPackage = Db.BuyOutPackages.Read(id);
             zzShowPackage();
         }
@@ -110,7 +117,8 @@ namespace BrineTia.BuyOut.WindowsClient
             table.Package = mPackage;
             itemType.SelectedIndexChanged += (s, e) => table.ItemType = (EstimateItemTypeEnum)itemType.SelectedItem;
             foreach (EstimateItemTypeEnum type in Enum.GetValues(typeof(EstimateItemTypeEnum)))
-                itemType.Items.Add(type);
+                if (type != EstimateItemTypeEnum.Undefined)
+                    itemType.Items.Add(type);
             itemType.SelectedItem = EstimateItemTypeEnum.Material;
             table.NewQuoteGroupClicked += (s, e) => zzTry(form, "New Quote Group", () => zzNewQuoteGroup(table));
             table.DeleteQuoteGroupClicked += (s, e) => zzTry(form, "Delete Quote Group", () => zzDeleteQuoteGroup(form, table.QuoteGroup));
@@ -174,6 +182,8 @@ namespace BrineTia.BuyOut.WindowsClient
             {
                 long chosenId = chosen() == null ? 0 : chosen().QuoteId;
                 quotes.Items.Clear();
+                // Clearing the list raises no SelectedIndexChanged; the chosen quote, if still listed, is selected again below.
+                properties.SelectedObject = null;
                 if (table.QuoteGroup == null)
                     return;
                 foreach (Quote quote in Db.Quotes.FullQuery(table.QuoteGroup.QuoteGroupId))
