@@ -221,20 +221,40 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
             Assert.Equal(mFx.Summit.QuoteId, mFx.Db.QuoteGroups.Read(mFx.Group.QuoteGroupId).SelectedQuoteId);
         }
 
+        /// <summary>
+        /// Types the text into the row of the chosen quote's property grid, as the grid takes an edit.
+        /// </summary>
+        private static void Type(Form form, string category, string row, string text)
+        {
+            GridItem item = UI.Find<PropertyGrid>(form, "quotePropertyGrid").SelectedGridItem;
+            while (item.Parent != null) item = item.Parent;
+            item = item.GridItems[category].GridItems[row];
+            var args = new object[] { text, null };
+            item.GetType().GetMethod("SetValue", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(item, args);
+        }
+
         [Fact]
         public void AQuotesDateEditedInThePropertyGridIsSaved()
         {
             InQuoteGroups(("frmquoteGroupTable", f =>
             {
                 Choose(f, "Summit Concrete Pumping");
-                GridItem item = UI.Find<PropertyGrid>(f, "quotePropertyGrid").SelectedGridItem;
-                while (item.Parent != null) item = item.Parent;
-                item = item.GridItems["Status"].GridItems["Date Request Sent"];
-                var args = new object[] { "12/14/2026 09:30", null };
-                item.GetType().GetMethod("SetValue", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(item, args);
+                Type(f, "Status", "Date Request Sent", "12/14/2026 09:30");
                 Close(f);
             }));
             Assert.Equal(new DateTime(2026, 12, 14, 9, 30, 0), mFx.Db.Quotes.Read(mFx.Summit.QuoteId).DateSent);
+        }
+
+        [Fact]
+        public void ACommitmentNumberTypedInThePropertyGridIsSavedAndOneWithASlashRefused()
+        {
+            string refusal = null;
+            // Posted: the refusal's message box is modal.
+            InQuoteGroups(("frmquoteGroupTable", f => { Choose(f, "Summit Concrete Pumping"); f.BeginInvoke(new Action(() => Type(f, "Commitment", "Commitment Number", "PO/7"))); }),
+                ("Quote", f => { refusal = UI.MessageText(f); f.Close(); }),
+                ("frmquoteGroupTable", f => { Type(f, "Commitment", "Commitment Number", "PO-7"); Close(f); }));
+            Assert.Equal("A commitment Id cannot hold any of the characters \\ / : * ? \" < > |.", refusal);
+            Assert.Equal("PO-7", mFx.Db.Quotes.Read(mFx.Summit.QuoteId).CommitmentNumber);
         }
     }
 }

@@ -124,6 +124,29 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
 
         #endregion
 
+        #region Commitment
+
+        [DisplayName("Commitment Number")]
+        [Description("Number of the subcontract or purchase order made from this quote")]
+        [Category("Commitment")]
+        public String CommitmentNumber
+        {
+            get { return mQuote.CommitmentNumber; }
+            set { mQuote.CommitmentNumber = value; }
+        }
+
+        [DisplayName("Commitment Date")]
+        [Description("Date of the subcontract or purchase order")]
+        [Category("Commitment")]
+        [Editor(typeof(DateTimeEditor), typeof(System.Drawing.Design.UITypeEditor))]
+        public DateTime? CommitmentDate
+        {
+            get { return mQuote.CommitmentDate; }
+            set { mQuote.CommitmentDate = value; }
+        }
+
+        #endregion
+
         #region General
 
         /// <summary>
