@@ -104,8 +104,10 @@ INSERT INTO [dbo].[Alternate] ([AlternateId], [Name]) VALUES (1, N'Base Bid')
 INSERT INTO [dbo].[Subcategory] ([SubcategoryId], [Description]) VALUES (1, N'Ready Mix'), (2, N'Reinforcing')
 INSERT INTO [dbo].[Phase] ([PhaseId], [EstimateId], [PhaseCode], [Description], [IsGroup]) VALUES
     (1, 1001, N'03', N'Concrete', 1), (2, 1001, N'03-100', N'Footings', 0)
+-- The items' job cost codes and categories, and the values of the second WBS code, are cost codes,
+-- cost types and phases of job 1024 of the Sage 100 Contractor stand-in (stubs/Sage100Contractor).
 INSERT INTO [dbo].[WbsDefinition] ([EstimateId], [WbsIndex], [Description]) VALUES (1001, 0, N'Area'), (1001, 1, N'')
-INSERT INTO [dbo].[WbsValue] ([EstimateId], [Sequence], [Value]) VALUES (1001, N'a', N'North'), (1001, N'a', N'South'), (1001, N'b', N'Level 1')
+INSERT INTO [dbo].[WbsValue] ([EstimateId], [Sequence], [Value]) VALUES (1001, N'a', N'North'), (1001, N'a', N'South'), (1001, N'b', N'1'), (1001, N'b', N'2'), (1001, N'b', N'3')
 GO
 -- Concrete: labor and material (with waste) from the ready-mix vendor.
 INSERT INTO [dbo].[Item] ([ItemId], [EstimateId], [PhaseCode], [ItemCode], [Description], [BomDescription], [BomClass], [BomPosition],
@@ -115,30 +117,30 @@ INSERT INTO [dbo].[Item] ([ItemId], [EstimateId], [PhaseCode], [ItemCode], [Desc
     [Wbs01], [Wbs02])
 VALUES (1, 1001, N'03-100', N'03-100-010', N'Footing concrete 3000 psi', N'Concrete 3000 psi', N'C', 1,
     100, N'CY', 10, N'Building A', 1, 1, '5B2F1C7E-3D4A-4E21-9C8B-6A1D2E3F4A51',
-    30, 3000, N'03-100', N'L',
-    1, 120, 13200, N'03-100', N'M', N'U', 1, 1, 1,
-    N'North', N'Level 1')
+    30, 3000, N'3300', N'2',
+    1, 120, 13200, N'3300', N'1', N'U', 1, 1, 1,
+    N'North', N'1')
 -- Reinforcing: material ordered in tons (2000 LF divided by 1000), from the same vendor.
 INSERT INTO [dbo].[Item] ([ItemId], [EstimateId], [PhaseCode], [ItemCode], [Description], [BomDescription], [BomClass], [BomPosition],
     [TakeoffQuantity], [TakeoffUnitName], [WastePercent], [Location], [VendorCompanyId],
     [MatConversionFactor], [MatOrderUnitName], [MatMultDiv], [MatPrice], [MatAmount], [MatJcCostCode], [MatJcCategory], [MatSubcategoryId], [MatIsTaxable],
-    [Wbs01])
+    [Wbs01], [Wbs02])
 VALUES (2, 1001, N'03-100', N'03-100-020', N'Footing rebar #5', N'Rebar #5', N'R', 2,
     2000, N'LF', 0, N'Building A', '5B2F1C7E-3D4A-4E21-9C8B-6A1D2E3F4A51',
-    1000, N'TON', N'D', 900, 1800, N'03-100', N'M', 2, 1,
-    N'South')
+    1000, N'TON', N'D', 900, 1800, N'3300', N'1', 2, 1,
+    N'South', N'1')
 -- Concrete pumping: a lump-sum subcontract.
 INSERT INTO [dbo].[Item] ([ItemId], [EstimateId], [PhaseCode], [ItemCode], [Description], [TakeoffQuantity], [TakeoffUnitName],
-    [WastePercent], [Location], [SubcontractorCompanyId], [SubPrice], [SubAmount], [SubLump], [SubJcCostCode], [SubJcCategory], [Wbs01])
+    [WastePercent], [Location], [SubcontractorCompanyId], [SubPrice], [SubAmount], [SubLump], [SubJcCostCode], [SubJcCategory], [Wbs01], [Wbs02])
 VALUES (3, 1001, N'03-100', N'03-100-030', N'Concrete pumping', 1, N'LS',
-    0, N'Building B', 'A9E4D2C1-7B6F-4F38-8E5D-1C2B3A4D5E62', 2500, 2500, 1, N'03-100', N'S', N'North')
+    0, N'Building B', 'A9E4D2C1-7B6F-4F38-8E5D-1C2B3A4D5E62', 2500, 2500, 1, N'3300', N'4', N'North', N'1')
 -- Excavator: equipment. Permit: other.
 INSERT INTO [dbo].[Item] ([ItemId], [EstimateId], [PhaseCode], [ItemCode], [Description], [TakeoffQuantity], [TakeoffUnitName],
-    [WastePercent], [Location], [EqpPrice], [EqpAmount], [EqpJcCostCode], [EqpJcCategory])
-VALUES (4, 1001, N'03-100', N'03-100-040', N'Excavator', 16, N'HR', 0, N'Building A', 150, 2400, N'03-100', N'E')
+    [WastePercent], [Location], [EqpPrice], [EqpAmount], [EqpJcCostCode], [EqpJcCategory], [Wbs02])
+VALUES (4, 1001, N'03-100', N'03-100-040', N'Excavator', 16, N'HR', 0, N'Building A', 150, 2400, N'3300', N'3', N'1')
 INSERT INTO [dbo].[Item] ([ItemId], [EstimateId], [PhaseCode], [ItemCode], [Description], [TakeoffQuantity], [TakeoffUnitName],
-    [WastePercent], [Location], [OthPrice], [OthAmount], [OthLump], [OthJcCostCode], [OthJcCategory])
-VALUES (5, 1001, N'03-100', N'03-100-050', N'Building permit', 1, N'LS', 0, N'', 500, 500, 1, N'01-400', N'O')
+    [WastePercent], [Location], [OthPrice], [OthAmount], [OthLump], [OthJcCostCode], [OthJcCategory], [Wbs02])
+VALUES (5, 1001, N'03-100', N'03-100-050', N'Building permit', 1, N'LS', 0, N'', 500, 500, 1, N'1000', N'5', N'1')
 GO
 
 -- Address book

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BrineTia.BuyOut.Core.Controllers;
 using BrineTia.BuyOut.Core.Data;
 using BrineTia.BuyOut.Core.Models;
 using BrineTia.BuyOut.Core.PlugIns;
+using BrineTia.BuyOut.Core.Reporting;
 using BrineTia.BuyOut.PlugIns.WindowsClient;
 using BrineTia.BuyOut.WindowsClient;
 using BrineTia.Common.WindowsClient.Tests;
@@ -108,25 +110,15 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             var group = new QuoteGroup { BuyOutPackageId = package.BuyOutPackageId, Description = "Concrete", ItemType = EstimateItemTypeEnum.Material };
             Db.QuoteGroups.Create(group);
             string row = null;
-            ExternalUI.Operations = null;
-            try
+            zzInMain(package, f => UI.Find<Button>(f, "cmdQuoteGroups").PerformClick(),
+                f => UI.Find<Button>(f, "cmdAddVendor").PerformClick(),
+                f => zzPickRow(f, "actpay.101"), f =>
             {
-                UI.Drive(() => Application.Run(new frmMain()), f =>
-                {
-                    var packages = UI.Find<ListBox>(f, "lstPackages");
-                    packages.SelectedItem = packages.Items.Cast<object>().Single(i => i.ToString() == package.Description);
-                    UI.Find<Button>(f, "cmdOK").PerformClick();
-                }, f => UI.Find<Button>(f, "cmdQuoteGroups").PerformClick(),
-                    f => UI.Find<Button>(f, "cmdAddVendor").PerformClick(),
-                    f => zzPickRow(f, "actpay.101"), f =>
-                {
-                    ListViewItem quote = UI.Find<ListView>(f, "lvQuotes").Items.Cast<ListViewItem>().Single();
-                    row = string.Join("|", quote.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
-                    f.Close();
-                    Application.OpenForms["frmMain"].Close();
-                });
-            }
-            finally { ExternalUI.Operations = null; }
+                ListViewItem quote = UI.Find<ListView>(f, "lvQuotes").Items.Cast<ListViewItem>().Single();
+                row = string.Join("|", quote.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+                f.Close();
+                Application.OpenForms["frmMain"].Close();
+            });
             Assert.Equal("Northside Concrete Supply|New|0.00", row);
             Assert.Equal("101", Db.Companies.Read(Db.Quotes.Query(group.QuoteGroupId).Single().VendorCompanyId).VendorNumber);
         }
@@ -206,6 +198,52 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             Assert.Contains(messages, m => m.Contains("Unnumbered") && m.EndsWith("was not created because no commitment Id was entered."));
         }
 
+        [Fact]
+        public void TheEstimateImportedWithJob1024AndItsPhaseWbsCodeCommitsInSage()
+        {
+            Db.OperationsSystem.SystemAssignedCommitmentIds = false;
+            // Material and subcontract items are grouped for quotes by their phase.
+            GeneralSettings general = Db.GeneralSettings.Read();
+            general.MaterialQuoteGroupAssignment = general.SubcontractQuoteGroupAssignment = "PhaseCode";
+            Db.GeneralSettings.CreateOrUpdate(general);
+            var package = new BuyOutPackage { Description = "Import " + Guid.NewGuid().ToString("N").Substring(0, 6) };
+            Db.BuyOutPackages.Create(package);
+            List<string> recap = null;
+            zzInMain(package, f => UI.Find<Button>(f, "cmdImportEstimate").PerformClick(), f =>
+            {
+                UI.Find<TextBox>(f, "txtEstimateId").Focus();
+                UI.Find<TextBox>(f, "txtEstimateId").Text = "1001";
+                UI.Find<TextBox>(f, "txtJobNumber").Focus();
+                UI.Find<Button>(f, "cmdSelectJob").PerformClick();
+            }, f => zzPickItem(f, "1024"), f =>
+            {
+                var field = UI.Find<ComboBox>(f, "ddlWbsField");
+                field.SelectedItem = field.Items.Cast<object>().Single(i => i.ToString() == "Wbs Code 2");
+                UI.Find<Button>(f, "cmdOK").PerformClick();
+            }, f =>
+            {
+                // Sage's vendors priced, selected and numbered in the groups the import made.
+                foreach (QuoteGroup group in Db.QuoteGroups.Query(package.BuyOutPackageId))
+                {
+                    bool sub = group.ItemType == EstimateItemTypeEnum.Subcontract;
+                    Quote quote = zzSelectQuote(group, Db.BuyOutPackages.ImportCompany(SourceTypeEnum.Operations, sub ? "actpay.102" : "actpay.101"));
+                    quote.CommitmentNumber = sub ? "SC-7" : "PO-7";
+                    Db.Quotes.Update(quote);
+                }
+                UI.Find<Button>(f, "cmdCreateCommitments").PerformClick();
+            }, f =>
+            {
+                recap = (List<string>)typeof(CreateCommitmentsRecap).GetField("mMessages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(((PrintPreviewDialog)f).Document);
+                f.Close();
+            }, f => f.Close());
+            Func<string, string> rows = sql => string.Join(",", mFixture.Query(sql).Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+            Assert.Equal("101|1024|1|3300.000|1,101|1024|1|3300.000|1", rows("SELECT [o].[vndnum],[o].[jobnum],[o].[phsnum],[l].[cstcde],[l].[csttyp] FROM [dbo].[pchord] [o] " +
+                                                                     "INNER JOIN [dbo].[pcorln] [l] ON [l].[recnum]=[o].[recnum] WHERE [o].[ordnum]='PO-7'"));
+            Assert.Equal("102|1024|1|3300.000|4", rows("SELECT [s].[vndnum],[s].[jobnum],[s].[phsnum],[l].[cstcde],[l].[csttyp] FROM [dbo].[subcon] [s] " +
+                                                       "INNER JOIN [dbo].[sbcgln] [l] ON [l].[recnum]=[s].[recnum] WHERE [s].[ctcnum]='SC-7'"));
+            Assert.Contains(recap, m => m.StartsWith("Created Purchase Order PO-7 with vendor 101"));
+        }
+
         /// <summary>
         /// A package with one item per job cost line (job, extra, cost code, category; 10 units of
         /// 150) in a quote group of its own, and the selected, priced quote of the vendor with that
@@ -229,9 +267,16 @@ namespace BrineTia.BuyOut.PlugIns.Tests
                 Db.BuyOutPackages.AssignQuoteGroup(package.BuyOutPackageId, name, item.ItemId, item.RowVersion);
             }
 
-            QuoteGroup group = Db.QuoteGroups.Find(package.BuyOutPackageId, name);
             var vendor = new Company { Name = "Vendor " + vendorNumber, VendorNumber = vendorNumber };
             Db.Companies.Create(vendor);
+            return zzSelectQuote(Db.QuoteGroups.Find(package.BuyOutPackageId, name), vendor);
+        }
+
+        /// <summary>
+        /// The vendor's quote in the group, priced at 150 an item and selected.
+        /// </summary>
+        private Quote zzSelectQuote(QuoteGroup group, Company vendor)
+        {
             var quote = new Quote { QuoteGroupId = group.QuoteGroupId, VendorCompanyId = vendor.CompanyId };
             Db.Quotes.Create(quote);
             foreach (DataRow row in Db.Quotes.QueryItemData(quote.QuoteId, false).Tables["Details"].Rows.Cast<DataRow>().ToList())
@@ -240,6 +285,25 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             group.SelectedQuoteId = quote.QuoteId;
             Db.QuoteGroups.Update(group);
             return Db.Quotes.FullRead(quote.QuoteId);
+        }
+
+        /// <summary>
+        /// The client's main window on the package, picked in its package picker, and the steps after
+        /// it; the plug-in's UI is loaded afresh.
+        /// </summary>
+        private static void zzInMain(BuyOutPackage package, params Action<Form>[] steps)
+        {
+            ExternalUI.Operations = null;
+            try
+            {
+                UI.Drive(() => Application.Run(new frmMain()), new Action<Form>[] { f =>
+                {
+                    var packages = UI.Find<ListBox>(f, "lstPackages");
+                    packages.SelectedItem = packages.Items.Cast<object>().Single(i => i.ToString() == package.Description);
+                    UI.Find<Button>(f, "cmdOK").PerformClick();
+                } }.Concat(steps).ToArray());
+            }
+            finally { ExternalUI.Operations = null; }
         }
 
         private static void zzPickRow(Form form, string companyId)

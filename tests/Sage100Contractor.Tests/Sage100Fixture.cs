@@ -58,6 +58,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             ops.Password = Password;
             bool cancel = false;
             ops.OpenDatabase(ref cancel);
+            Db.EstimatingSystem.OpenDatabase();
         }
 
         /// <summary>
