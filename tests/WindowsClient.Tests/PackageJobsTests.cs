@@ -18,6 +18,8 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         {
             mFx = fx;
             Program.BuyOutApp.CurrentDatabase = fx.Db;
+            // The plug-in UIs load again for this database, not one of another test class.
+            ExternalUI.Estimating = null;
         }
 
         private static void Choose(ComboBox box, string caption)
