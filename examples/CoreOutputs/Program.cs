@@ -45,8 +45,11 @@ namespace BrineTia.BuyOut.Examples
             Preview(new ItemReport(db) { BuyoutPackageId = package.BuyOutPackageId }, folder, "ItemReport");
             Preview(new QuoteGroupSummary(db) { BuyoutPackageId = package.BuyOutPackageId }, folder, "QuoteGroupSummary");
             Preview(new VendorPhoneList(db) { BuyoutPackageId = package.BuyOutPackageId }, folder, "VendorPhoneList");
-            if (quotes.Count > 0)
-                Preview(db.Quotes.RequestForQuoteDocument(quotes), folder, "RequestForQuote");
+            // Without quotes there is no quote document, workbook or e-mail: the e-mail classes look the
+            // sender up from the first quote's package.
+            if (quotes.Count == 0)
+                return 0;
+            Preview(db.Quotes.RequestForQuoteDocument(quotes), folder, "RequestForQuote");
             // Purchase orders go to the quotes chosen for their groups.
             List<Quote> chosen = db.Quotes.FullQuery(package.BuyOutPackageId, new Filter[0]);
             if (chosen.Count > 0)
@@ -59,9 +62,6 @@ namespace BrineTia.BuyOut.Examples
                 Console.WriteLine($"Workbook {file}");
             }
 
-            // The e-mail classes look the sender up from the first quote's package.
-            if (quotes.Count == 0)
-                return 0;
             var options = new SendOptionsModel
             {
                 Method = SendMethodEnum.SendViaEmailAsExcel,
