@@ -36,7 +36,7 @@ namespace BrineTia.BuyOut.WindowsClient
             Controls.Add(lblPackage);
 
             zzAddButton(buttons, "cmdSelectPackage", "Buyout Package...", false, zzSelectPackage);
-            zzAddButton(buttons, "cmdPackageOptions", "Buyout Package Options...", true, () => new frmBuyoutPackageOptions().ShowDialog(this, mPackage));
+            zzAddButton(buttons, "cmdPackageOptions", "Buyout Package Options...", true, zzPackageOptions);
             zzAddButton(buttons, "cmdImportEstimate", "Import Estimate...", true, () => new frmImportEstimate().ShowDialog(this, mPackage));
             zzAddButton(buttons, "cmdQuoteGroups", "Quote Groups", true, zzShowQuoteGroups);
             zzAddButton(buttons, "cmdSendRequests", "Send Requests For Quotes", true, () =>
@@ -87,6 +87,15 @@ namespace BrineTia.BuyOut.WindowsClient
             }
             mPackage = Db.BuyOutPackages.Read(id);
             zzShowPackage();
+        }
+
+        /// <summary>
+        /// The options kept for the session start their From address from the package's new Your Company.
+        /// </summary>
+        private void zzPackageOptions()
+        {
+            if (new frmBuyoutPackageOptions().ShowDialog(this, mPackage) == DialogResult.OK && mSendOptions != null)
+                mSendOptions.FromAddress = Db.BuyOutPackages.GetFromEmailAddress(mPackage);
         }
 
         private void zzShowPackage()

@@ -50,8 +50,8 @@ namespace BrineTia.BuyOut.Examples
             if (quotes.Count == 0)
                 return 0;
             Preview(db.Quotes.RequestForQuoteDocument(quotes), folder, "RequestForQuote");
-            // Purchase orders go to the quotes chosen for their groups.
-            List<Quote> chosen = db.Quotes.FullQuery(package.BuyOutPackageId, new Filter[0]);
+            // Purchase orders go to the committed quotes that are not subcontracts, as the client sends them.
+            List<Quote> chosen = db.Quotes.FullQuery(package.BuyOutPackageId, new Filter[0]).Where(q => q.IsCommitted && q.ItemTypeId != EstimateItemTypeEnum.Subcontract).ToList();
             if (chosen.Count > 0)
                 Preview(new PurchaseOrderDocument(db, chosen), folder, "PurchaseOrder");
 

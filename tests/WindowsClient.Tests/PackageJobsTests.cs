@@ -103,10 +103,13 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         }
 
         [Fact]
-        public void BuyoutPackageOptionsSaveYourCompanyAndContactChosenInTheAddressBook()
+        public void BuyoutPackageOptionsSaveYourCompanyAndContactChosenInTheAddressBookAndTheSendWindowStartsFromThem()
         {
             BuyOutPackage package = NewPackage("Options");
-            FromMain("Options", "cmdPackageOptions",
+            string from = null;
+            FromMain("Options", "cmdSendRequests",
+                ("frmSend", f => { UI.Find<TextBox>(f, "txtFromEmail").Text = "Pat Reyes <pat@riverbendbuilders.example>"; f.Close(); }),
+                ("frmMain", f => UI.Click(UI.Find<Button>(f, "cmdPackageOptions"))),
                 ("frmBuyoutPackageOptions", f => UI.Click(UI.Find<Button>(f, "cmdSelectCompany"))),
                 ("frmSelectCompany", f =>
                 {
@@ -114,8 +117,11 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
                     grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["Name"].Value == "Riverbend Builders").Cells["Name"];
                     UI.Click(UI.Find<Button>(f, "cmdOK"));
                 }),
-                ("frmBuyoutPackageOptions", f => UI.Click(UI.Find<Button>(f, "cmdOK"))));
+                ("frmBuyoutPackageOptions", f => UI.Click(UI.Find<Button>(f, "cmdOK"))),
+                ("frmMain", f => UI.Click(UI.Find<Button>(f, "cmdSendRequests"))),
+                ("frmSend", f => { from = UI.Find<TextBox>(f, "txtFromEmail").Text; f.Close(); }));
             Assert.Equal("Jordan Blake <jordan@riverbendbuilders.example>", mFx.Db.BuyOutPackages.GetFromEmailAddress(mFx.Db.BuyOutPackages.Read(package.BuyOutPackageId)));
+            Assert.Equal("Jordan Blake <jordan@riverbendbuilders.example>", from);
         }
 
         [Fact]
