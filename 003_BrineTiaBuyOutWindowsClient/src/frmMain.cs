@@ -78,14 +78,15 @@ namespace BrineTia.BuyOut.WindowsClient
             long id = mPackage == null ? 0 : mPackage.BuyOutPackageId;
             if (new frmSelectBuyoutPackage().ShowDialog(this, ref id, false) != DialogResult.OK)
                 return;
+            bool another = mPackage != null && id != mPackage.BuyOutPackageId;
+            mPackage = Db.BuyOutPackages.Read(id);
             // The options kept for the session start another package's sends from its own From
             // address, without the last package's attachments.
-            if (mSendOptions != null && id != mPackage.BuyOutPackageId)
+            if (mSendOptions != null && another)
             {
-                mSendOptions.FromAddress = Db.BuyOutPackages.GetFromEmailAddress(Db.BuyOutPackages.Read(id));
+                mSendOptions.FromAddress = Db.BuyOutPackages.GetFromEmailAddress(mPackage);
                 mSendOptions.Attachments.Clear();
             }
-            mPackage = Db.BuyOutPackages.Read(id);
             zzShowPackage();
         }
 
