@@ -130,6 +130,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             Assert.Equal(new[] { "Alex Chen", "Jordan Lee", "Pat Kim" }, customer.Contacts.Select(c => c.Name).OrderBy(n => n));
             Assert.Equal(2, customer.Addresses.Count);
             Assert.Equal("reccln.501.1", Db.OperationsSystem.QueryCompany("reccln.501").Tables["Company"].Rows[0]["PrimaryContactId"]);
+            Assert.Equal(customer.Contacts.Single(c => c.OperationsId == "reccln.501.1").ContactId, customer.PrimaryContactId);
         }
 
         [Fact]

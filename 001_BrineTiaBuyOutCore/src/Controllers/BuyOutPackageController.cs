@@ -688,9 +688,9 @@ namespace BrineTia.BuyOut.Core.Controllers
             if (writeToDatabase)
               mDatabase.CompanyContacts.CreateOrUpdate(contact);
 
-            // The primary contact is matched on the contact's EstimatingId for both source types.
+            // The primary contact is matched on the contact's id from the current source type.
             // If no contact matches, the primary contact is cleared.
-            if (contact.EstimatingId == SafeCast.ToString(companyRow[Table.Company.Fields.PrimaryContactId]))
+            if ((sourceType == SourceTypeEnum.Estimating ? contact.EstimatingId : contact.OperationsId) == SafeCast.ToString(companyRow[Table.Company.Fields.PrimaryContactId]))
               primaryContactId = contact.ContactId;
           }
 
