@@ -105,9 +105,8 @@ namespace BrineTia.BuyOut.Core.Controllers
 
                 if (company != null)
                 {
-                    // Only an empty string counts as missing; a null contact e-mail does not fall
-                    // back to the company.
-                    if (email == "")
+                    // A null or empty contact e-mail falls back to the company.
+                    if (string.IsNullOrEmpty(email))
                     {
                         name = company.Name;
                         email = company.EmailAddress;
