@@ -335,6 +335,12 @@ namespace BrineTia.BuyOut.Core.Controllers
         {
             try
             {
+                var keyProp = mTableSchema.PrimaryKey[0].ColumnName;
+                if (!mTableSchema.Columns[keyProp].AutoIncrement)
+                {
+                    zzCreateWithNoKey(cmd, model);
+                    return;
+                }
                 // Execute the command.
                 long keyVal = Convert.ToInt32(cmd.ExecuteScalar());
                 if (keyVal == 0)
@@ -342,7 +348,6 @@ namespace BrineTia.BuyOut.Core.Controllers
                 // Need to check each model to make sure it is in sync with the database,
                 // since the data might have been modified before the db instance was
                 // updated
-                var keyProp = mTableSchema.PrimaryKey[0].ColumnName;
                 // Only identity columns receive the generated value; for other keys the model
                 // already holds the key it inserted.
                 if (mTableSchema.Columns[keyProp].AutoIncrement)
@@ -1190,6 +1195,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             var sql = "SELECT " + propertyName.Enclose("[]") + " FROM " + mTableSchema.QualifiedName() + " WHERE " + key.Enclose("[]") + "=" + id;
 
             var queryCmd = new SqlCommand(sql, mDatabase.Connection);
+            queryCmd.Transaction = mDatabase.CurrentTransaction;
             using (var reader = queryCmd.ExecuteReader())
             {
                 if (reader.Read())
@@ -1219,6 +1225,7 @@ namespace BrineTia.BuyOut.Core.Controllers
                 // Only the first primary-key column is selected, so this suits single-column keys.
                 var key = mTableSchema.PrimaryKey[0].ColumnName;
                 var findCmd = zzGetFindCmd(filters, key.Enclose("[]"));
+                findCmd.Transaction = mDatabase.CurrentTransaction;
                 foreach (var filter in filters)
                     findCmd.Parameters[filter.Field].Value = filter.Value;
 
@@ -1372,7 +1379,7 @@ namespace BrineTia.BuyOut.Core.Controllers
                         // Not-equal also treats a NULL column as different from a non-null value;
                         // a NULL value matches non-null columns only.
                         text.Add("([" + filter.Field + "]<>@" + filter.Field + " OR ([" + filter.Field + "] IS NULL AND @" + filter.Field +
-                            " IS NOT NULL))");
+                            " IS NOT NULL) OR ([" + filter.Field + "] IS NOT NULL AND @" + filter.Field + " IS NULL))");
                         break;
                     case Filter.FilterOperatorEnum.GreaterThan:
                         text.Add("([" + filter.Field + "]>@" + filter.Field + ")");
@@ -1431,8 +1438,8 @@ namespace BrineTia.BuyOut.Core.Controllers
 
         public virtual List<T> FullQuery()
         {
-            // The orderBy argument is not passed on to the find command, so results come back in
-            // whatever order the server chooses.
+            // An empty ordering adds no ORDER BY, so results come back in whatever order the
+            // server chooses.
             return FullQuery(new Filter[0], "");
         }
 
@@ -1447,7 +1454,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             {
                 var retVal = new List<T>();
 
-                var command = zzGetFindCmd(filters, "", "", true);
+                var command = zzGetFindCmd(filters, "", orderBy ?? "", true);
                 command.Transaction = mDatabase.CurrentTransaction;
 
                 foreach (var filter in filters)
@@ -1495,7 +1502,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             {
                 var retVal = new List<T>();
 
-                var command = zzGetFindCmd(filters, "", "", false);
+                var command = zzGetFindCmd(filters, "", orderBy ?? "", false);
                 command.Transaction = mDatabase.CurrentTransaction;
 
                 foreach (var filter in filters)
