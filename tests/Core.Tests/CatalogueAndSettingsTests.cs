@@ -70,6 +70,11 @@ namespace BrineTia.BuyOut.Core.Tests
             Db.Quotes.StorePricing(first, DateTime.Today.AddDays(-1), null);
             Assert.Equal(12.5, Db.VendorItems.GetPrice(vendor.CompanyId, "03", "C-100", EstimateItemTypeEnum.Material, "EA", DateTime.Today).UnitPrice);
             Assert.Null(Db.VendorItems.GetPrice(vendor.CompanyId, "03", "C-100", EstimateItemTypeEnum.Material, "EA", DateTime.Today.AddDays(-2)));
+            // A price for days before the open-ended one leaves that one as it is.
+            var earlier = mFixture.CreatePackageWithItems(out BuyOutPackage third, ("C-100", 2, 95));
+            Db.Quotes.StorePricing(zzQuoteFor(third, earlier[0], vendor, 11), DateTime.Today.AddDays(-30), DateTime.Today.AddDays(-10));
+            Assert.Equal(11, Db.VendorItems.GetPrice(vendor.CompanyId, "03", "C-100", EstimateItemTypeEnum.Material, "EA", DateTime.Today.AddDays(-20)).UnitPrice);
+            Assert.Equal(12.5, Db.VendorItems.GetPrice(vendor.CompanyId, "03", "C-100", EstimateItemTypeEnum.Material, "EA", DateTime.Today).UnitPrice);
 
             Quote other = zzQuoteFor(second, items[2], vendor, 0);
             Db.Quotes.ApplyStoredPricing(other, DateTime.Today, false);

@@ -83,7 +83,11 @@ namespace BrineTia.BuyOut.Core.Controllers
 
                 // Check if selected quote 
                 QuoteGroup qg = mDatabase.QuoteGroups.SafeRead(model.QuoteGroupId);
-                if (qg == null) return;
+                if (qg == null)
+                {
+                    mDatabase.CommitTransaction();
+                    return;
+                }
                 // Deleting the selected quote clears the group's selection, so the group does not
                 // keep pointing to a quote that no longer exists.
                 if (qg.SelectedQuoteId == model.QuoteId)
@@ -382,7 +386,9 @@ namespace BrineTia.BuyOut.Core.Controllers
                 if (item == combinedItems.Last())
                     amount = price - allocated;
                 else
-                    amount = zzProrateAmount(price, item.EstimateAmount, estimateTotal, ref roundingDiff);
+                    amount = (estimateTotal == 0)
+                        ? zzProrateAmount(price, 1, combinedItems.Count, ref roundingDiff)
+                        : zzProrateAmount(price, item.EstimateAmount, estimateTotal, ref roundingDiff);
 
                 allocated += amount;
 
@@ -529,7 +535,7 @@ namespace BrineTia.BuyOut.Core.Controllers
                     // This uses the same carried-rounding proration as zzProrateAmount. It has no
                     // last-item remainder step, so the rounded shares can differ from the price by
                     // the final carried fraction.
-                    Double proratedValue = (price * (estimateAmount / totalEstimate)) + roundingDiff;
+                    Double proratedValue = (price * (totalEstimate == 0 ? 1.0 / dt.Rows.Count : estimateAmount / totalEstimate)) + roundingDiff;
                     Double newAmount = Math.Round(proratedValue, 2);
                     roundingDiff = proratedValue - newAmount;
 
@@ -1860,7 +1866,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             }
 
             // Shorten the existing record if it partially overlaps the new record off the start
-            if ((vendorItem.ToDate == null || (vendorItem.ToDate >= fromDate && vendorItem.ToDate <= toDate)) && fromDate.HasValue)
+            if ((vendorItem.FromDate == null || vendorItem.FromDate < fromDate) && (vendorItem.ToDate == null || vendorItem.ToDate >= fromDate) && fromDate.HasValue)
             {
                 vendorItem.ToDate = fromDate.Value.AddDays(-1);
                 mDatabase.VendorItems.Update(vendorItem, true);
@@ -1868,7 +1874,7 @@ namespace BrineTia.BuyOut.Core.Controllers
             }
 
             // Shorten the existing record if it partially overlaps the new record off the end
-            if ((vendorItem.FromDate == null || (vendorItem.FromDate >= fromDate && vendorItem.FromDate <= toDate)) && toDate.HasValue)
+            if ((vendorItem.FromDate == null || vendorItem.FromDate <= toDate) && (vendorItem.ToDate == null || vendorItem.ToDate > toDate) && toDate.HasValue)
             {
                 vendorItem.FromDate = toDate.Value.AddDays(1);
                 mDatabase.VendorItems.Update(vendorItem, true);
