@@ -330,10 +330,8 @@ namespace BrineTia.BuyOut.Core.Controllers
             // Pricing for the same item and vendor cannot overlap in time
 
             // attempt to find another record for the same vendor and item
-            // that satisfies at least one of the following rules:
-            //   both existing from and to are null
-            //   the existing from date falls within the checked range
-            //   the existing to date falls within the checked range
+            // whose dates overlap the checked range; the rules for each
+            // case are given below
 
             // build the query
             string sql = "SELECT VendorItemId FROM [Secured].[VendorItem] WHERE [VendorId]=" + model.VendorId.ToString()
@@ -342,27 +340,28 @@ namespace BrineTia.BuyOut.Core.Controllers
             // On update, the row being saved is excluded so it cannot collide with itself.
             if(!isNew)
                 sql += " AND [VendorItemId]<>" + model.VendorItemId.ToString();
-            // Overlap test when both ends are given: another row matches if it is open at both
-            // ends or either of its dates falls inside this range. For 2020-01-01 to 2020-06-30, a
-            // row starting 2020-03-01 matches.
+            // Overlap test when both ends are given: another row matches if it has no start or
+            // starts on or before this range's end, and has no end or ends on or after this
+            // range's start. For 2020-01-01 to 2020-06-30, a row starting 2020-03-01 matches.
             if(model.FromDate.HasValue && model.ToDate.HasValue)
             {
-                string dateOverlap = "BETWEEN {d '" + model.FromDate.Value.ToString("yyyy-MM-dd") + "'} AND {d '" + model.ToDate.Value.ToString("yyyy-MM-dd") + "'}";
-                sql += " AND (([FromDate] IS NULL AND [ToDate] IS NULL) OR ([FromDate] " + dateOverlap + ") OR ([ToDate] " + dateOverlap + "))";
+                string fromParam = "{d '" + model.FromDate.Value.ToString("yyyy-MM-dd") + "'}";
+                string toParam = "{d '" + model.ToDate.Value.ToString("yyyy-MM-dd") + "'}";
+                sql += " AND (([FromDate] IS NULL OR [FromDate]<=" + toParam + ") AND ([ToDate] IS NULL OR [ToDate]>=" + fromParam + "))";
             }
             else if(model.FromDate.HasValue)
             {
-                // Only a start date: any open-ended row, or any row with a date on or after the
+                // Only a start date: any row with no end, or any row ending on or after the
                 // start, counts as an overlap.
                 string dateCheck = ">={d '" + model.FromDate.Value.ToString("yyyy-MM-dd") + "'}";
-                sql += " AND (([FromDate] IS NULL AND [ToDate] IS NULL) OR ([FromDate]" + dateCheck + ") OR ([ToDate]" + dateCheck + "))";
+                sql += " AND ([ToDate] IS NULL OR [ToDate]" + dateCheck + ")";
             }
             else if(model.ToDate.HasValue)
             {
-                // Only an end date: any open-ended row, or any row with a date on or before the
+                // Only an end date: any row with no start, or any row starting on or before the
                 // end, counts as an overlap.
                 string dateCheck = "<={d '" + model.ToDate.Value.ToString("yyyy-MM-dd") + "'}";
-                sql += " AND (([FromDate] IS NULL AND [ToDate] IS NULL) OR ([FromDate]" + dateCheck + ") OR ([ToDate]" + dateCheck + "))";
+                sql += " AND ([FromDate] IS NULL OR [FromDate]" + dateCheck + ")";
             }
 
             // execute
