@@ -142,7 +142,7 @@ namespace BrineTia.BuyOut.Core.Data
 
                 using (SqlDataReader r = cmd.ExecuteReader())
                 {
-                    while (r.Read()) userList.Add((string)r["LoginName"]);
+                    while (r.Read()) if (!(r["LoginName"] is DBNull)) userList.Add((string)r["LoginName"]);
                 }
 
                 return userList;
