@@ -167,8 +167,8 @@ namespace BrineTia.BuyOut.Core.Excel
 					
 					// regular columns
 					zzSetItemCellValue(tbl, row, "Description", qi, typeof(string));
-					// An empty or non-numeric value makes Convert.ChangeType throw, which aborts
-					// the whole workbook.
+					// An empty value leaves the cell blank. A non-numeric value makes
+					// Convert.ChangeType throw, which aborts the whole workbook.
 					zzSetItemCellValue(tbl, row, "Units", qi, typeof(double));
 					zzSetItemCellValue(tbl, row, "UnitOfMeasure", qi, typeof(string));
 					
@@ -314,7 +314,9 @@ namespace BrineTia.BuyOut.Core.Excel
 					return;
 				
 				// get value from XML
-				value = Convert.ChangeType(XMLHelper.GetElementText(quoteItem, columnName, ""), dataType);
+				string text = XMLHelper.GetElementText(quoteItem, columnName, "");
+				value = (dataType != typeof(string) && string.IsNullOrWhiteSpace(text))
+					? null : Convert.ChangeType(text, dataType);
 				
 				// set the cell value
 				tbl.WorkSheet.Cells[row, colIndex].Value = value;
