@@ -150,9 +150,9 @@ namespace BrineTia.BuyOut.Core.Reporting
 				float headerBottom = blockBounds.Bottom + blockBounds.Height / 2;
 				e.Graphics.DrawLine(Pens.Black, MarginLeft, headerBottom, e.PageBounds.Width - MarginRight, headerBottom);
 
-				// The returned height stops at the date line; the half-line gap to the rule is not
-				// included.
-				return new RectangleF(startingPoint.X, startingPoint.Y, e.PageBounds.Width - MarginRight, blockBounds.Bottom - startingPoint.Y);
+				// The returned height extends down to the rule, including the half-line gap below
+				// the date line.
+				return new RectangleF(startingPoint.X, startingPoint.Y, e.PageBounds.Width - MarginRight, headerBottom - startingPoint.Y);
 			}
 			catch (Exception ex)
 			{
