@@ -160,7 +160,7 @@ namespace BrineTia.BuyOut.Core.Reporting
                 pt = new PointF(startingPoint.X, contentArea.Bottom);
 
                 // Ensure space for row, otherwise exit method so that caller knows to start a new page.
-                if ((pt.Y + maxRowHeight) > (e.PageBounds.Height - this.MarginBottom))
+                if ((pt.Y + maxRowHeight) > (e.PageBounds.Height - this.MarginBottom) && (contentArea.Bottom > startingPoint.Y || this.PageNumber == 1))
                     return new RectangleF(startingPoint, new SizeF(contentArea.Right - startingPoint.X, contentArea.Bottom - startingPoint.Y));
 
                 // Print columns for the row
