@@ -70,8 +70,8 @@ namespace BrineTia.BuyOut.WindowsClient
 					throw Logging.LogException(exc, "assemblyName", assemblyName, "uiAssembly", uiAssembly);
 				}
 			}
-			// Any assignment clears the cache, so the next read loads the plug-in again.
-			set { mEstimatingUI = null; }
+			// Assigning null clears the cache, so the next read loads the plug-in again.
+			set { mEstimatingUI = value; }
 		}
 
 		public static OperationsPlugInBaseUI Operations
