@@ -155,12 +155,15 @@ namespace BrineTia.BuyOut.WindowsClient
               IntPtr devModeData = Marshal.AllocHGlobal(sizeNeeded);
               // This second call fills devModeData from the locked current DEVMODE combined with
               // the user's choices in the driver dialog.
-              DocumentProperties(owner.Handle, System.IntPtr.Zero, printerSettings.PrinterName, devModeData, pDevMode, 14);
+              int result = DocumentProperties(owner.Handle, System.IntPtr.Zero, printerSettings.PrinterName, devModeData, pDevMode, 14);
               GlobalUnlock(hDevMode);
-              printerSettings.SetHdevmode(devModeData);
-              // The default page settings take the new DEVMODE as well, so paper and orientation
-              // chosen in the driver dialog reach the page layout.
-              printerSettings.DefaultPageSettings.SetHdevmode(devModeData);
+              if (result == (int)DialogResult.OK)
+              {
+                  printerSettings.SetHdevmode(devModeData);
+                  // The default page settings take the new DEVMODE as well, so paper and orientation
+                  // chosen in the driver dialog reach the page layout.
+                  printerSettings.DefaultPageSettings.SetHdevmode(devModeData);
+              }
               GlobalFree(hDevMode);
               Marshal.FreeHGlobal(devModeData);
 			}

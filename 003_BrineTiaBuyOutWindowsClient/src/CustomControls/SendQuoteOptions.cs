@@ -271,16 +271,19 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls {
         // Allocate memory
         IntPtr hDevModeNew = Marshal.AllocHGlobal(sizeNeeded);
         // Get new DEVMODE
-        DocumentProperties(owner.Handle, IntPtr.Zero, printerSettings.PrinterName,
+        int result = DocumentProperties(owner.Handle, IntPtr.Zero, printerSettings.PrinterName,
           hDevModeNew, lpDevMode, DM_PROMPT | DM_IN_BUFFER | DM_OUT_BUFFER);
         // Unlock and free memory
         GlobalUnlock(hDevMode);
-        // SetHdevmode copies the DEVMODE, so both buffers can be freed below. The handle from
-        // GetHdevmode belongs to the caller to free.
-        printerSettings.SetHdevmode(hDevModeNew);
-        // The page settings take the same DEVMODE, so paper and orientation chosen in the dialog
-        // reach them too.
-        printerSettings.DefaultPageSettings.SetHdevmode(hDevModeNew);
+        if (result == (int)DialogResult.OK)
+        {
+          // SetHdevmode copies the DEVMODE, so both buffers can be freed below. The handle from
+          // GetHdevmode belongs to the caller to free.
+          printerSettings.SetHdevmode(hDevModeNew);
+          // The page settings take the same DEVMODE, so paper and orientation chosen in the dialog
+          // reach them too.
+          printerSettings.DefaultPageSettings.SetHdevmode(hDevModeNew);
+        }
         GlobalFree(hDevMode);
         Marshal.FreeHGlobal(hDevModeNew);
       }
