@@ -137,7 +137,7 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
                     return;
 
                 // remove any existing subscriptions
-                if (value != null)
+                if (mDb != null)
                     zzUnsubscribeFromEvents();
 
                 mDb = value;
