@@ -31,6 +31,7 @@ namespace BrineTia.BuyOut.WindowsClient.DatabaseManager
 
         private static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
+            if (args.RequestingAssembly == null) return null;
             var folderPath = Path.GetDirectoryName(args.RequestingAssembly.Location);
             // Only assemblies loaded from a folder ending in Plugins\WindowsClient are handled;
             // returning null leaves the request unresolved for any other handler or the default
@@ -42,7 +43,9 @@ namespace BrineTia.BuyOut.WindowsClient.DatabaseManager
             // Steps up one level, so a plugin in ...\Plugins\WindowsClient gets its dependency
             // from ...\Plugins.
             folderPath = Path.GetDirectoryName(folderPath);
-            var assembly = Assembly.LoadFile(Path.Combine(folderPath, assemblyName[0] + ".dll"));
+            var assemblyPath = Path.Combine(folderPath, assemblyName[0] + ".dll");
+            if (!File.Exists(assemblyPath)) return null;
+            var assembly = Assembly.LoadFile(assemblyPath);
             return assembly;
         }
     }
