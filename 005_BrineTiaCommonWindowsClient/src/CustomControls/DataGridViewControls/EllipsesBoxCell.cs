@@ -57,8 +57,9 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
 
                 if (this.ButtonClickHandler != null)
                 {
-                    // The handler is added again each time editing starts on a reused editing
-                    // control and is never removed here, so one click can fire it more than once.
+                    // The editing control is reused, so the handler is removed before it is
+                    // added again and one click fires it only once.
+                    ctl.ButtonClick -= this.ButtonClickHandler;
                     ctl.ButtonClick += this.ButtonClickHandler;
                 }
                 if (this.Value == null)
@@ -98,14 +99,8 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
             }
             else if (UIHelper.IsPrintableKey(e.KeyCode))
             {
-                /*
-                 * return key doesn't enter edit mode so process it manually
-                 */ 
-                KeysConverter kc = new KeysConverter();
-                // The key that starts editing is not passed to the new control, so its name is
-                // sent again as keystrokes and lands in the editor once it has focus.
-                string keyStr = kc.ConvertToString(e.KeyCode);
-                SendKeys.Send(keyStr);
+                // The grid hands the key that starts editing on to the editing control, which
+                // puts its character in the text.
                 return true;
             }
             else

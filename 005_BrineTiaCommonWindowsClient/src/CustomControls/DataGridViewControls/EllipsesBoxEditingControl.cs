@@ -108,6 +108,21 @@ namespace BrineTia.Common.WindowsClient.CustomControls.DataGridViewControls
             }
         }
 
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            // The key that started editing reaches this control while its text box is not yet
+            // focused: its character replaces the text, as in a text cell, and typing goes on in
+            // the text box.
+            if (!this.ContainsFocus && !char.IsControl(e.KeyChar))
+            {
+                this.Text = e.KeyChar.ToString();
+                this.SelectionStart = this.Text.Length;
+                this.Focus();
+                e.Handled = true;
+            }
+            base.OnKeyPress(e);
+        }
+
         /// <summary>
         /// Applies cell style to editing control.
         /// </summary>
