@@ -348,10 +348,6 @@ namespace BrineTia.Common.WindowsClient.CustomControls.FilterBuilderControl
                 return;
 
             var col = (FilterColumn)lvColumn.SelectedItems[0].Tag;
-            // mLastDropDownColumn is set by zzPopulateDropDownValues, so usage is not recomputed
-            // when the selected column is the one whose suggestions were last loaded.
-            if (col == mLastDropDownColumn)
-                return;
 
             foreach (RadioButton rb in zzRadioButtons())
             {
