@@ -78,20 +78,21 @@ public class NavButton
     {
         var bkColors = zzGetColors();
         // An angle of 90 runs the gradient from top to bottom, from Color1 to Color2.
-        var gradientBrush = new LinearGradientBrush(mClientRectangle, bkColors.Color1, bkColors.Color2, 90);
+        using var gradientBrush = new LinearGradientBrush(mClientRectangle, bkColors.Color1, bkColors.Color2, 90);
         graphicsBuffer.FillPolygon(gradientBrush, mPolygonPoints);
     }
 
     private void zzDrawText(Graphics graphicsBuffer)
     {
-        var font = new Font(mStyle.ButtonFont, FontStyle.Bold);
+        using var font = new Font(mStyle.ButtonFont, FontStyle.Bold);
         // Measured with the bold font that is actually drawn, so the centring in mMainRect
         // matches. The -2 lifts the text slightly.
         var textSize = (SizeF)TextRenderer.MeasureText(mText, font);
         var textPoint = new PointF(mMainRect.X + ((mMainRect.Width / 2) - (textSize.Width / 2)), mMainRect.Top + ((mMainRect.Height / 2) - (textSize.Height / 2)) - 2);
         // A gray copy one pixel down and right, drawn first, acts as a shadow.
-        graphicsBuffer.DrawString(mText, font, new SolidBrush(Color.Gray), new PointF(textPoint.X + 1, textPoint.Y + 1));
-        graphicsBuffer.DrawString(mText, font, new SolidBrush(mStyle.ButtonFontColor), textPoint);
+        graphicsBuffer.DrawString(mText, font, Brushes.Gray, new PointF(textPoint.X + 1, textPoint.Y + 1));
+        using var textBrush = new SolidBrush(mStyle.ButtonFontColor);
+        graphicsBuffer.DrawString(mText, font, textBrush, textPoint);
     }
 
     private void zzDraw3dLines(Graphics graphicsBuffer)
@@ -99,7 +100,7 @@ public class NavButton
         // Light pens on the top and left and dark pens on the bottom and right give a raised look.
         // Right and Bottom lie outside the rectangle, hence the -1 on those coordinates.
         int diagonalLength = zzDiagonalLength();
-        Pen light3dPen = new Pen(mStyle.Light3DColor),
+        using Pen light3dPen = new Pen(mStyle.Light3DColor),
             mediumDark3dPen = new Pen(mStyle.MediumDark3DColor),
             mediumLight3dPen = new Pen(mStyle.MediumLight3DColor),
             dark3dPen = new Pen(mStyle.Dark3DColor);
