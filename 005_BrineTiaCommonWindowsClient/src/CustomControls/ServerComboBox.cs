@@ -28,6 +28,8 @@ public partial class ServerComboBox : UserControl
 
     public void RefreshList(bool showProgress = true)
     {
+        if (bgwServerList.IsBusy) return;
+
         bgwServerList.RunWorkerAsync(showProgress);
     }
 
