@@ -32,8 +32,8 @@ namespace BrineTia.Common.WindowsClient.CustomControls
                 float y = Convert.ToSingle(radius * Math.Cos(startAngle));
                 float circleDrawWidth = circleWidth - i * (circleWidth / 20);
                 
-                System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(255 - ((11 - i) * 19), 255 - ((11 - i) * 11), 255 - ((11 - i) * 5)));
-                e.Graphics.FillEllipse(brush, centerX + x - (circleDrawWidth / 2), centerY + y - (circleDrawWidth / 2), circleDrawWidth, circleDrawWidth);
+                using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(255 - ((11 - i) * 19), 255 - ((11 - i) * 11), 255 - ((11 - i) * 5))))
+                    e.Graphics.FillEllipse(brush, centerX + x - (circleDrawWidth / 2), centerY + y - (circleDrawWidth / 2), circleDrawWidth, circleDrawWidth);
 
                 startAngle += angle;
             }
