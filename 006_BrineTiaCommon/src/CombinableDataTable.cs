@@ -23,7 +23,7 @@ namespace BrineTia.Common
 				// false does not rebuild the combined table.
 				if (mCombined == false)
 				{
-					if (value == true)
+					if (value == true && mData.Tables.Contains("Combined") == false)
 					{
 						zzCombineData();
 					}
