@@ -125,16 +125,16 @@ namespace BrineTia.Common.Diagnostics
 
     /// <summary>
     /// Arguments are read as name/value pairs: ("id", 5, "extra") gives id='5',extra. A null name
-    /// or value throws on ToString.
+    /// or value is written as an empty string.
     /// </summary>
     private static string zzInfo(params object[] variableValues)
     {
       var values = new List<string>();
       int variablesCount = variableValues.Length / 2;
       for (int i = 0; i < variablesCount; i++)
-        values.Add(variableValues[i * 2].ToString() + "=" + Str.Quote(variableValues[i * 2 + 1].ToString(), '\''));
+        values.Add(Convert.ToString(variableValues[i * 2]) + "=" + Str.Quote(Convert.ToString(variableValues[i * 2 + 1]), '\''));
       if (variableValues.Length % 2 == 1)
-        values.Add(variableValues[variableValues.Length - 1].ToString());
+        values.Add(Convert.ToString(variableValues[variableValues.Length - 1]));
       return string.Join(",", values);
     }
 
@@ -143,10 +143,14 @@ namespace BrineTia.Common.Diagnostics
       string entryLine = string.Join("\t", DateTime.Now.ToShortDateString(), DateTime.Now.ToShortTimeString(), WindowsIdentity.GetCurrent().Name, Environment.MachineName,
         entryType, assembly, callerName, message, info);
       // Every entry is flushed at once; the timer only matters after a write has failed.
-      zzLogBuffer().Add(entryLine);
-      zzFlushLogBuffer();
+      lock (mLogLock)
+      {
+        zzLogBuffer().Add(entryLine);
+        zzFlushLogBuffer();
+      }
     }
 
+    private static readonly object mLogLock = new object();
     private static List<string> mLogBuffer;
     private static List<string> zzLogBuffer()
     {
@@ -168,7 +172,10 @@ namespace BrineTia.Common.Diagnostics
 
     private static void MTimer_Elapsed(object sender, ElapsedEventArgs e)
     {
-      zzFlushLogBuffer();
+      lock (mLogLock)
+      {
+        zzFlushLogBuffer();
+      }
     }
 
     /// <summary>
