@@ -194,6 +194,7 @@ namespace BrineTia.Common.Diagnostics
     {
       try
       {
+        SaveDefaults();
         var attachmentList = new List<string>();
         // Today's log file is attached first, when it exists, followed by the user's files.
         if (File.Exists(Logging.CurrentLogFileName())) attachmentList.Add(Logging.CurrentLogFileName());
