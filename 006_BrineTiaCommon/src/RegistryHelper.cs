@@ -54,15 +54,15 @@ namespace BrineTia.Common
         {
             try
             {
-                // zzGetKey creates the subkey when it is absent, so even a read can leave an empty
-                // key behind.
+                // zzGetKey creates an absent subkey only for writing, so a read of a missing key
+                // gets null and returns defaultValue.
                 using (RegistryKey rootKey = zzHive(hive, view))
                 {
                     using (RegistryKey parentKey = zzGetKey(rootKey, key))
                     {
                         // The fallback goes to GetValue, so a missing name returns defaultValue
                         // without depending on the cast below.
-                        object rValue = parentKey.GetValue(name, defaultValue);
+                        object rValue = parentKey == null ? defaultValue : parentKey.GetValue(name, defaultValue);
                         // A value read from the registry is not a bool: a DWORD arrives as int and
                         // a REG_SZ as string. Bool requests therefore go through
                         // SafeCast.ToBoolean, where 1, "1" and "yes" all become true.
@@ -137,7 +137,7 @@ namespace BrineTia.Common
         {
             string appName = Path.GetFileNameWithoutExtension(ApplicationInfo.EntryAssemblyName());
             // Always reads HKEY_CURRENT_USER in the default view, so preferences are per user, and
-            // the key is created on the first read.
+            // the key is created on the first write.
             return GetRegistryValue(RegistryHive.CurrentUser, zzPreferencesKey(subKey), name, defaultValue);
         }
 
@@ -207,10 +207,10 @@ namespace BrineTia.Common
         {
             try
             {
-                // Opens first and creates only when absent. CreateSubKey also creates every
-                // missing key along the path.
+                // Opens first and, when writing, creates only when absent. CreateSubKey also
+                // creates every missing key along the path.
                 RegistryKey rKey = parentKey.OpenSubKey(keyPath, forWriting);
-                if (rKey == null)
+                if (rKey == null && forWriting)
                     rKey = parentKey.CreateSubKey(keyPath, forWriting ? RegistryKeyPermissionCheck.ReadWriteSubTree : RegistryKeyPermissionCheck.Default);
                 return rKey;
             }
