@@ -112,11 +112,13 @@ namespace BrineTia.Common.Sql.Tests
 
             table.Columns.Remove("Fax");
             table.Columns.Add("IsActive", SqlDbType.Bit);
+            table.Columns["Name"].Length = 60;
             table.UpdateTable(f.Db);
 
             string sql = "SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME=@p0 AND COLUMN_NAME=@p1";
             Assert.Equal(0, Scalar(f.Db, sql, "Contact", "Fax"));
             Assert.Equal(1, Scalar(f.Db, sql, "Contact", "IsActive"));
+            Assert.Equal(60, Scalar(f.Db, "SELECT CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME=@p0 AND COLUMN_NAME=@p1", "Contact", "Name"));
         }
     }
 }

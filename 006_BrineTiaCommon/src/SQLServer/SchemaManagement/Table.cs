@@ -60,8 +60,8 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
         }
         /// <summary>
         /// Order matters: columns are added or altered before dropped columns are removed, and
-        /// indexes are reconciled last so they see the final column set. Errors are logged but not
-        /// rethrown, so callers cannot tell a partial update from success.
+        /// indexes are reconciled last so they see the final column set. Errors are logged and
+        /// rethrown, so callers can tell a partial update from success.
         /// </summary>
         public void UpdateTable(System.Data.SqlClient.SqlConnection db) {
             try {
@@ -83,7 +83,7 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
                 }
                 zzUpdateIndexes(db);
             } catch(Exception ex) {
-                Diagnostics.Logging.LogException(ex, "Name",Name);
+                throw Diagnostics.Logging.LogException(ex, "Name",Name);
             }
         }
         /// <summary>
@@ -119,12 +119,11 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
             }
         }
         /// <summary>
-        /// The comparison looks the column up in this table's own definition rather than in the
-        /// existing columns read from the database.
+        /// The comparison looks the column up in the existing columns read from the database.
         /// </summary>
         private void zzUpdateColumn(System.Data.SqlClient.SqlConnection db, Column col) {
             try {
-                Column curCol = Columns[col.Name];
+                Column curCol = zzGetExistingColumns(db)[col.Name];
                 // Skips the ALTER when the two definitions are equal, so unchanged columns cost no
                 // statement.
                 if(col.Equals(curCol)) return; //its the same no changes to be done
@@ -156,9 +155,11 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
                 ColumnCollection cc = new ColumnCollection();
                 using(System.Data.SqlClient.SqlDataReader reader = cmd.ExecuteReader()) {
                     while(reader.Read()) {
+                        // DATA_TYPE is lower case ("nvarchar"), so it is parsed without regard to case.
+                        Enum.TryParse((string)reader["DATA_TYPE"], true, out System.Data.SqlDbType dataType);
                         cc.Add(
                             (string)reader["COLUMN_NAME"], 
-                            SafeCast.ToEnum<System.Data.SqlDbType>(reader["DATA_TYPE"]),
+                            dataType,
                             SafeCast.ToInt32(reader["CHARACTER_MAXIMUM_LENGTH"], 0),
                             SafeCast.ToBoolean(reader["IS_NULLABLE"], false),
                             false);
