@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using BrineTia.Common;
 using BrineTia.Common.Diagnostics;
@@ -51,7 +52,7 @@ namespace BrineTia.BuyOut.PlugIns.API
 		protected XmlElement zzAddObjectRef(XmlElement parent, string elementName, object refID)
 		{
 			XmlElement refElement = XMLHelper.AddElement(parent, elementName, "");
-			return XMLHelper.AddElement(refElement, "ObjectID", refID.ToString());
+			return XMLHelper.AddElement(refElement, "ObjectID", Convert.ToString(refID, CultureInfo.InvariantCulture));
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using BrineTia.Common;
 
@@ -60,8 +61,8 @@ namespace BrineTia.BuyOut.PlugIns.API
 				if (lineItem.CostCodeId.HasValue) zzAddObjectRef(addLineItemElement, "CostCodeRef", lineItem.CostCodeId.Value);
 				if (lineItem.CostTypeId.HasValue) zzAddObjectRef(addLineItemElement, "CostTypeRef", lineItem.CostTypeId.Value);
 				if (!string.IsNullOrEmpty(lineItem.Unit)) XMLHelper.AddElement(addLineItemElement, "Unit", lineItem.Unit);
-				XMLHelper.AddElement(addLineItemElement, "Quantity", lineItem.Quantity.ToString());
-				XMLHelper.AddElement(addLineItemElement, "UnitPrice", lineItem.UnitPrice.ToString());
+				XMLHelper.AddElement(addLineItemElement, "Quantity", lineItem.Quantity.ToString(CultureInfo.InvariantCulture));
+				XMLHelper.AddElement(addLineItemElement, "UnitPrice", lineItem.UnitPrice.ToString(CultureInfo.InvariantCulture));
 			}
 
 			return root.OuterXml;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using BrineTia.Common;
 using BrineTia.Common.Diagnostics;
@@ -70,11 +71,11 @@ namespace BrineTia.BuyOut.PlugIns.API
 			// Always sent, as the enum's numeric value, e.g. Contract gives "3".
 			XMLHelper.AddElement(root, "ContractStatus", ((int)this.ContractStatus).ToString());
 			if (this.ContractTypeId.HasValue) zzAddObjectRef(root, "ContractTypeRef", this.ContractTypeId.Value);
-			// Amounts use the current culture's number format, so a comma decimal separator would
-			// be sent as is.
-			if (this.RetentionAmount != 0) XMLHelper.AddElement(root, "RetentionAmount", this.RetentionAmount.ToString());
-			if (this.BidBondAmount != 0) XMLHelper.AddElement(root, "BidBondAmount", this.BidBondAmount.ToString());
-			if (this.PerformanceBondAmount != 0) XMLHelper.AddElement(root, "PerformanceBondAmount", this.PerformanceBondAmount.ToString());
+			// These amounts use the invariant number format, so the decimal separator is always
+			// a period.
+			if (this.RetentionAmount != 0) XMLHelper.AddElement(root, "RetentionAmount", this.RetentionAmount.ToString(CultureInfo.InvariantCulture));
+			if (this.BidBondAmount != 0) XMLHelper.AddElement(root, "BidBondAmount", this.BidBondAmount.ToString(CultureInfo.InvariantCulture));
+			if (this.PerformanceBondAmount != 0) XMLHelper.AddElement(root, "PerformanceBondAmount", this.PerformanceBondAmount.ToString(CultureInfo.InvariantCulture));
 			// Dates are sent as year-month-day with no time part, e.g. 2020-03-15.
 			if (this.ApprovedDate.HasValue) XMLHelper.AddElement(root, "ApprovedDate", this.ApprovedDate.Value.ToString("yyyy-MM-dd"));
 			// ContractDate is not nullable and is always sent; if it was never set it goes out as
@@ -110,7 +111,7 @@ namespace BrineTia.BuyOut.PlugIns.API
 				// CostCodeId is a double, so its ToString text becomes the ObjectID.
 				if (lineItem.CostCodeId.HasValue) zzAddObjectRef(addLineItemElement, "CostCodeRef", lineItem.CostCodeId.Value);
 				if (lineItem.CostTypeId.HasValue) zzAddObjectRef(addLineItemElement, "CostTypeRef", lineItem.CostTypeId.Value);
-				if (lineItem.Amount != 0) XMLHelper.AddElement(addLineItemElement, "Amount", lineItem.Amount.ToString());
+				if (lineItem.Amount != 0) XMLHelper.AddElement(addLineItemElement, "Amount", lineItem.Amount.ToString(CultureInfo.InvariantCulture));
 				if (lineItem.UserDefined1 != "") XMLHelper.AddElement(addLineItemElement, "UserDefined1", lineItem.UserDefined1);
 				if (lineItem.Memo != "") XMLHelper.AddElement(addLineItemElement, "Memo", lineItem.Memo);
 			}
