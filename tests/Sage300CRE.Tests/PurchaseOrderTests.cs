@@ -11,7 +11,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
         {
             var po = new POCommitmentInfo { CommitmentId = "PO-17", Description = "Lumber", VendorId = "ACME", Date = new DateTime(2026, 3, 4) };
             po.Items.Add(new POCommitmentItemInfo { Description = "2x4, \"kiln\" dried", Job = "1001", CostCode = "06-100", Category = "M", Units = 3, UnitCost = 2.5, UnitOfMeasure = "EA", Amount = 7.5 });
-            po.Items.Add(new POCommitmentItemInfo { Description = "Plywood", Job = "1001", CostCode = "06-200", Category = "M", Units = 1, UnitCost = 40, UnitOfMeasure = "SHT", Amount = 40 });
+            po.Items.Add(new POCommitmentItemInfo { Description = "Plywood", ScopeOfWork = "Roof sheathing, 3/4 in", Job = "1001", CostCode = "06-200", Category = "M", Units = 1, UnitCost = 40, UnitOfMeasure = "SHT", Amount = 40 });
             return po;
         }
 
@@ -38,7 +38,7 @@ namespace BrineTia.BuyOut.PlugIns.Tests
             var lines = order.SelectNodes("orderdetail");
             Assert.Equal(2, lines.Count);
             Assert.Equal("2", lines[1]["Dpoline"].InnerText);
-            Assert.Equal("2x4, \"kiln\" dried", lines[0]["Ddescription"].InnerText);
+            Assert.Equal("Roof sheathing, 3/4 in", lines[1]["Ddescription"].InnerText);
             Assert.Equal("40", lines[1]["Dorigextendedvalue"].InnerText);
         }
     }

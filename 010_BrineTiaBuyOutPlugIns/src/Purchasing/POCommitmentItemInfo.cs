@@ -196,8 +196,8 @@ namespace BrineTia.BuyOut.PlugIns.Purchasing {
 			XMLHelper.AddElement(orderDetail, "Dpoline", itemNo.ToString());
 			XMLHelper.AddElement(orderDetail, "Dshortdescription", Description);
 			XMLHelper.AddElement(orderDetail, "Ddeliverydate", DeliveryDate.HasValue ? DeliveryDate.Value.ToShortDateString() : "");
-			// Description fills both the short and long description elements.
-			XMLHelper.AddElement(orderDetail, "Ddescription", Description);
+			// Scope of work fills the long description element.
+			XMLHelper.AddElement(orderDetail, "Ddescription", ScopeOfWork);
 			XMLHelper.AddElement(orderDetail, "Djob", Job);
 			XMLHelper.AddElement(orderDetail, "Dextra", Extra);
 			XMLHelper.AddElement(orderDetail, "Dcostcode", CostCode);
