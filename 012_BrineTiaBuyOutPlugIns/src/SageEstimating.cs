@@ -368,12 +368,12 @@ ORDER BY
 					// ParentPhaseId is added after loading because the query returns only codes,
 					// not ids.
 					table.Columns.Add("ParentPhaseId", typeof(int));
-					// Clone copies the columns of the table but none of its rows.
-					var table2 = table.Clone();
+					// Copy copies the columns of the table and all of its rows.
+					var table2 = table.Copy();
 					foreach(DataRow row in table.Rows) {
 						// The phase code is quoted with single quotes for the DataTable filter
 						// expression.
-						var parentRows = table2.Select("PhaseCode=" + row["PhaseCode"].ToString().Quote('\''));
+						var parentRows = table2.Select("PhaseCode=" + row["ParentPhaseCode"].ToString().Quote('\''));
 						if(parentRows.Length == 0) continue;
 
 						row.BeginEdit();
