@@ -58,7 +58,7 @@ namespace BrineTia.BuyOut.Examples
             foreach (Quote quote in quotes)
             {
                 string file = Path.Combine(folder, $"RequestForQuote-{quote.QuoteId}.xlsx");
-                new QuoteWorkbook("RequestForQuoteTemplate.xltx").CreaetWorkbook(db.Quotes.GetQuoteXML(quote), file);
+                new QuoteWorkbook("RequestForQuoteTemplate.xltx").CreateWorkbook(db.Quotes.GetQuoteXML(quote), file);
                 Console.WriteLine($"Workbook {file}");
             }
 

@@ -125,7 +125,7 @@ namespace BrineTia.BuyOut.Core.Tests
         {
             var quote = mFixture.Quotes().Single(q => q.IsCommitted);
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
-            new QuoteWorkbook("PurchaseOrderTemplate.xltx").CreaetWorkbook(Db.Quotes.GetQuoteXML(quote), file);
+            new QuoteWorkbook("PurchaseOrderTemplate.xltx").CreateWorkbook(Db.Quotes.GetQuoteXML(quote), file);
 
             using (var workbook = new ExcelPackage(new FileInfo(file)))
             {

@@ -268,7 +268,7 @@ namespace BrineTia.BuyOut.Core.Email
             {
                 tempFile = Path.GetTempFileName();
                 QuoteWorkbook workbook = new QuoteWorkbook(zzAttachmentTemplate);
-                workbook.CreaetWorkbook(mDb.Quotes.GetQuoteXML(quote), tempFile);
+                workbook.CreateWorkbook(mDb.Quotes.GetQuoteXML(quote), tempFile);
                 byte[] bytes = File.ReadAllBytes(tempFile);
                 String file = Convert.ToBase64String(bytes);
                 msg.AddAttachment(zzAttachmentFileName, file);

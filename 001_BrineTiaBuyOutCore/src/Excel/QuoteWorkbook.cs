@@ -23,7 +23,7 @@ namespace BrineTia.BuyOut.Core.Excel
 		/// Fills the named cells first and the item table second, then writes the result to
 		/// fileName.
 		/// </summary>
-		public void CreaetWorkbook(XmlDocument quoteData, string fileName)
+		public void CreateWorkbook(XmlDocument quoteData, string fileName)
 		{
 			string			template = "";
 			
