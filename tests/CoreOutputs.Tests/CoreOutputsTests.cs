@@ -14,7 +14,7 @@ using Xunit;
 namespace BrineTia.BuyOut.Core.Tests
 {
     /// <summary>
-    /// Issue 10's jobs: the printed quote documents and reports, the RFQ and PO e-mails and the quote
+    /// The Core's outputs: the printed quote documents and reports, the RFQ and PO e-mails and the quote
     /// workbook, on the package of OutputsFixture. Printing needs the stand-in printer and OCR needs
     /// tesseract (scripts/services.sh, .ci/run).
     /// </summary>
