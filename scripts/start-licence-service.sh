@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the licence service (002, "Buyout License Server") under mono-service in the background,
+# Starts the licence service (BrineTia.Licensing, "Buyout License Server") under mono-service in the background,
 # with the entitlement server stand-in (stubs/LicenseServer) it is pointed at. Root is not needed:
 # Mono's HKLM registry (MONO_REGISTRY_PATH) and the licence's data folder live in a folder of the
 # user's own, $BUYOUT_LICENCE_HOME (default ~/.local/share/BrineTia/LicenseService).
@@ -16,8 +16,8 @@ if [ "${1:-}" = stop ]; then
     done
     exit 0
 fi
-exe="$PWD/002_BrineTia/bin/Debug/BrineTia.Licensing.exe"
-[ -f "$exe" ] || dotnet build 002_BrineTia/BrineTia.Licensing.csproj -nologo -v q -clp:ErrorsOnly
+exe="$PWD/BrineTia.Licensing/bin/Debug/BrineTia.Licensing.exe"
+[ -f "$exe" ] || dotnet build BrineTia.Licensing/BrineTia.Licensing.csproj -nologo -v q -clp:ErrorsOnly
 # HKLM\Software\BrineTia\License: the service keeps Port and Key here; EntitlementUrl and DataFolder
 # point it at the stand-in and at a folder the user may write.
 key="$MONO_REGISTRY_PATH/LocalMachine/software/brinetia/license"

@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Stand-in for the online entitlement server that the licence service (002) posts to at
+"""Stand-in for the online entitlement server that the licence service (BrineTia.Licensing) posts to at
 <EntitlementUrl>/SyncServer, /DeauthorizeServer and /AllocateSeats. It always refuses: every
 well-formed request is answered with the protocol's <Error><Message/></Error>, naming the
 operation and the client, so no licence is ever granted.

@@ -1,4 +1,4 @@
--- Stand-in for Sage Estimating's SQL Server databases: what the Sage Estimating plug-in (012) reads.
+-- Stand-in for Sage Estimating's SQL Server databases: what the Sage Estimating plug-in (SageEstimating) reads.
 -- It creates, on the SQL Server stand-in, an estimates database, an address book database and a
 -- standard items database, each with the product's version property and the marker tables the
 -- plug-in checks, and one small estimate: a phase group with one phase, items of every category,
