@@ -336,6 +336,8 @@ namespace BrineTia.BuyOut.Core.Controllers
             try
             {
                 var keyProp = mTableSchema.PrimaryKey[0].ColumnName;
+                // Only identity columns receive the generated value; for other keys the model
+                // already holds the key it inserted, and the insert returns no value.
                 if (!mTableSchema.Columns[keyProp].AutoIncrement)
                 {
                     zzCreateWithNoKey(cmd, model);
@@ -348,10 +350,7 @@ namespace BrineTia.BuyOut.Core.Controllers
                 // Need to check each model to make sure it is in sync with the database,
                 // since the data might have been modified before the db instance was
                 // updated
-                // Only identity columns receive the generated value; for other keys the model
-                // already holds the key it inserted.
-                if (mTableSchema.Columns[keyProp].AutoIncrement)
-                    model.SetProperty(keyProp, keyVal);
+                model.SetProperty(keyProp, keyVal);
             }
             catch (Exception ex)
             {
