@@ -72,7 +72,7 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
                     // Column matching is by name only; a renamed column is treated as a drop of
                     // the old one plus an add of the new one, losing its data.
                     if(exCols.Contains(c.Name))
-                        zzUpdateColumn(db, c);
+                        zzUpdateColumn(db, c, exCols[c.Name]);
                     else
                         zzAppendColumn(db, c);
                 }
@@ -119,11 +119,10 @@ namespace BrineTia.Common.SQLServer.SchemaManagement {
             }
         }
         /// <summary>
-        /// The comparison looks the column up in the existing columns read from the database.
+        /// The comparison is with the column as read from the database (curCol).
         /// </summary>
-        private void zzUpdateColumn(System.Data.SqlClient.SqlConnection db, Column col) {
+        private void zzUpdateColumn(System.Data.SqlClient.SqlConnection db, Column col, Column curCol) {
             try {
-                Column curCol = zzGetExistingColumns(db)[col.Name];
                 // Skips the ALTER when the two definitions are equal, so unchanged columns cost no
                 // statement.
                 if(col.Equals(curCol)) return; //its the same no changes to be done
