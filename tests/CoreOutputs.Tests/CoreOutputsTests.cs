@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
@@ -74,6 +75,23 @@ namespace BrineTia.BuyOut.Core.Tests
                 string text = string.Join("\n", OutputsFixture.PreviewText(report.Key));
                 Assert.All(report.Value, expected => Assert.True(text.Contains(expected), expected + " is not in: " + text));
             }
+        }
+
+        [Fact]
+        public void TheCommitmentListNamesTheItemTypeOfEachQuotesGroup()
+        {
+            var package = new BuyOutPackage { Description = "Categories" };
+            Db.BuyOutPackages.Create(package);
+            foreach (var type in new[] { EstimateItemTypeEnum.Subcontract, EstimateItemTypeEnum.Equipment, EstimateItemTypeEnum.Other })
+            {
+                var group = new QuoteGroup { BuyOutPackageId = package.BuyOutPackageId, ItemType = type, Description = type.ToString() };
+                Db.QuoteGroups.Create(group);
+                Db.Quotes.Create(new Quote { QuoteGroupId = group.QuoteGroupId, VendorCompanyId = mFixture.Acme.CompanyId });
+            }
+            var list = new CommitmentList(Db) { BuyoutPackageId = package.BuyOutPackageId, PrintController = new PreviewPrintController() };
+            list.Print();
+            Assert.Equal(3, list.DataSource.Rows.Count);
+            Assert.All(list.DataSource.Rows.Cast<DataRow>(), row => Assert.Equal(row["QuoteGroupDescription"], row["Category"]));
         }
 
         [Fact]
