@@ -205,6 +205,14 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
                 Assert.Equal("PhaseCode,Vendor", selector.Values);
                 selector.Values = "BomClass,Wbs3";
                 Assert.Equal("BomClass,Wbs3", selector.Values);
+
+                // A choice in the last picker adds one; with the chain already scrolled, the added one shows whole.
+                var interior = UI.Find<Panel>(selector, "pnlInterior");
+                for (int level = 3; level <= 6; level++)
+                    Choose(UI.Find<ComboBox>(selector, "ddlLevel" + level), "Bill of Materials Description");
+                Assert.True(interior.Left < 0);
+                Choose(UI.Find<ComboBox>(selector, "ddlLevel7"), "Bill of Materials Description");
+                Assert.True(UI.Find<ComboBox>(selector, "ddlLevel8").Right + interior.Left <= UI.Find<Panel>(selector, "pnlContainer").Width);
             }
         }
     }

@@ -295,7 +295,7 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
             // Adding pnlInterior.Left converts interior coordinates to viewport coordinates.
             // Example: container 700 wide, picker right edge 750, Left 0, so Left becomes -50.
             if (dropList.Right + pnlInterior.Left > pnlContainer.Width)
-                pnlInterior.Left = pnlContainer.Width - (dropList.Right + pnlInterior.Left);
+                pnlInterior.Left = pnlContainer.Width - dropList.Right;
             else if(dropList.Left + pnlInterior.Left < 0)
                 pnlInterior.Left = -dropList.Left;
 
