@@ -96,6 +96,15 @@ namespace BrineTia.BuyOut.WindowsClient.Tests
         }
 
         [Fact]
+        public void AQuoteGroupTableNeverDisposedIsFinalizedWithoutAForm()
+        {
+            // The finalizer is called here as the GC would call it, once.
+            var table = new QuoteGroupTable();
+            GC.SuppressFinalize(table);
+            typeof(QuoteGroupTable).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(table, null);
+        }
+
+        [Fact]
         public void StandardPhasesAndItemsAreAddedEditedAndDeletedAndTheTreeFollows()
         {
             using (var form = new Form { Width = 400, Height = 500 })

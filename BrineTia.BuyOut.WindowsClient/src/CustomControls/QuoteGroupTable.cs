@@ -135,7 +135,8 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
 
         void zzUnsubscribeEvents()
         {
-            ParentForm.FormClosed -= ParentForm_FormClosed;
+            if (ParentForm != null)
+                ParentForm.FormClosed -= ParentForm_FormClosed;
             Program.BuyOutApp.CurrentDatabase.QuoteGroups.Created -= QuoteGroups_Created;
             Program.BuyOutApp.CurrentDatabase.QuoteGroups.Updated -= QuoteGroups_Updated;
             Program.BuyOutApp.CurrentDatabase.QuoteGroups.Deleted -= QuoteGroups_Deleted;

@@ -226,7 +226,8 @@ namespace BrineTia.BuyOut.WindowsClient.CustomControls
                 return;
 
             // catch form closed
-            this.ParentForm.FormClosed -= ParentForm_FormClosed;
+            if (this.ParentForm != null)
+                this.ParentForm.FormClosed -= ParentForm_FormClosed;
 
             // unregister for StandardPhase events
             mDb.StandardPhases.Created -= StandardPhases_Created;
